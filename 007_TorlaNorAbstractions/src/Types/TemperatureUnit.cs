@@ -1,0 +1,11 @@
+namespace TorlaNor.Abstractions.Types
+{
+    public enum TemperatureUnit
+    {
+        /// <summary>
+        /// Celsius is first, so it is the default value.
+        /// </summary>
+        C,
+        F
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Plugin.BLE.Abstractions.Contracts;
+using TorlaNor.Abstractions;
+using TorlaNor.Bluetooth.Abstractions;
+using TorlaNor.Bluetooth.Devices;
+using TorlaNor.Data.Abstractions.Data;
+
+namespace TorlaNor.Bluetooth
+{
+    /// <summary>
+    /// Represents demonstration mode chip proxy
+    /// </summary>
+    public abstract class BaseDemoChipModuleBluetoothProxy
+    {
+        /// <summary>
+        /// Car profile service proxy
+        /// </summary>
+        private readonly ICarProfilesRepository _carProfileRepository;
+        
+        /// <summary>
+        /// Type of device
+        /// </summary>
+        protected readonly string DeviceType;
+        
+        /// <summary>
+        /// Represents internal app drive mode with mapping state
+        /// </summary>
+        protected DriveModeWithMapping DriveModeWithMapping;
+
+        /// <summary>
+        /// Default constructor. Initializes demonstration chip proxy
+        /// </summary>
+        /// <param name="deviceType"></param>
+        /// <param name="carProfileRepository"></param>
+        protected BaseDemoChipModuleBluetoothProxy(ICarProfilesRepository carProfileRepository, string deviceType = "tuning")
+        {
+            _carProfileRepository = carProfileRepository;
+            DeviceType = deviceType;
+            Initialization = InitializeAsync();
+        }
+
+        private Task Initialization { get; }
+
+        /// <inheritdoc />
+        public IDevice Device
+        {
+            get { return new DemoDevice(); }
+        }
+
+        /// <inheritdoc />
+        public bool IsGattStructureInitialized
+        {
+            get { return true; }
+            set { }
+        }
+
+        /// <inheritdoc />
+        public event MappingChangedEventHandler MappingChanged;
+        
+        /// <inheritdoc />
+        public event OnOffStatusChangedEventHandler? ValetStatusChanged;
+        
+        /// <inheritdoc />
+        public event OnOffStatusChangedEventHandler? LimiterStatusChanged;
+        
+        /// <inheritdoc />
+        public event OnOffStatusChangedEventHandler? AntiTheftStatusChanged;
+
+
+        private async Task InitializeAsync(CancellationToken cancellationToken = default)
+        {
+            var selectedCarProfile = await _carProfileRepository.GetDemoActiveCarProfileAsync(true, cancellationToken);
+            var fetchMapping = (DeviceType == "tuning"
+                ? selectedCarProfile?.RegisteredTuningProduct?.SportMapping
+                : selectedCarProfile?.RegisteredXlrProduct?.SportMapping) ?? 2;
+            DriveModeWithMapping = new DriveModeWithMapping()
+            {
+                DriveMode = DriveMode.Sport, Mapping = fetchMapping
+            };
+        }
+        
+        /// <inheritdoc />
+        public Task<bool> ClearDeviceListAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(true);
+        }
+        /// <inheritdoc />
+        public virtual Task<bool> SetDriveModeAsync(DriveModeWithMapping driveModeWithMapping, bool isRx = false,
+            CancellationToken cancellationToken = default)
+        {
+            DriveModeWithMapping = driveModeWithMapping;
+            return Task.FromResult(true);
+        }
+
+        /// <inheritdoc />
+        public Task<DriveModeWithMapping> GetDriveModeAsync(bool isRx = false, CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(DriveModeWithMapping);
+        }
+        
+        /// <inheritdoc />
+        public Task<bool> EnableChipAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(true);
+        }
+        
+        /// <inheritdoc />
+        public Task<bool> DisableChipAsync(CancellationToken cancellationToken = default)
+        {
+            DriveModeWithMapping = new DriveModeWithMapping {DriveMode = DriveMode.Eco, Mapping = 0};
+            return Task.FromResult(true);
+        }
+        
+        /// <inheritdoc />
+        public Task<bool> InitializeGattStructureAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(true);
+        }
+
+        /// <inheritdoc />
+        public Task<byte[]?> SendBytesWithResponseAsync(byte[] bytes, CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult<byte[]?>(null);
+        }
+        
+        /// <inheritdoc />
+        public Task<int> SendBytesAsync(byte[] bytes, CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(0);
+        }
+        
+        /// <inheritdoc />
+        public Task<byte[]?> SendStringWithResponseAsync(string stringCommand, CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult<byte[]?>(null);
+        }
+        
+        /// <inheritdoc />
+        public Task<bool> SaveSmartConfigurationAsync(CancellationToken cancellationToken = default)
+        {
+            throw new NotImplementedException($"{nameof(SaveSmartConfigurationAsync)} in demo mode is not implemented.");
+        }
+        
+        /// <inheritdoc />
+        public Task<bool> ForceCommunicationToPeripheralAsync(CancellationToken cancellationToken = default)
+        {
+            throw new NotImplementedException($"{nameof(ForceCommunicationToPeripheralAsync)} in demo mode is not implemented.");
+        }
+
+        /// <inheritdoc />
+        public Task<bool> ForceDisconnectFromPeripheralAsync(CancellationToken cancellationToken = default)
+        {
+            throw new NotImplementedException($"{nameof(ForceDisconnectFromPeripheralAsync)} in demo mode is not implemented.");
+        }
+
+        /// <inheritdoc />
+        public Task<bool> ClearPeripheralBluetootListAsync(CancellationToken cancellationToken = default)
+        {
+            throw new NotImplementedException($"{nameof(ClearPeripheralBluetootListAsync)} in demo mode is not implemented.");
+        }
+    }
+}

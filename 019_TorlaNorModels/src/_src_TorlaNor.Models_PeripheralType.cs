@@ -1,0 +1,10 @@
+namespace TorlaNor.Models;
+
+/// <summary>
+/// Kinds of paired hardware the app talks to.
+/// </summary>
+public enum PeripheralType
+{
+    ObdDongle,
+    Controller
+}

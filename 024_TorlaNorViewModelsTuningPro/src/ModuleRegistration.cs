@@ -1,0 +1,57 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Hosting;
+using TorlaNor.Data.Abstractions.Processing;
+using System.Diagnostics.CodeAnalysis;
+using TorlaNor.Abstractions.Gui;
+using TorlaNor.ViewModels;
+using TorlaNor.Abstractions.Processing;
+
+#nullable disable
+namespace TorlaNor.ViewModels.TuningPro
+{
+    public static class ModuleRegistration
+    {
+
+        /// <summary>
+        /// Registers the view models of this module; call it during app startup, before the app is
+        /// built.
+        /// </summary>
+        public static MauiAppBuilder RegisterTypes(
+                    this MauiAppBuilder mauiAppBuilder)
+        {
+            // Transient, so every resolve gets a fresh settings page view model with no state left
+            // from a previously edited profile.
+            mauiAppBuilder.Services.AddTransient<SmartCarProfileSettingsPageViewModel>();
+            mauiAppBuilder.Services.AddTransient<DriveSettingsPageViewModel>();
+            // Singletons keep their state across navigations, which is why their pages rebind data
+            // in their navigation callbacks.
+            mauiAppBuilder.Services.AddSingleton<AppShellViewModel>();
+            mauiAppBuilder.Services.AddSingleton<LoadingPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<SerialNumberInfoPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<AddFirstProductPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<SupportPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<FineTunePageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<EnterSerialPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<ScanBarCodePageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<SmartSettingsPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<EngineCodesPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<InstallationReadyPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<ConnectionReadyPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<CarProfilesSelectionPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<CarProfilesPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<CarProfilesNewProductPopupViewModel>();
+            mauiAppBuilder.Services.AddSingleton<ConnectControllerToXlrPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<TestNavigationPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<GeneralPopupDialogViewModel>();
+            mauiAppBuilder.Services.AddSingleton<CustomPopupDialogViewModel>();
+
+            // These interface registrations create instances separate from the concrete singletons
+            // above, so resolving by interface and by class gives two different objects.
+            mauiAppBuilder.Services.AddSingleton<IInstallationReadyPageViewModel, InstallationReadyPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<IConnectionReadyPageViewModel, ConnectionReadyPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<IProgressDialogViewModel, ProgressDialogViewModel>();
+
+            return mauiAppBuilder;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using TorlaNor.Common.XForms.Gui;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class CarProfileSettingsPage : BaseContentPage
+	{
+		/// <summary>
+		/// Builds the page's controls from its compiled XAML layout.
+		/// </summary>
+		public CarProfileSettingsPage()
+		{
+			// Must run first; named XAML elements are null until it returns.
+			InitializeComponent();
+		}
+	}
+}

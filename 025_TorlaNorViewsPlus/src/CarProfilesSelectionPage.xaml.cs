@@ -1,0 +1,18 @@
+using TorlaNor.Common.XForms.Gui;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CarProfilesSelectionPage : BaseContentPage
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML; selection logic lives outside this class.
+        /// </summary>
+        public CarProfilesSelectionPage()
+        {
+            // Loads the compiled XAML; named elements are null before this call.
+            InitializeComponent();
+        }
+    }
+}

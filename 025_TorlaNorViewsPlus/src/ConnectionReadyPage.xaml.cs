@@ -1,0 +1,16 @@
+using TorlaNor.Abstractions.Gui;
+using TorlaNor.Common.XForms.Gui;
+using Xamarin.CommunityToolkit.Extensions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ConnectionReadyPage : CustomPopupPage {
+        public ConnectionReadyPage(ICustomPopupDialogViewModel customPopupDialogViewModel) : base(customPopupDialogViewModel) {
+            // Loads the XAML, where background taps are ignored and the connect button runs
+            // ClosePopUpCommand.
+            InitializeComponent();
+        }
+    }
+}

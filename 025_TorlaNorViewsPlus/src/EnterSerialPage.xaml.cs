@@ -1,0 +1,18 @@
+using TorlaNor.Common.XForms.Gui;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EnterSerialPage : BaseContentPage
+    {
+        /// <summary>
+        /// Builds the page's controls from its XAML when the screen opens.
+        /// </summary>
+        public EnterSerialPage()
+        {
+            // XAML is compiled at build time, so markup errors fail the build.
+            InitializeComponent();
+        }
+    }
+}

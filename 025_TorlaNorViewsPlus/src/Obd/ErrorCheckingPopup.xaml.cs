@@ -1,0 +1,18 @@
+using TorlaNor.Abstractions.Gui;
+using TorlaNor.Common.XForms.Gui;
+
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus.Obd
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ErrorCheckingPopup : CustomPopupPage
+	{
+		public ErrorCheckingPopup(ICustomPopupDialogViewModel customPopupDialogViewModel) : base(customPopupDialogViewModel)
+		{
+			// Builds the popup from XAML; its bindings expect Title, Message, IsBusy,
+			// ConfirmCommand.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms.Xaml;
+namespace TorlaNor.Views.Plus.Obd
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FirstCheckDonePage : ObdAnimationPage
+    {
+        public FirstCheckDonePage()
+        {
+            // Builds the XAML layout; bindings resolve only once a BindingContext is set.
+            InitializeComponent();
+        }
+    }
+}

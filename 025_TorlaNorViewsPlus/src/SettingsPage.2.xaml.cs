@@ -1,0 +1,15 @@
+using TorlaNor.Common.XForms.Gui;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SettingsPage : BaseContentPage
+    {
+        public SettingsPage()
+        {
+            // Builds the compiled XAML layout; named elements stay null before this.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace TorlaNor.Views.Plus
+{
+    [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    public partial class SettingsPage : TorlaNor.Common.XForms.Gui.BaseContentPage
+    {
+        /// <summary>
+        /// InitializeComponent loads the XAML layout and must run before named elements are used.
+        /// </summary>
+        public SettingsPage() => InitializeComponent();
+    }
+}

@@ -1,0 +1,18 @@
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus.SmartLearning
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MinSignalCalibrationPage : PopupPage
+    {
+        /// <summary>
+        /// Callers must set a BindingContext exposing CalibrateMinimumCommand; this page never sets
+        /// one.
+        /// </summary>
+        public MinSignalCalibrationPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

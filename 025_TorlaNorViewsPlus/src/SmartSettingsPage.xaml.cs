@@ -1,0 +1,23 @@
+using System;
+using TorlaNor.Common.XForms.Gui;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SmartSettingsPage : BaseContentPage
+    {
+        public SmartSettingsPage()
+        {
+            // If the layout fails to load, the page is still created, possibly without controls.
+            try
+            {
+                InitializeComponent();
+            }
+            catch (Exception ex)
+            {
+                // Ignore
+            }
+        }
+    }
+}

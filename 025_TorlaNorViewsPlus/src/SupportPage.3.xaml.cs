@@ -1,0 +1,11 @@
+using TorlaNor.Common.XForms.Gui;
+
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.Plus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SupportPage : BaseContentPage
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using Xamarin.Forms.Xaml;
+
+namespace TorlaNor.Views.TuningPro
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CarProfilesSelectionPage
+    {
+        /// <summary>
+        /// Layout lives in XAML resources; content starts as the portrait template.
+        /// </summary>
+        public CarProfilesSelectionPage()
+        {
+            // Must run first; compiled XAML builds the page and its templates.
+            InitializeComponent();
+        }
+    }
+}
