@@ -9,6 +9,24 @@ namespace TorlaNor.Abstractions
         Off,
         Eco,
         Race,
-        Sport
+        Sport,
+        // The modes of third-generation modules.
+        EcoPlus,
+        Performance,
+        Off_Road,
+        Comfort,
+        // States shown beside the modes.
+        OBD,
+        WutOn,
+        FourWheel,
+        Auto,
+        Driving,
+        neutral,
+
+        // The names the callers use for no mode.
+        None = Undefined,
+        Unknown = Undefined,
+        Default = Undefined,
+        Standard = Undefined
     }
 }

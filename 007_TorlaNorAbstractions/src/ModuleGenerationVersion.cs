@@ -7,6 +7,25 @@ namespace TorlaNor.Abstractions
         /// </summary>
         Undefined = 0,
         Gen2,
-        Gen3
+        Gen3,
+        /// <summary>
+        /// Declared after Gen2 and Gen3 so that their values stay as they were.
+        /// </summary>
+        Gen1,
+        EDiabas,
+
+        // The names the callers use for the same generations.
+        Unknown = Undefined,
+        Pre = Undefined,
+        First = Gen1,
+        FirstGeneration = Gen1,
+        Generation1 = Gen1,
+        V1 = Gen1,
+        Second = Gen2,
+        SecondGeneration = Gen2,
+        Generation2 = Gen2,
+        V2 = Gen2,
+        V5 = Gen2,
+        Generation3 = Gen3
     }
 }

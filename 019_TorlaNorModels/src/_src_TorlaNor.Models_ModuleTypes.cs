@@ -6,5 +6,12 @@ namespace TorlaNor.Models;
 public enum ModuleTypes
 {
     Tuning,
-    Xlr
+    Xlr,
+    StageZero,
+    StageOne,
+    Unknown,
+
+    // The names the callers use for the same kinds.
+    GTS = Tuning,
+    XLR = Xlr
 }

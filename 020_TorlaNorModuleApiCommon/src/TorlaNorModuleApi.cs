@@ -2604,8 +2604,8 @@ namespace TorlaNor.ModuleApi.Common
 
                     var commStatus = new PeripheralsCommunicationStatus()
                     {
-                        Peripheral1 = response[3] == 0x00 ? CommunicationStatus.NotConnected : CommunicationStatus.Connected,
-                        Peripheral2 = response[4] == 0x00 ? CommunicationStatus.NotConnected : CommunicationStatus.Connected
+                        Peripheral1 = response[3] == 0x00 ? CommunicationStatus.Disconnected : CommunicationStatus.Connected,
+                        Peripheral2 = response[4] == 0x00 ? CommunicationStatus.Disconnected : CommunicationStatus.Connected
                     };
 
                     return ResponseHelper.ReturnSuccess(commStatus);

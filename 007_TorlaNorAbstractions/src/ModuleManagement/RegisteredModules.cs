@@ -9,6 +9,17 @@ namespace TorlaNor.Abstractions.ModuleManagement
         /// <summary>
         /// Both means both module types are registered.
         /// </summary>
-        Both
+        Both,
+
+        // The names the callers use for the same states.
+        Tuning = TuningOnly,
+        Gts = TuningOnly,
+        Xlr = XlrOnly,
+        XLR = XlrOnly,
+        Rx = RxOnly,
+        TuningXlr = Both,
+        TuningXlrRx = Both,
+        TuningRx = Both,
+        GtsWithXlr = Both
     }
 }

@@ -74,11 +74,6 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         Task<bool> SetSmartFeaturesAsync(bool smartFeaturesEnabled, CancellationToken cancellationToken = default);
 
         /// <summary>
-        /// gets the status of peripheral 1
-        /// </summary>
-        Task<ControllerCommunicationStatus> GetStatusOfPeripheral1Async(CancellationToken cancellationToken = default);
-
-        /// <summary>
         /// gets the MAC address of peripheral 1
         /// </summary>
         Task<string> GetMacAddressOfPeripheral1Async(CancellationToken cancellationToken = default);
@@ -101,7 +96,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// <summary>
         /// sends raw bytes
         /// </summary>
-        Task SendRawBytesAsync(byte[] bytes, CancellationToken cancellationToken = default);
+        Task<int> SendRawBytesAsync(byte[] bytes, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// gets the config name - used for uploading configurations

@@ -17,7 +17,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// <summary>
         /// sets the coolant temperature
         /// </summary>
-        Task<bool> SetCoolantTemperatureAsync(int temp, CancellationToken cancellationToken = default);
+        Task<bool> SetCoolantThresholdTemperatureAsync(int temp, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// gets the oil temperature
@@ -27,12 +27,12 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// <summary>
         /// sets the oil temperature
         /// </summary>
-        Task<bool> SetOilTemperatureAsync(int temp, CancellationToken cancellationToken = default);
+        Task<bool> SetOilThresholdTemperatureAsync(int temp, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// gets the warm-up coundown timer
         /// </summary>
-        Task<int> GetWarmUpTimerCountdownAsync(CancellationToken cancellationToken = default);
+        Task<int?> GetWarmUpTimerCountdownAsync(CancellationToken cancellationToken = default);
 
         /// <summary>
         /// gets the warm-up timer
@@ -57,6 +57,36 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// <summary>
         /// gets the OBD confirmend errors
         /// </summary>
-        Task<string> GetObdConfirmedErrorsAsync(CancellationToken cancellationToken = default);
+        Task<IEnumerable<string>> GetObdConfirmedErrorsAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// gets the communication status of the OBD dongle peripheral
+        /// </summary>
+        Task<PeripheralCommunicationStatus> GetObdPeripheralCommunicationStatusAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// sets the name of the OBD dongle peripheral
+        /// </summary>
+        Task<bool> SetObdDonglePeripheralNameAsync(string name = "Carista", CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// disables the OBD dongle peripheral
+        /// </summary>
+        Task<bool> DisableObdDonglePeripheralAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// sets the number of ignored OBD errors
+        /// </summary>
+        Task<bool> SetIgnoredErrorsNumberAsync(int noOfErrors, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// forces the chip to disconnect from its peripheral
+        /// </summary>
+        Task<bool> ForceDisconnectFromPeripheralAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// saves the Smart configuration
+        /// </summary>
+        Task<bool> SaveSmartConfigurationAsync(CancellationToken cancellationToken = default);
     }
 }

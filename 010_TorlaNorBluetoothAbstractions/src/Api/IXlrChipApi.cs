@@ -73,7 +73,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// <summary>
         /// sets the name of Bluetooth peripheral 1
         /// </summary>
-        Task<bool> SetNameOfBluetoothPeripheral1Async(string name = "remote", CancellationToken cancellationToken = default);
+        Task<bool> SetControllerPeripheralNameAsync(string name = "remote", CancellationToken cancellationToken = default);
 
         /// <summary>
         /// clears the Bluetooth list
@@ -84,5 +84,10 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// syncs the time with the controller
         /// </summary>
         Task<bool> SyncTimeWithControllerAsync(DateTime currentDateTime, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// disables the controller peripheral
+        /// </summary>
+        Task<bool> DisableControllerPeripheralAsync(CancellationToken cancellationToken = default);
     }
 }

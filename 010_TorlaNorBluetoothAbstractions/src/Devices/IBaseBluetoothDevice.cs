@@ -22,7 +22,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Devices
         /// <summary>
         /// send bytes & don't await/require a response.
         /// </summary>
-        Task SendBytesAsync(byte[] bytes, CancellationToken cancellationToken = default);
+        Task<int> SendBytesAsync(byte[] bytes, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Initializes the service and characteristic gatt structure.

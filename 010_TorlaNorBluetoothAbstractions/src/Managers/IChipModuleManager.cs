@@ -77,7 +77,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Managers
         /// <returns>
         /// The discovered devices.
         /// </returns>
-        Task<IList<ITuningChipBluetoothProxy>> StartScanningForTuningDevicesByDiscoveryNameAsync(IList<string> discoveryNames, ModuleGenerationVersion moduleGenerationVersion = ModuleGenerationVersion.EDiabas, CancellationToken cancellationToken = default);
+        Task<IList<ITorlaNorBluetoothDevice>> StartScanningForTuningDevicesByDiscoveryNameAsync(IList<string> discoveryNames, ModuleGenerationVersion moduleGenerationVersion = ModuleGenerationVersion.EDiabas, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// starts device discovery for tuning devices by the device address.
@@ -85,7 +85,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Managers
         /// <returns>
         /// The discovered device.
         /// </returns>
-        Task<ITuningChipBluetoothProxy> StartScanningForTuningDevicesByAddressAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
+        Task<ITorlaNorBluetoothDevice> StartScanningForTuningDevicesByRegisteredProductAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// starts device discovery for XLR devices.
@@ -93,7 +93,7 @@ namespace TorlaNor.Bluetooth.Abstractions.Managers
         /// <returns>
         /// The discovered devices.
         /// </returns>
-        Task<IList<IXlrChipBluetoothProxy>> StartScanningForXlrDevicesByDiscoveryNameAsync(IList<string> discoveryNames, ModuleGenerationVersion moduleGenerationVersion = ModuleGenerationVersion.EDiabas, CancellationToken cancellationToken = default);
+        Task<IList<ITorlaNorBluetoothDevice>> StartScanningForXlrDevicesByDiscoveryNameAsync(IList<string> discoveryNames, ModuleGenerationVersion moduleGenerationVersion = ModuleGenerationVersion.EDiabas, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// starts device discovery for XLR devices by the device address.
@@ -101,17 +101,27 @@ namespace TorlaNor.Bluetooth.Abstractions.Managers
         /// <returns>
         /// The discovered device.
         /// </returns>
-        Task<IXlrChipBluetoothProxy> StartScanningForXlrDevicesByAddressAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
+        Task<ITorlaNorBluetoothDevice> StartScanningForXlrDevicesByRegisteredProductAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// sets the tuning device by the address
         /// </summary>
-        Task UpdateConnectedTuningDeviceByAddressAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
+        Task UpdateConnectedTuningDeviceByRegisteredProductAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// sets the xlr device by the address
         /// </summary>
-        Task UpdateConnectedXlrDeviceByAddressAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
+        Task UpdateConnectedXlrDeviceByRegisteredProductAsync(IRegisteredProduct registeredProduct, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// sets the tuning device by serial number (for its generation) and address
+        /// </summary>
+        Task UpdateConnectedTuningDeviceBySerialNumberAndAddressAsync(string serialNumber, string bluetoothAddress, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// sets the xlr device by serial number (for its generation) and address
+        /// </summary>
+        Task UpdateConnectedXlrDeviceBySerialNumberAndAddressAsync(string serialNumber, string bluetoothAddress, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// checks whether the device is already paired

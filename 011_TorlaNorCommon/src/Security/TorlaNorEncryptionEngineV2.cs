@@ -6,7 +6,7 @@ using TorlaNor.ModuleApi.Common.Abstraction;
 
 namespace TorlaNor.Common.Security;
 
-public class TorlaNorEncryptionEngineV2 : ITorlaNorEncryptionEngine
+public class TorlaNorEncryptionEngineV2 : TorlaNor.ModuleApi.Common.Abstraction.ITorlaNorEncryptionEngine
 {
     public ITorlaNorAes TorlaNorAes { get; set; }
 

@@ -28,4 +28,6 @@ public class UserSession : IUserSession
     public string EnteredSerialNumber { get; set; }
 
     public string EnteredMacAddress { get; set; }
+
+    public int? SelectedCarProfileId { get; set; }
 }

@@ -1,0 +1,8 @@
+namespace TorlaNor.Abstractions.System
+{
+    public interface IAppInfoService
+    {
+        string AppVersion { get; }
+        string AppBuild { get; }
+    }
+}

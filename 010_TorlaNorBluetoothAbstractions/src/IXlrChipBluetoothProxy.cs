@@ -1,0 +1,12 @@
+using TorlaNor.Bluetooth.Abstractions.Api;
+using TorlaNor.Bluetooth.Abstractions.Devices;
+
+namespace TorlaNor.Bluetooth.Abstractions
+{
+    /// <summary>
+    /// represents a connected XLR module: its device and its API.
+    /// </summary>
+    public interface IXlrChipBluetoothProxy : IXlrChipApi, ITorlaNorBluetoothDevice
+    {
+    }
+}
