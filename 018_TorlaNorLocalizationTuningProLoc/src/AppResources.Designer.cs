@@ -1428,5 +1428,323 @@ namespace TorlaNor.Localization.TuningPro.LocalizationResources {
                 return ResourceManager.GetString("YourProducts", resourceCulture);
             }
         }
+        
+        public static string AddNewControllerFailedMessage {
+            get {
+                return ResourceManager.GetString("AddNewControllerFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string AddNewControllerSendReportFailedMessage {
+            get {
+                return ResourceManager.GetString("AddNewControllerSendReportFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string AddNewObdDongleFailedMessage {
+            get {
+                return ResourceManager.GetString("AddNewObdDongleFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string AddNewObdDongleSendReportFailedMessage {
+            get {
+                return ResourceManager.GetString("AddNewObdDongleSendReportFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string AddOBDorControllerWarning {
+            get {
+                return ResourceManager.GetString("AddOBDorControllerWarning", resourceCulture);
+            }
+        }
+        
+        public static string AutomaticRedirectionToDrivingModeMessage {
+            get {
+                return ResourceManager.GetString("AutomaticRedirectionToDrivingModeMessage", resourceCulture);
+            }
+        }
+        
+        public static string CarProfileMustBeSelected {
+            get {
+                return ResourceManager.GetString("CarProfileMustBeSelected", resourceCulture);
+            }
+        }
+        
+        public static string CommunicationFailWithObdMessage {
+            get {
+                return ResourceManager.GetString("CommunicationFailWithObdMessage", resourceCulture);
+            }
+        }
+        
+        public static string CommunicationFailWithObdTitle {
+            get {
+                return ResourceManager.GetString("CommunicationFailWithObdTitle", resourceCulture);
+            }
+        }
+        
+        public static string ConnectToControllerFailed {
+            get {
+                return ResourceManager.GetString("ConnectToControllerFailed", resourceCulture);
+            }
+        }
+        
+        public static string ConnectToControllerFailedText {
+            get {
+                return ResourceManager.GetString("ConnectToControllerFailedText", resourceCulture);
+            }
+        }
+        
+        public static string ConnectToControllerFailedTextRepeatText {
+            get {
+                return ResourceManager.GetString("ConnectToControllerFailedTextRepeatText", resourceCulture);
+            }
+        }
+        
+        public static string ConnectToObdFailed {
+            get {
+                return ResourceManager.GetString("ConnectToObdFailed", resourceCulture);
+            }
+        }
+        
+        public static string ConnectingToObdDongleFailedText {
+            get {
+                return ResourceManager.GetString("ConnectingToObdDongleFailedText", resourceCulture);
+            }
+        }
+        
+        public static string ConnectingToObdDongleFailedTitle {
+            get {
+                return ResourceManager.GetString("ConnectingToObdDongleFailedTitle", resourceCulture);
+            }
+        }
+        
+        public static string ControllerConnectionInfoMessage {
+            get {
+                return ResourceManager.GetString("ControllerConnectionInfoMessage", resourceCulture);
+            }
+        }
+        
+        public static string ControllerConnectionInfoTitle {
+            get {
+                return ResourceManager.GetString("ControllerConnectionInfoTitle", resourceCulture);
+            }
+        }
+        
+        public static string ControllerSerialNumberValidMessage {
+            get {
+                return ResourceManager.GetString("ControllerSerialNumberValidMessage", resourceCulture);
+            }
+        }
+        
+        public static string DeleteOdbDongleConfirmation {
+            get {
+                return ResourceManager.GetString("DeleteOdbDongleConfirmation", resourceCulture);
+            }
+        }
+        
+        public static string EnableSmartFeaturesMessage {
+            get {
+                return ResourceManager.GetString("EnableSmartFeaturesMessage", resourceCulture);
+            }
+        }
+        
+        public static string EnableSmartFeaturesTitle {
+            get {
+                return ResourceManager.GetString("EnableSmartFeaturesTitle", resourceCulture);
+            }
+        }
+        
+        public static string ErrorLoadingFineTuningData {
+            get {
+                return ResourceManager.GetString("ErrorLoadingFineTuningData", resourceCulture);
+            }
+        }
+        
+        public static string ErrorNotificationsMenuItem {
+            get {
+                return ResourceManager.GetString("ErrorNotificationsMenuItem", resourceCulture);
+            }
+        }
+        
+        public static string FirstCheckDoneMessage {
+            get {
+                return ResourceManager.GetString("FirstCheckDoneMessage", resourceCulture);
+            }
+        }
+        
+        public static string FirstCheckDoneWithErrorsMessage {
+            get {
+                return ResourceManager.GetString("FirstCheckDoneWithErrorsMessage", resourceCulture);
+            }
+        }
+        
+        public static string LearningFailedRepeatText {
+            get {
+                return ResourceManager.GetString("LearningFailedRepeatText", resourceCulture);
+            }
+        }
+        
+        public static string LearningFailedText {
+            get {
+                return ResourceManager.GetString("LearningFailedText", resourceCulture);
+            }
+        }
+        
+        public static string LearningFailedTitle {
+            get {
+                return ResourceManager.GetString("LearningFailedTitle", resourceCulture);
+            }
+        }
+        
+        public static string NoOdbErrorDetectedTitle {
+            get {
+                return ResourceManager.GetString("NoOdbErrorDetectedTitle", resourceCulture);
+            }
+        }
+        
+        public static string ObdConnectionInfoMessage {
+            get {
+                return ResourceManager.GetString("ObdConnectionInfoMessage", resourceCulture);
+            }
+        }
+        
+        public static string ObdConnectionInfoTitle {
+            get {
+                return ResourceManager.GetString("ObdConnectionInfoTitle", resourceCulture);
+            }
+        }
+        
+        public static string ObdDescriptionNotAvailable {
+            get {
+                return ResourceManager.GetString("ObdDescriptionNotAvailable", resourceCulture);
+            }
+        }
+        
+        public static string ObdDongleSerialNumberValidMessage {
+            get {
+                return ResourceManager.GetString("ObdDongleSerialNumberValidMessage", resourceCulture);
+            }
+        }
+        
+        public static string ObdSearchForObdDevice {
+            get {
+                return ResourceManager.GetString("ObdSearchForObdDevice", resourceCulture);
+            }
+        }
+        
+        public static string ObdSupportEmailAddress {
+            get {
+                return ResourceManager.GetString("ObdSupportEmailAddress", resourceCulture);
+            }
+        }
+        
+        public static string ObdSupportEmailBody {
+            get {
+                return ResourceManager.GetString("ObdSupportEmailBody", resourceCulture);
+            }
+        }
+        
+        public static string ObdSupportEmailSubject {
+            get {
+                return ResourceManager.GetString("ObdSupportEmailSubject", resourceCulture);
+            }
+        }
+        
+        public static string ObdSupportPhoneCallNumber {
+            get {
+                return ResourceManager.GetString("ObdSupportPhoneCallNumber", resourceCulture);
+            }
+        }
+        
+        public static string PairDeviceRxMessage {
+            get {
+                return ResourceManager.GetString("PairDeviceRxMessage", resourceCulture);
+            }
+        }
+        
+        public static string PairDeviceXlrMessage {
+            get {
+                return ResourceManager.GetString("PairDeviceXlrMessage", resourceCulture);
+            }
+        }
+        
+        public static string ReadingOdb2ErrorsMessage {
+            get {
+                return ResourceManager.GetString("ReadingOdb2ErrorsMessage", resourceCulture);
+            }
+        }
+        
+        public static string RemoveControllerFailedMessage {
+            get {
+                return ResourceManager.GetString("RemoveControllerFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string RemoveControllerSendReportFailedMessage {
+            get {
+                return ResourceManager.GetString("RemoveControllerSendReportFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string RemoveObdDongleFailedMessage {
+            get {
+                return ResourceManager.GetString("RemoveObdDongleFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string RemoveObdDongleSendReportFailedMessage {
+            get {
+                return ResourceManager.GetString("RemoveObdDongleSendReportFailedMessage", resourceCulture);
+            }
+        }
+        
+        public static string RxDriveSettingsInfo {
+            get {
+                return ResourceManager.GetString("RxDriveSettingsInfo", resourceCulture);
+            }
+        }
+        
+        public static string RxDriveSettingsMenuItem {
+            get {
+                return ResourceManager.GetString("RxDriveSettingsMenuItem", resourceCulture);
+            }
+        }
+        
+        public static string Skip {
+            get {
+                return ResourceManager.GetString("Skip", resourceCulture);
+            }
+        }
+        
+        public static string SkipObdConfigurationQuestion {
+            get {
+                return ResourceManager.GetString("SkipObdConfigurationQuestion", resourceCulture);
+            }
+        }
+        
+        public static string SuccessfullyConnectedToObdMessage {
+            get {
+                return ResourceManager.GetString("SuccessfullyConnectedToObdMessage", resourceCulture);
+            }
+        }
+        
+        public static string SyncTimeWithControllerFailed {
+            get {
+                return ResourceManager.GetString("SyncTimeWithControllerFailed", resourceCulture);
+            }
+        }
+        
+        public static string TroubleshootingEmailBody {
+            get {
+                return ResourceManager.GetString("TroubleshootingEmailBody", resourceCulture);
+            }
+        }
+        
+        public static string TroubleshootingEmailSubject {
+            get {
+                return ResourceManager.GetString("TroubleshootingEmailSubject", resourceCulture);
+            }
+        }
     }
 }

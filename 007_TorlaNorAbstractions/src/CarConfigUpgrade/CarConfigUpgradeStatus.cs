@@ -9,6 +9,18 @@ namespace TorlaNor.Abstractions.CarConfigUpgrade
         NoUpgradesAvailable,
         Failed,
         Success,
-        SkipUpgrade
+        SkipUpgrade,
+
+        // The names the callers use for the same outcomes.
+        Undefined = UnknownError,
+        NoUpdatesForYourCar = NoUpgradesAvailable,
+        NoUpgradeAvailable = NoUpgradesAvailable,
+        AlreadyAvailable = NoUpgradesAvailable,
+        CarConfigDownloadFailure = Failed,
+        CarConfigSuccessfullyDownloaded = Success,
+        BlockUpgradeSuccess = Success,
+        NoCarConfigDownloadNeeded = SkipUpgrade,
+        UpgradeAlreadyPerformed = SkipUpgrade,
+        NoActionNeeded = SkipUpgrade
     }
 }

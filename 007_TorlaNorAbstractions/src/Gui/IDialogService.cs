@@ -9,7 +9,7 @@ namespace TorlaNor.Abstractions.Gui
     public interface IDialogService : IProgressDialogService
     {
         bool IsPopupOpen { get; }
-        Task DisplayMessage(string title, string message, string button, bool forceDisplay = false);
+        Task DisplayMessage(string title, string message, string button = "OK", bool forceDisplay = false);
         Task DisplayInfoMessage(string title, string message, bool forceDisplay = false);
         Task DisplayCustomMessage(string viewId, string title, string message, string button, bool forceDisplay = false);
         Task DisplayAutoCloseCustomMessage(string viewId, string title, string message, TimeSpan closeTimeout, bool forceDisplay = false);

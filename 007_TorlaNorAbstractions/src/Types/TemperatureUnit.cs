@@ -5,7 +5,7 @@ namespace TorlaNor.Abstractions.Types
         /// <summary>
         /// Celsius is first, so it is the default value.
         /// </summary>
-        C,
-        F
+        Celsius,
+        Fahrenheit
     }
 }

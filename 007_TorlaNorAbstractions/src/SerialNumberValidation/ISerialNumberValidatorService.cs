@@ -1,0 +1,12 @@
+namespace TorlaNor.Abstractions.SerialNumberValidation
+{
+    /// <summary>
+    /// Reads validity, module generation and product type from a serial number.
+    /// </summary>
+    public interface ISerialNumberValidatorService
+    {
+        ISerialNumberValidatorResult CheckTorlaNorSerialNumber(string serialNumber);
+        ModuleGenerationVersion CheckDeviceGenerationFromSerialNumber(string serialNumber);
+        ProductTypeInfo ProductTypeIdFromSerialNumber(string serialNumber);
+    }
+}
