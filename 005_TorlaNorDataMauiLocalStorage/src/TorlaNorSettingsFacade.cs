@@ -83,15 +83,15 @@ public class TorlaNorSettingsFacade : ITorlaNorSettingsFacade
     string? tempUnit = await GetGenericSettingAsync<string>(StorageKeys.TemperatureUnitSetting, cancellationToken);
     // Matching ignores case, so "f" and "c" also match; any other stored text falls back to the
     // default unit.
-    return tempUnit?.ToUpper() == "F" ? TemperatureUnit.FAHRENHEIT
-                     : tempUnit?.ToUpper() == "C" ? TemperatureUnit.CELSIUS
+    return tempUnit?.ToUpper() == "F" ? TemperatureUnit.Fahrenheit
+                     : tempUnit?.ToUpper() == "C" ? TemperatureUnit.Celsius
                      : GetDefaultTemperatureUnit();
   }
 
   public Task<bool> SaveTemperatureUnitSettingAsync(TemperatureUnit temperatureUnit, CancellationToken cancellationToken = default)
   {
-    // Every unit other than FAHRENHEIT is stored as "C".
-    return SaveGenericSettingAsync(StorageKeys.TemperatureUnitSetting, temperatureUnit == TemperatureUnit.FAHRENHEIT ? "F" : "C", cancellationToken);
+    // Every unit other than Fahrenheit is stored as "C".
+    return SaveGenericSettingAsync(StorageKeys.TemperatureUnitSetting, temperatureUnit == TemperatureUnit.Fahrenheit ? "F" : "C", cancellationToken);
   }
 
   public Task<bool?> GetSmartWarmupTimerEnabledSettingAsync(CancellationToken cancellationToken = default)
@@ -189,7 +189,7 @@ public class TorlaNorSettingsFacade : ITorlaNorSettingsFacade
     catch
     {
     }
-    return TemperatureUnit.CELSIUS;
+    return TemperatureUnit.Celsius;
   }
   #endregion
   /// <summary>

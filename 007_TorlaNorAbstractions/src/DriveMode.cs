@@ -27,6 +27,7 @@ namespace TorlaNor.Abstractions
         None = Undefined,
         Unknown = Undefined,
         Default = Undefined,
-        Standard = Undefined
+        Standard = Undefined,
+        Mode0 = Undefined
     }
 }

@@ -21,11 +21,15 @@ namespace TorlaNor.Abstractions
         FirstGeneration = Gen1,
         Generation1 = Gen1,
         V1 = Gen1,
+        Old = Gen1,
+        Module_2019plus = Gen1,
         Second = Gen2,
         SecondGeneration = Gen2,
         Generation2 = Gen2,
         V2 = Gen2,
         V5 = Gen2,
+        HighPerformance = Gen2,
+        Module_2023plus = Gen2,
         Generation3 = Gen3
     }
 }

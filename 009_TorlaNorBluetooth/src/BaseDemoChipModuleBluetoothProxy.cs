@@ -95,9 +95,10 @@ namespace TorlaNor.Bluetooth
         }
 
         /// <inheritdoc />
-        public Task<DriveModeWithMapping> GetDriveModeAsync(bool isRx = false, CancellationToken cancellationToken = default)
+        public async Task<DriveModeWithMapping> GetDriveModeAsync(bool isRx = false, CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(DriveModeWithMapping);
+            await Initialization;
+            return DriveModeWithMapping;
         }
         
         /// <inheritdoc />
@@ -159,6 +160,68 @@ namespace TorlaNor.Bluetooth
         public Task<bool> ClearPeripheralBluetootListAsync(CancellationToken cancellationToken = default)
         {
             throw new NotImplementedException($"{nameof(ClearPeripheralBluetootListAsync)} in demo mode is not implemented.");
+        }
+
+        /// <inheritdoc />
+        public bool IsSecurityHandshakingInitialized { get; set; } = true;
+
+        /// <inheritdoc />
+        public Task SendInitialDiffieHellmanAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.CompletedTask;
+        }
+
+        /// <inheritdoc />
+        public Task<bool> InitializeCommunicationAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// The demo module exchanges no key: like a module that does not answer, the key is null.
+        /// </summary>
+        public Task<byte[]> GetGlobalKeyAsync(byte[] clientKey, CancellationToken cancellationToken = default)
+        {
+            return SendBytesWithResponseAsync(clientKey, cancellationToken);
+        }
+
+        /// <inheritdoc />
+        public Task<bool> SetSmartFeaturesAsync(bool smartFeaturesEnabled, CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(true);
+        }
+
+        /// <inheritdoc />
+        public Task<string> GetMacAddressOfPeripheral1Async(CancellationToken cancellationToken = default)
+        {
+            throw new NotImplementedException($"{nameof(GetMacAddressOfPeripheral1Async)} in demo mode is not implemented.");
+        }
+
+        /// <inheritdoc />
+        public Task<bool> SetMacAddressOfPeripheral1Async(string macAddress, CancellationToken cancellationToken = default)
+        {
+            throw new NotImplementedException($"{nameof(SetMacAddressOfPeripheral1Async)} in demo mode is not implemented.");
+        }
+
+        /// <summary>
+        /// The demo module holds no car configuration and takes none: it has no config name and
+        /// refuses the config mode.
+        /// </summary>
+        public Task<bool> SetConfigModeAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(false);
+        }
+
+        /// <inheritdoc />
+        public Task<string> GetConfigNameAsync(CancellationToken cancellationToken = default)
+        {
+            return Task.FromResult(string.Empty);
+        }
+
+        /// <inheritdoc />
+        public Task<int> SendRawBytesAsync(byte[] bytes, CancellationToken cancellationToken = default)
+        {
+            return SendBytesAsync(bytes, cancellationToken);
         }
     }
 }

@@ -23,6 +23,17 @@ namespace TorlaNor.Bluetooth.Abstractions
         /// <summary>
         /// Спросить пользователя либо проигнорировать несовпадение имен файлов
         /// </summary>
-        IgnoreConfigNameFromDevice
+        IgnoreConfigNameFromDevice,
+
+        /// <summary>
+        /// The upload finished; only reading the config name from the device afterwards failed.
+        /// </summary>
+        FailedDueToCouldNotGetConfigNameFromDevice,
+
+        // The names the uploader and its callers use for the same outcomes.
+        InSync = Ok,
+        Success = Ok,
+        Successful = Ok,
+        NotInSync = Failed
     }
 }

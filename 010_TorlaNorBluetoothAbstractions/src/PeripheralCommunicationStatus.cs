@@ -14,5 +14,8 @@ namespace TorlaNor.Bluetooth.Abstractions
         /// Устройство подключено
         /// </summary>
         Connected = 1,
+
+        // The name the callers use for a peripheral that is not connected.
+        NotConnected = Disconnected,
     }
 }

@@ -12,5 +12,12 @@ public enum ChangeDriveModeResults : byte
     TuningChanged = 1 << 0,
     TuningUnchanged = 1 << 1,
     XlrChanged = 1 << 2,
-    XlrUnchanged = 1 << 3
+    XlrUnchanged = 1 << 3,
+
+    // The names the callers use.
+    None = Undefined,
+    TuningSucceed = TuningChanged,
+    TuningFail = TuningUnchanged,
+    XlrSucceed = XlrChanged,
+    XlrFail = XlrUnchanged
 }

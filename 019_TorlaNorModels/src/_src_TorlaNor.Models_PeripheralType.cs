@@ -6,5 +6,9 @@ namespace TorlaNor.Models;
 public enum PeripheralType
 {
     ObdDongle,
-    Controller
+    Controller,
+
+    // The names the callers use: the product each peripheral belongs to.
+    Tuning = ObdDongle,
+    Rx = Controller
 }

@@ -24,6 +24,9 @@ namespace Android.OS
         {
             var dispatcher = new MainLoopDispatcher();
             DispatcherProvider.SetCurrent(dispatcher);
+            // MainThread asks the looper whether it runs on the main thread and posts work to it.
+            typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!
+                .Invoke(null, new object[] { (Func<bool>)(() => !dispatcher.IsDispatchRequired), (Action<Action>)(action => dispatcher.Dispatch(action)) });
             var launcher = new LauncherStandIn();
             Set(typeof(Preferences), "SetDefault", new PreferencesStandIn());
             Set(typeof(FileSystem), "SetCurrent", new FileSystemStandIn(dataFolder));

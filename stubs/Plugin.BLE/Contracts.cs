@@ -28,17 +28,9 @@ namespace Plugin.BLE.Abstractions
         public ConnectionParameterSet ConnectionParameterSet { get; }
     }
 
-    /// <summary>One advertisement data record (type and raw bytes).</summary>
+    /// <summary>One advertisement data record; the app reads none of its fields.</summary>
     public class AdvertisementRecord
     {
-        public AdvertisementRecord(int type, byte[] data)
-        {
-            Type = type;
-            Data = data;
-        }
-
-        public int Type { get; }
-        public byte[] Data { get; }
     }
 }
 
@@ -62,7 +54,6 @@ namespace Plugin.BLE.Abstractions.Contracts
         event EventHandler<DeviceEventArgs> DeviceDisconnected;
         event EventHandler<DeviceErrorEventArgs> DeviceConnectionLost;
 
-        bool IsScanning { get; }
         /// <summary>Scan length in milliseconds.</summary>
         int ScanTimeout { get; set; }
         ScanMode ScanMode { get; set; }
@@ -93,14 +84,12 @@ namespace Plugin.BLE.Abstractions.Contracts
 
     public interface IService
     {
-        Guid Id { get; }
         Task<ICharacteristic> GetCharacteristicAsync(Guid id);
     }
 
     public interface ICharacteristic
     {
         event EventHandler<CharacteristicUpdatedEventArgs> ValueUpdated;
-        Guid Id { get; }
         byte[] Value { get; }
         /// <summary>Writes the value; the result is the platform's write status (0 = success).</summary>
         Task<int> WriteAsync(byte[] data, CancellationToken cancellationToken = default);
@@ -111,7 +100,6 @@ namespace Plugin.BLE.Abstractions.Contracts
 
     public interface IDescriptor
     {
-        Guid Id { get; }
     }
 }
 
@@ -126,7 +114,6 @@ namespace Plugin.BLE.Abstractions.EventArgs
 
     public class DeviceErrorEventArgs : DeviceEventArgs
     {
-        public string ErrorMessage { get; set; }
     }
 
     public class CharacteristicUpdatedEventArgs : System.EventArgs
@@ -152,14 +139,9 @@ namespace Plugin.BLE.Abstractions.Exceptions
 {
     public class DeviceConnectionException : Exception
     {
-        public DeviceConnectionException(Guid deviceId, string deviceName, string message) : base(message)
+        public DeviceConnectionException(string message) : base(message)
         {
-            DeviceId = deviceId;
-            DeviceName = deviceName;
         }
-
-        public Guid DeviceId { get; }
-        public string DeviceName { get; }
     }
 
     public class CharacteristicReadException : Exception

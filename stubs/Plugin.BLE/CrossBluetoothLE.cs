@@ -34,7 +34,7 @@ namespace Plugin.BLE
         public event EventHandler<DeviceEventArgs> DeviceDisconnected;
         public event EventHandler<DeviceErrorEventArgs> DeviceConnectionLost;
 
-        public bool IsScanning { get; private set; }
+        private bool _isScanning;
         public int ScanTimeout { get; set; } = 10000;
         public ScanMode ScanMode { get; set; } = ScanMode.LowPower;
         public IReadOnlyList<IDevice> DiscoveredDevices => _discovered.ToList();
@@ -44,9 +44,9 @@ namespace Plugin.BLE
         public Task StartScanningForDevicesAsync(Guid[] serviceUuids = null, Func<IDevice, bool> deviceFilter = null,
             bool allowDuplicatesKey = false, CancellationToken cancellationToken = default)
         {
-            if (IsScanning)
+            if (_isScanning)
                 throw new InvalidOperationException("Already scanning.");
-            IsScanning = true;
+            _isScanning = true;
             try
             {
                 _discovered.Clear();
@@ -54,7 +54,7 @@ namespace Plugin.BLE
             }
             finally
             {
-                IsScanning = false;
+                _isScanning = false;
             }
         }
 
@@ -65,7 +65,7 @@ namespace Plugin.BLE
             cancellationToken.ThrowIfCancellationRequested();
             if (_connected.Contains(device))
                 return Task.CompletedTask;
-            throw new DeviceConnectionException(device.Id, device.Name, $"Device {device.Name} is not in range.");
+            throw new DeviceConnectionException($"Device {device.Name} is not in range.");
         }
 
         public Task DisconnectDeviceAsync(IDevice device)
@@ -80,7 +80,7 @@ namespace Plugin.BLE
             CancellationToken cancellationToken = default)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            throw new DeviceConnectionException(deviceGuid, string.Empty, $"Known device {deviceGuid} is not in range.");
+            throw new DeviceConnectionException($"Known device {deviceGuid} is not in range.");
         }
 
         /// <summary>The system pairs with no device here, so only links this adapter holds count.</summary>

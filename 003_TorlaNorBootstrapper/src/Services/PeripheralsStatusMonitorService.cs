@@ -84,7 +84,7 @@ public class PeripheralsStatusMonitorService : IPeripheralsStatusMonitorService
                 await CheckForObdConnectionAsync(cancellationTokenSource.Token);
                 cancellationTokenSource.Token.ThrowIfCancellationRequested();
 
-                // Fault codes are only read while the dongle reports Fine, so NoOfErrors keeps its
+                // Fault codes are only read while the dongle reports Connected, so NoOfErrors keeps its
                 // last value while disconnected.
                 if (OdbConnectionStatus == true)
                 {
@@ -133,10 +133,10 @@ public class PeripheralsStatusMonitorService : IPeripheralsStatusMonitorService
     {
         try
         {
-            // With no tuning device the status counts as Unknown and so becomes false rather than
+            // With no tuning device the status counts as Disconnected and so becomes false rather than
             // throwing.
-            PeripheralCommunicationStatus getOdbDonggleStatusTask = await (_chipModuleManager.TuningBluetoothDevice?.GetObdPeripheralCommunicationStatusAsync(cancellationToken) ?? Task.FromResult(PeripheralCommunicationStatus.Unknown));
-            this.OdbConnectionStatus = (getOdbDonggleStatusTask == PeripheralCommunicationStatus.Fine);
+            PeripheralCommunicationStatus getOdbDonggleStatusTask = await (_chipModuleManager.TuningBluetoothDevice?.GetObdPeripheralCommunicationStatusAsync(cancellationToken) ?? Task.FromResult(PeripheralCommunicationStatus.Disconnected));
+            this.OdbConnectionStatus = (getOdbDonggleStatusTask == PeripheralCommunicationStatus.Connected);
             // Raised on every check, not only when the status changes.
             this.OnObdDongleCommunicationStatusChanged?.Invoke(this, new PeripheralCommunicationStatusChangedEventArgs(this.OdbConnectionStatus));
         }

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Primitives;
 using Microsoft.Maui.Controls;
 
 namespace TorlaNor.Common.Maui.Controls

@@ -17,8 +17,8 @@ public partial class ModuleIcons : ContentView
     public static readonly BindableProperty IsControllerConnectedProperty = BindableProperty.Create(nameof(IsControllerConnected), typeof(bool), typeof(ModuleIcons));
 
     /// <summary>
-    /// Icon visibility uses exact-value DataTriggers. Xlr8 shows both icons, Tuning shows only the
-    /// tuning icon, and Rx2 or Xlr show only the controller icon. Any other value, including the
+    /// Icon visibility uses exact-value DataTriggers. Both shows both icons, TuningOnly shows only the
+    /// tuning icon, and RxOnly or XlrOnly show only the controller icon. Any other value, including the
     /// enum default, hides both.
     /// </summary>
     public static readonly BindableProperty RegisteredModulesProperty = BindableProperty.Create(nameof(RegisteredModules), typeof(RegisteredModules), typeof(ModuleIcons));

@@ -20,7 +20,7 @@ public class SliderEx : Slider
         {
             // Snaps to the nearest multiple of 30. For example, 47/30=1.57 gives 60. Math.Round
             // rounds halves to even, so 45 gives 60 and 15 gives 0.
-            var value = Math.Round(e.NewValue / _timerStepFrequency);
+            var value = System.Math.Round(e.NewValue / _timerStepFrequency);
 
             Execute(ValueChangedCommand, value * _timerStepFrequency);
         };

@@ -16,7 +16,7 @@ namespace TorlaNor.Common.Maui.Converters
             // Math.Round uses banker's rounding, so exactly half a step goes to the even step: 45
             // gives 1.5, then 2, then "1:00"; 75 gives 2.5, then 2, then "1:00". A null or non-int
             // value throws here because nothing catches it.
-            double result = Math.Round((int)value / (double)_timerStepFrequency);
+            double result = System.Math.Round((int)value / (double)_timerStepFrequency);
             // The rounded double has no fraction, so the parse succeeds for any result within int
             // range. "0:00" is only the fallback when it does not.
             if (!int.TryParse(result.ToString(CultureInfo.InvariantCulture), out var valueToFormat))

@@ -28,7 +28,7 @@ public class TranslateExtension : IMarkupExtension
         else
         {
             _ci = new CultureInfo("en");
-            LocalizationAssembly = "TorlaNor.Localization";
+            LocalizationAssembly = "TorlaNor.Localization.TuningPro";
         }
     }
     

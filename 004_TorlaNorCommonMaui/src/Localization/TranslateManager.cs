@@ -35,7 +35,7 @@ public static class TranslateManager
             // Falls back to English and the default localization assembly when no service is
             // available yet.
             _ci = new CultureInfo("en");
-            var localizationAssembly = "TorlaNor.Localization";
+            var localizationAssembly = "TorlaNor.Localization.TuningPro";
             _resxAssembly = Assembly.Load(new AssemblyName(localizationAssembly));
             _resourceId = localizationAssembly + ".LocalizationResources.AppResources";
         }

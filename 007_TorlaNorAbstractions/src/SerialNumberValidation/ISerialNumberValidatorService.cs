@@ -8,5 +8,7 @@ namespace TorlaNor.Abstractions.SerialNumberValidation
         ISerialNumberValidatorResult CheckTorlaNorSerialNumber(string serialNumber);
         ModuleGenerationVersion CheckDeviceGenerationFromSerialNumber(string serialNumber);
         ProductTypeInfo ProductTypeIdFromSerialNumber(string serialNumber);
+        bool IsValidObdDongleSerialNumber(string serialNumber);
+        bool IsValidControllerSerialNumber(string serialNumber);
     }
 }

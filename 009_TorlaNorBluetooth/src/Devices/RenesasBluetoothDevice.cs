@@ -7,7 +7,6 @@ using TorlaNor.Abstractions;
 using TorlaNor.Bluetooth.Abstractions;
 using TorlaNor.Bluetooth.Abstractions.Devices;
 using TorlaNor.Common.Helpers;
-using TorlaNor.Common.Platforms;
 
 namespace TorlaNor.Bluetooth.Devices;
 

@@ -13,8 +13,8 @@ namespace TorlaNor.Bluetooth.Devices;
 /// request on a separate characteristic.
 /// </summary>
 public abstract class TelitBluetoothDevice(
-    ILogger? logger)
-    : BaseBluetoothDevice(logger), ITelitBluetoothDevice
+    IDevice connectedDevice, ILogger? logger)
+    : BaseBluetoothDevice(connectedDevice, logger), ITelitBluetoothDevice
 {
     private ICharacteristic? _uartCreditsRxCharacteristic;
     private ICharacteristic? _uartCreditsTxCharacteristic;

@@ -1,14 +1,11 @@
 using Microsoft.Extensions.Logging;
 using Plugin.BLE.Abstractions.Contracts;
 using TorlaNor.Abstractions;
-using TorlaNor.Abstractions.Api;
 using TorlaNor.Abstractions.Security;
 using TorlaNor.Bluetooth.Abstractions;
 using TorlaNor.Bluetooth.Abstractions.Api;
 using TorlaNor.Bluetooth.Abstractions.Devices;
 using TorlaNor.Bluetooth.Devices;
-using TorlaNor.Bluetooth.Devices.Core;
-using TorlaNor.Bluetooth.Exceptions;
 using TorlaNor.Common.Security;
 using TorlaNor.ModuleApi.Common;
 using TorlaNor.ModuleApi.Common.Abstraction;

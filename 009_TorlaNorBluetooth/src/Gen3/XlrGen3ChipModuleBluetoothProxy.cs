@@ -1,10 +1,8 @@
 using Microsoft.Extensions.Logging;
 using Plugin.BLE.Abstractions.Contracts;
 using TorlaNor.Bluetooth.Abstractions;
-using TorlaNor.Bluetooth.Gen3.Models;
+using TorlaNor.Abstractions;
 using TorlaNor.Models;
-using TorlaNor.ModuleApi.Common.Gen3;
-using TorlaNor.ModuleApi.Common.Gen3.Interfaces;
 using TorlaNor.ModuleApi.Common.Models;
 using TorlaNor.Common.Helpers;
 

@@ -1,6 +1,6 @@
 using System;
 using Plugin.BLE.Abstractions.Contracts;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace TorlaNor.Bluetooth.Helpers
 {

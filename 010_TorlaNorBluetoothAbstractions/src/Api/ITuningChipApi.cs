@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using TorlaNor.Bluetooth.Abstractions.Devices;
 using System.Threading;
+using System;
+using TorlaNor.Abstractions.Types;
 
 namespace TorlaNor.Bluetooth.Abstractions.Api
 {
@@ -33,6 +35,17 @@ namespace TorlaNor.Bluetooth.Abstractions.Api
         /// gets the warm-up coundown timer
         /// </summary>
         Task<int?> GetWarmUpTimerCountdownAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// gets which warm-up condition delays the tuning, with its current value and threshold,
+        /// or only the type; null when none is pending
+        /// </summary>
+        Task<Tuple<WarmupTimerType, int?, int?>> GetWarmupTimerTypeAsync(bool returnOnlyTimerType = false, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// sets the warm-up condition the module waits for
+        /// </summary>
+        Task<bool> SetWarmUpTimerTypeAsync(WarmupTimerType warmupTimerType);
 
         /// <summary>
         /// gets the warm-up timer

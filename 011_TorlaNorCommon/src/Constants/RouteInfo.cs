@@ -48,4 +48,13 @@ public static class NavigationRootRoutes
     public static RouteInfo ObdPresentationRoute = new ($"{EnterSerialNumberRoute}/{ObdPages.PresentationPage}");
 
     public static RouteInfo ObdStepTwoRoute = new ($"{ObdPresentationRoute}/{ObdPages.StepOnePage}/{ObdPages.StepTwoPage}");
+
+    // Bare page names for INavigationService.NavigateToRootAsync, which adds the "///" itself.
+    public const string DriveSettingsPageRoute = Pages.DriveSettingsPage;
+    public const string RxDriveSettingsPageRoute = Pages.RxDriveSettingsPage;
+    public const string CarProfilesPageRoute = Pages.CarProfilesPage;
+    public const string CarProfilesSelectionPageRoute = Pages.CarProfilesSelectionPage;
+    public const string AddFirstProductPageRoute = Pages.AddFirstProductPage;
+    public const string SmartSettingsPageRoute = Pages.SmartSettingsPage;
+    public const string EngineCodesPageRoute = Pages.EngineCodesPage;
 }

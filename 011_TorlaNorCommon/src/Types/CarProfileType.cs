@@ -8,5 +8,15 @@ public enum CarProfileType
     Tuning,
     Xlr,
     SmartTuning,
-    SmartXlr
+    SmartXlr,
+    Rx,
+    ComboTuningRx,
+    StandaloneTuningG2,
+    TuningRxG2,
+    TuningBoxMk2,
+    TuningBoxMk3,
+
+    // The names the callers use for the same types.
+    StandaloneTuning = Tuning,
+    TuningRX = ComboTuningRx
 }

@@ -1,4 +1,4 @@
-namespace TorlaNor.Common.XForms.Controls
+namespace TorlaNor.Common.Maui.Controls
 {
     /// <summary>
     /// Header menu variants; TopHeader's MenuType property defaults to Main.
@@ -8,5 +8,10 @@ namespace TorlaNor.Common.XForms.Controls
         Main,
         Extended,
         Simple,
+
+        // The names the pages use; the header itself does not read the menu type.
+        Default = Main,
+        Menu = Main,
+        Burger = Main,
     }
 }

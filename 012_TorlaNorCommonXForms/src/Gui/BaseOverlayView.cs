@@ -1,6 +1,6 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
-namespace TorlaNor.Common.XForms.Gui
+namespace TorlaNor.Common.Maui.Gui
 {
     /// <summary>
     /// Overlay that tells its view model when it is shown or hidden.

@@ -3,11 +3,11 @@ using TorlaNor.Abstractions.Gui;
 using TorlaNor.Abstractions.System;
 using TorlaNor.Abstractions.Utils;
 using TorlaNor.Common.Constants;
-using TorlaNor.Common.XForms.Localization;
-using Xamarin.Essentials;
-using Xamarin.Forms;
+using TorlaNor.Common.Maui.Localization;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
 
-namespace TorlaNor.Plus.Services
+namespace TorlaNor.Bootstrapper.Services
 {
     /// <summary>
     /// Shows a notice, then opens the partner app, falling back to its store page when launch fails

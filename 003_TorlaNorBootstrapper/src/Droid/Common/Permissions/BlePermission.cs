@@ -10,7 +10,8 @@ namespace TorlaNor.Bootstrapper.Droid.Common.Permissions;
 /// </summary>
 public class BlePermission : Microsoft.Maui.ApplicationModel.Permissions.BasePlatformPermission
 {
-    public override (string androidPermission, bool isRuntime)[] RequiredPermissions
+    // Android's base class reads this list; plain net10.0's base has no such member to override.
+    public (string androidPermission, bool isRuntime)[] RequiredPermissions
     {
         get
         {

@@ -1,0 +1,23 @@
+using Android.OS;
+
+namespace TorlaNor.Tests.CommonMaui;
+
+/// <summary>
+/// MAUI's dispatcher and Essentials, as the Android stand-in installs them once for these tests;
+/// Run drives a test body on its main loop.
+/// </summary>
+[CollectionDefinition("MauiMainLoop", DisableParallelization = true)]
+public class MainLoop
+{
+    private static readonly Lazy<MainLoopDispatcher> Loop = new(() =>
+        AndroidSystem.Install(Directory.CreateTempSubdirectory("maui-tests").FullName, typeof(MainLoop).Assembly));
+
+    public static void Run(Func<Task> body)
+    {
+        var loop = Loop.Value;
+        Task task = null;
+        loop.Dispatch(() => task = body());
+        Assert.True(loop.RunUntil(() => task?.IsCompleted == true, TimeSpan.FromSeconds(20)), "timed out");
+        task.GetAwaiter().GetResult();
+    }
+}
