@@ -4,12 +4,11 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.Maui.ApplicationModel;
 using TorlaNor.Abstractions.DevicePeripheral;
-using TorlaNor.Common.Localization;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.Common.Services;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Localization;
 using TorlaNor.Common.Constants;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels
 {

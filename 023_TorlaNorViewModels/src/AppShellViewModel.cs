@@ -11,13 +11,12 @@ using Microsoft.Maui.Controls;
 using TorlaNor.Abstractions.DevicePeripheral;
 using TorlaNor.Abstractions.Session;
 using TorlaNor.Common.Constants;
-using TorlaNor.Common.Localization;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.Common.Services;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Localization;
 using TorlaNor.Models;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels
 {

@@ -12,8 +12,7 @@ using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Messages;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Common.Maui.Timers;
-using TorlaNor.Models.Enums;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 
 using TorlaNor.Abstractions.Gui;
 using TorlaNor.Abstractions.Session;

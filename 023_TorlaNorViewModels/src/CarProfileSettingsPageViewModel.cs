@@ -3,18 +3,18 @@ using System.IO;
 using System.Windows.Input;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
-using Prism.Common;
-using Prism.Navigation;
-using Unity;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.CommunityToolkit.ObjectModel;
+using TorlaNor.Common.Maui.Navigation;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Media;
+using Microsoft.Maui.Storage;
+using Microsoft.Maui.Controls;
+using CommunityToolkit.Mvvm.Input;
 using TorlaNor.Bluetooth.Abstractions;
 using TorlaNor.Common;
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Events;
-using TorlaNor.Common.XForms.Helpers;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Constants;
+using TorlaNor.Common.Maui.Helpers;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Models;
 
@@ -24,7 +24,7 @@ namespace TorlaNor.ViewModels
     /// Edits the selected car profile: its name, avatar and registered products. The profile comes
     /// from UserSession.SelectedCarProfileId, not from navigation parameters.
     /// </summary>
-    public class CarProfileSettingsPageViewModel : BaseViewModel, INavigatedAware
+    public class CarProfileSettingsPageViewModel : BaseViewModel, INavigationAware
     {
         #region Bindable properties
 
@@ -89,13 +89,14 @@ namespace TorlaNor.ViewModels
 
         #region Constructor
 
-        public CarProfileSettingsPageViewModel(ICarProfilesRepository carProfilesRepository)
+        public CarProfileSettingsPageViewModel(ICarProfilesRepository carProfilesRepository, IServiceProvider serviceProvider)
+            : base(serviceProvider)
         {
             _carProfilesRepository = carProfilesRepository;
 
-            GoBackCommand = new AsyncCommand(async () => await ExecuteAsBusy(async () => await NavigationService.GoBackAsync(), displayLoading: false));
+            GoBackCommand = new AsyncRelayCommand(async () => await ExecuteAsBusy(async () => await NavigationService.GoBackAsync()));
 
-            CarProfileEditCommand = new AsyncCommand(async () =>
+            CarProfileEditCommand = new AsyncRelayCommand(async () =>
             {
                 // The button toggles edit mode. The save happens only on the tap that leaves edit
                 // mode.
@@ -108,7 +109,7 @@ namespace TorlaNor.ViewModels
                         var carProfile = await _carProfilesRepository.GetCarProfileByIdAsync(UserSession.SelectedCarProfileId.Value);
                         // An empty or null name is stored as the translated "YourCar" default.
                         carProfile.ProfileName = !string.IsNullOrEmpty(CarProfileName) ? CarProfileName : TranslateManager.TranslateKey("YourCar");
-                        await _carProfilesRepository.AddOrUpdateCarProfileAsync(carProfile);
+                        await _carProfilesRepository.UpdateCarProfileAsync(carProfile);
                         // Reload so the fields show what was stored, including the default name.
                         await LoadPageDataAsync();
                     }
@@ -118,7 +119,7 @@ namespace TorlaNor.ViewModels
             // The parameter is "tuning", "xlr" or "rx". A registered product of that type is
             // offered for removal. In every other case, including a null profile or an unknown
             // type, the app goes to EnterSerialPage to add one.
-            UpdateProductCommand = new AsyncCommand<string>(async selectedDeviceType =>
+            UpdateProductCommand = new AsyncRelayCommand<string>(async selectedDeviceType =>
             {
                 await ExecuteAsBusy(async () =>
                 {
@@ -171,7 +172,7 @@ namespace TorlaNor.ViewModels
 
                         // Reached when the product is not registered, the profile is null or the
                         // type is unknown.
-                        await NavigationService.NavigateAsync("EnterSerialPage");
+                        await NavigationService.NavigateToAsync(NavigationRootRoutes.EnterSerialNumberRoute);
                     }
                     catch
                     {
@@ -181,10 +182,10 @@ namespace TorlaNor.ViewModels
                             TranslateManager.TranslateKey("ErrorLoadingCarProfiles"),
                             TranslateManager.TranslateKey("OkMessage"));
                     }
-                }, displayLoading: false);
+                });
             });
 
-            ChangeCarProfileAvatarCommand = new AsyncCommand(async () =>
+            ChangeCarProfileAvatarCommand = new AsyncRelayCommand(async () =>
             {
                 await ExecuteAsBusy(async () =>
                 {
@@ -205,7 +206,7 @@ namespace TorlaNor.ViewModels
                     catch
                     {
                     }
-                }, displayLoading: false);
+                });
             });
         }
 
@@ -300,7 +301,7 @@ namespace TorlaNor.ViewModels
                     carProfile.DeleteRx();
                 }
 
-                await _carProfilesRepository.AddOrUpdateCarProfileAsync(carProfile);
+                await _carProfilesRepository.UpdateCarProfileAsync(carProfile);
 
                 // Read back from the repository so the check below sees the stored state, not the
                 // local object.
@@ -312,7 +313,7 @@ namespace TorlaNor.ViewModels
                 {
                     await _carProfilesRepository.DeleteCarProfileByIdAsync(UserSession.SelectedCarProfileId.Value);
 
-                    await NavigationService.NavigateAsync("CarProfilesPage");
+                    await NavigationService.NavigateToAsync(NavigationRootRoutes.CarProfilesRoute);
                     return;
                 }
 
@@ -351,25 +352,25 @@ namespace TorlaNor.ViewModels
 
         #endregion
 
-        #region INavigatedAware
+        #region INavigationAware
 
         /// <summary>
         /// Only back navigation clears the selection. Pages pushed on top, such as EnterSerialPage,
         /// still see it.
         /// </summary>
-        public void OnNavigatedFrom(INavigationParameters parameters)
+        public void OnNavigatedFrom(NavigatedFromEventArgs parameters)
         {
-            if (parameters.GetNavigationMode() == NavigationMode.Back)
+            if (parameters.NavigationType == NavigationType.Pop)
             {
                 UserSession.SelectedCarProfileId = null;
             }
         }
 
         /// <summary>
-        /// This is async void, so an exception not caught here would not reach Prism. Any load
+        /// This is async void, so an exception not caught here would not reach the navigation. Any load
         /// failure becomes a message instead.
         /// </summary>
-        public async void OnNavigatedTo(INavigationParameters parameters)
+        public async void OnNavigatedTo(NavigatedToEventArgs parameters)
         {
             try
             {

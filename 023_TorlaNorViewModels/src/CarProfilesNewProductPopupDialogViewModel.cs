@@ -1,9 +1,9 @@
 using System;
-using Xamarin.CommunityToolkit.ObjectModel;
+using CommunityToolkit.Mvvm.Input;
 using TorlaNor.Common;
 using TorlaNor.Common.Constants;
-using TorlaNor.Common.XForms.Localization;
-using TorlaNor.Common.XForms.Helpers;
+using TorlaNor.Common.Maui.Localization;
+using TorlaNor.Common.Maui.Helpers;
 
 namespace TorlaNor.ViewModels
 {
@@ -15,17 +15,18 @@ namespace TorlaNor.ViewModels
     {
         #region Commands
 
-        public IAsyncCommand NewCarProfileCommand { get; set; }
+        public IAsyncRelayCommand NewCarProfileCommand { get; set; }
 
-        public IAsyncCommand AddProductToExistingProfileCommand { get; set; }
+        public IAsyncRelayCommand AddProductToExistingProfileCommand { get; set; }
 
-        public IAsyncCommand CloseCommand { get; set; }
+        public IAsyncRelayCommand CloseCommand { get; set; }
 
         #endregion
 
-        public CarProfilesNewProductPopupDialogViewModel()
+        public CarProfilesNewProductPopupDialogViewModel(IServiceProvider serviceProvider)
+            : base(serviceProvider)
         {
-            NewCarProfileCommand = new AsyncCommand(async () =>
+            NewCarProfileCommand = new AsyncRelayCommand(async () =>
             {
                 if (UserSession.IsInDemoMode)
                 {
@@ -40,11 +41,11 @@ namespace TorlaNor.ViewModels
                     // Clear the selection so no earlier profile stays selected for the scan flow.
                     UserSession.SelectedCarProfileId = null;
                     // Scanning uses the camera, so navigation goes through the permission helper.
-                    await NavigationHelpers.NavigateWithCameraPermissionsAsync("ScanBarCodePage", NavigationService);
-                }, displayLoading: false);
+                    await NavigationHelpers.NavigateWithCameraPermissionsAsync(NavigationRootRoutes.ScanBarCodeRoute, NavigationService);
+                });
             });
 
-            AddProductToExistingProfileCommand = new AsyncCommand(async () =>
+            AddProductToExistingProfileCommand = new AsyncRelayCommand(async () =>
             {
                 await ExecuteAsBusy(async () =>
                 {
@@ -57,16 +58,16 @@ namespace TorlaNor.ViewModels
                     }
 
                     // Only the key matters here; its value is null.
-                    await NavigationService.NavigateAsync("CarProfilesPage", new Prism.Navigation.NavigationParameters()
+                    await NavigationService.NavigateToAsync(NavigationRootRoutes.CarProfilesRoute, new Dictionary<string, object>()
                     {
-                        {NavigationParameterKeys.SelectOnlyCarProfile, null }
+                        {NavigationParameterKeys.AddingProductToExistingCarProfile, null }
                     });
-                }, displayLoading: false);
+                });
             });
 
-            CloseCommand = new AsyncCommand(async () =>
+            CloseCommand = new AsyncRelayCommand(async () =>
             {
-                await ExecuteAsBusy(async () => await NavigationService.GoBackAsync(), displayLoading: false);
+                await ExecuteAsBusy(async () => await NavigationService.GoBackAsync());
             });
         }
     }

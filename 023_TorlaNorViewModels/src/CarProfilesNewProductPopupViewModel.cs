@@ -1,9 +1,8 @@
 using CommunityToolkit.Mvvm.Input;
 using TorlaNor.Common.Constants;
-using TorlaNor.Common.Extensions;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Models;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 

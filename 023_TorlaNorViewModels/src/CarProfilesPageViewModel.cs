@@ -13,9 +13,9 @@ using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.Common.Maui.Resources;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels;
 
@@ -83,7 +83,7 @@ public partial class CarProfilesPageViewModel : BaseViewModel, INavigationAware,
     {
         try
         {
-            var carProfiles = await _carProfilesRepository.GetAllProfilesAsync(loadRegisteredProducts: true, loadImage: true);
+            var carProfiles = await _carProfilesRepository.GetAllProfilesAsync(loadProducts: true);
 
             // Cleared before the empty check so a stale list never remains visible when navigating
             // away to onboarding.
@@ -101,7 +101,7 @@ public partial class CarProfilesPageViewModel : BaseViewModel, INavigationAware,
             {
                 // The avatar path is derived from the profile id, replacing whatever image the
                 // repository loaded.
-                carProfile.Image = CarProfileAvatarManager.GetAvatarPath(carProfile.Id, fileName: "car_profile_avatar.png");
+                carProfile.Image = CarProfileAvatarManager.GetAvatarPath(carProfile.Id, fallbackImage: "car_profile_avatar.png");
                 RegisteredCarProfiles.Add(carProfile);
             }
 
@@ -179,7 +179,7 @@ public partial class CarProfilesPageViewModel : BaseViewModel, INavigationAware,
             // Devices are disconnected before the profile is deleted, while their addresses can
             // still be read; a missing profile skips disconnection but deletion is still
             // attempted.
-            var selectedCarProfile = await _carProfilesRepository.GetCarProfileByIdAsync(selectedCarProfileId, loadRegisteredProducts: true);
+            var selectedCarProfile = await _carProfilesRepository.GetCarProfileByIdAsync(selectedCarProfileId, loadProducts: true);
             if (selectedCarProfile != null)
             {
                 await TryToDisconnectAllDevicesInCarProfileAsync(selectedCarProfile);

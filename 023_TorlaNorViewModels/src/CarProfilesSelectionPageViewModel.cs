@@ -15,10 +15,10 @@ using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.Common.Maui.Resources;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.ViewModels.Shared;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels;
 
@@ -74,7 +74,7 @@ public partial class CarProfilesSelectionPageViewModel : BaseViewModel, INavigat
     /// </summary>
     protected virtual async Task ReloadRegisteredCarProfilesAsync()
     {
-        var carProfiles = await _carProfilesRepository.GetAllProfilesAsync(loadRegisteredProducts: true, loadImage: true);
+        var carProfiles = await _carProfilesRepository.GetAllProfilesAsync(loadProducts: true);
 
         RegisteredCarProfiles.Clear();
 
@@ -86,7 +86,7 @@ public partial class CarProfilesSelectionPageViewModel : BaseViewModel, INavigat
 
         foreach (var carProfile in carProfiles)
         {
-            carProfile.Image = CarProfileAvatarManager.GetAvatarPath(carProfile.Id, fileName: "car_profile_avatar.png");
+            carProfile.Image = CarProfileAvatarManager.GetAvatarPath(carProfile.Id, fallbackImage: "car_profile_avatar.png");
             RegisteredCarProfiles.Add(carProfile);
         }
     }
@@ -105,7 +105,7 @@ public partial class CarProfilesSelectionPageViewModel : BaseViewModel, INavigat
                 // The update check talks to the module, so it waits for Bluetooth to be available
                 // before reading the active profile.
                 await _systemBluetoothService.WaitForBluetoothAsync();
-                var activeProfile = await _carProfilesRepository.GetActiveCarProfileAsync(loadRegisteredProducts: true);
+                var activeProfile = await _carProfilesRepository.GetActiveCarProfileAsync(loadProducts: true);
                 if (activeProfile?.HasTuning == true)
                 {
                     // Assumes the dialog service also implements IProgressDialogService; otherwise

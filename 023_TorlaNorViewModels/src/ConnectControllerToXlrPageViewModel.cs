@@ -9,10 +9,10 @@ using TorlaNor.Bluetooth.Abstractions;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.Common.Maui.Resources;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.ViewModels.Shared;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels;
 
@@ -65,7 +65,7 @@ public partial class ConnectControllerToXlrPageViewModel : BaseViewModel, INavig
     {
         try
         {
-            var carProfile = await _carProfilesRepository.GetActiveCarProfileAsync(loadRegisteredProducts: true);
+            var carProfile = await _carProfilesRepository.GetActiveCarProfileAsync(loadProducts: true);
 
             using var cancellationTokenSource = new CancellationTokenSource();
             // Registration is bounded to 5 seconds; a timeout surfaces as an exception and is

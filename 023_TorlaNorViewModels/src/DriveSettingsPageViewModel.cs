@@ -23,12 +23,12 @@ using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Common.Maui.Timers;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.Helpers;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Models;
 using TorlaNor.ViewModels.Controls;
 using TorlaNor.ViewModels.Shared;
 using TorlaNor.Common.Maui.Helpers;
-using DrivingModeHelper = TorlaNor.Common.Maui.Helpers.DrivingModeHelper;
+using DrivingModeHelper = TorlaNor.ViewModels.DrivingModeHelper;
 using Timer = TorlaNor.Common.Maui.Timers.Timer;
 
 namespace TorlaNor.ViewModels;
@@ -438,7 +438,7 @@ public partial class DriveSettingsPageViewModel : BaseViewModel, INavigationAwar
         {
             await NavigationService.NavigateToAsync(
                 NavigationRoutes.FineTuneRoute,
-                parameter: new Dictionary<string, object> { { NavigationParameterKeys.CurrentDriveMode, CurrentDriveMode } });
+                routeParameters: new Dictionary<string, object> { { NavigationParameterKeys.CurrentDriveMode, CurrentDriveMode } });
         });
     }
 
@@ -1503,7 +1503,7 @@ public partial class DriveSettingsPageViewModel : BaseViewModel, INavigationAwar
             await ReloadStateAsync(false, false, false);
 
             return true;
-        }, AppResources.ErrorSettingDriveMode, showInstalationLink: true);
+        }, AppResources.ErrorSettingDriveMode);
     }
 
     private async Task<bool> SendNoOfObdErrorsAsync()

@@ -10,8 +10,9 @@ using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.BackendClientV2;
 using TorlaNor.Data.Abstractions.BackendClientV2.Models;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using System.Text.Json;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels;
 

@@ -34,8 +34,8 @@ using TorlaNor.Abstractions.Utils;
 using TorlaNor.Data.BackendClient.Helpers;
 using TorlaNor.Data.BackendClient;
 using TorlaNor.Common.Maui.Services;
-using TorlaNor.Localization.LocalizationResources;
-using BaseViewModel = TorlaNor.ViewModels.Shared.BaseViewModel;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
+using BaseViewModel = TorlaNor.ViewModels.BaseViewModel;
 
 namespace TorlaNor.ViewModels
 {
@@ -44,7 +44,7 @@ namespace TorlaNor.ViewModels
     /// prerequisites, connects over Bluetooth, uploads car configuration, stores the product in a
     /// car profile and sets the initial Sport mode.
     /// </summary>
-    public class EnterSerialPageViewModel : BaseViewModel, INavigationAware, IQueryAttributable
+    public partial class EnterSerialPageViewModel : BaseViewModel, INavigationAware, IQueryAttributable
     {
         #region field members
 
@@ -1131,7 +1131,7 @@ namespace TorlaNor.ViewModels
                 newRegisteredProduct.IsGtin = carData?.IsGtin ?? false;
                 newRegisteredProduct.IsObd = carData?.IsObd ?? false;
                 newRegisteredProduct.DistributorInfoData = carData?.DistributorInfo != null
-                    ? XmlHelpers.ToXmlString(carData.DistributorInfo, _logger)
+                    ? TorlaNor.Data.BackendClient.Helpers.XmlHelpers.ToXmlString(carData.DistributorInfo, _logger)
                     : string.Empty;
                 newRegisteredProduct.EcoMapping = (int)mappingPresets.Eco;
                 newRegisteredProduct.SportMapping = (int)mappingPresets.Sport;
@@ -1332,7 +1332,7 @@ namespace TorlaNor.ViewModels
                 selectedCarProfile.HasTuning)
             {
                 await DialogService.DisplayMessage(AppResources.WrongSerialNumberTitle,
-                    AppResources.TuningAlreadyInSelectedProfile, AppResources.TryAgainButton, false);
+                    AppResources.TuningAlreadyInSelectedProfile, AppResources.TryAgainButton, true);
                 return true;
             }
 
@@ -1341,7 +1341,7 @@ namespace TorlaNor.ViewModels
                 if (selectedCarProfile.HasXlr || selectedCarProfile.HasRx)
                 {
                     await DialogService.DisplayMessage(AppResources.WrongSerialNumberTitle,
-                        AppResources.XlrAlreadyInSelectedProfile, AppResources.TryAgainButton, false);
+                        AppResources.XlrAlreadyInSelectedProfile, AppResources.TryAgainButton, true);
                     return true;
                 }
             }
@@ -1364,7 +1364,7 @@ namespace TorlaNor.ViewModels
 
                 await DialogService.DisplayMessage(AppResources.WrongSerialNumberTitle,
                     AppResources.WrongSerialNumberDescription,
-                    AppResources.TryAgainButton, false);
+                    AppResources.TryAgainButton, true);
                 return false;
             }
 
@@ -1372,7 +1372,7 @@ namespace TorlaNor.ViewModels
             {
                 await DialogService.DisplayMessage(AppResources.SerialNumberChecking, 
                     AppResources.DeviceHasNoBluetooth,
-                    AppResources.TryAgainButton, false);
+                    AppResources.TryAgainButton, true);
                 return false;
             }
 
@@ -1380,7 +1380,7 @@ namespace TorlaNor.ViewModels
             {
                 await DialogService.DisplayMessage(AppResources.Warning, 
                     AppResources.AppAvailableForLatestVersionsMessage,
-                    AppResources.OkMessage, false);
+                    AppResources.OkMessage, true);
                 await NavigateToOldAppStoreAsync();
                 return false;
             }
@@ -1388,7 +1388,7 @@ namespace TorlaNor.ViewModels
             {
                 await DialogService.DisplayMessage(AppResources.Warning,
                     AppResources.AppAvailableForLatestVersionsMessage,
-                    AppResources.OkMessage, false);
+                    AppResources.OkMessage, true);
                 await NavigateToOldAppStoreAsync();
                 return false;
             }
@@ -1402,7 +1402,7 @@ namespace TorlaNor.ViewModels
             {
                 await DialogService.DisplayMessage(AppResources.NetworkInfo,
                     AppResources.NetworkRequired,
-                    AppResources.TryAgainButton, false);
+                    AppResources.TryAgainButton, true);
                 return false;
             }
 

@@ -11,7 +11,7 @@ using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Helpers;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Models;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Helpers;
@@ -154,7 +154,7 @@ public partial class FineTunePageViewModel : BaseViewModel, INavigationAware, IQ
 
             SetPlusMinusButtonState();
             return true;
-        }, AppResources.ErrorSettingDriveMode, useGenericConnectionError: false);
+        }, AppResources.ErrorSettingDriveMode);
     }
 
     private async Task ChangeDeviceAsync(ModuleTypes selectedDevice)
@@ -191,7 +191,7 @@ public partial class FineTunePageViewModel : BaseViewModel, INavigationAware, IQ
 
             LoadPresetTuningModes();
             return Task.FromResult(true);
-        }, isDiscreteProgress: true, showConnectionRestoringPopup: false, execute: true);
+        });
     }
 
     private async Task OpenInfoAsync() => await DialogService.DisplayInfoMessage(AppResources.FineTuningTitle, CurrentModuleType == ModuleTypes.GTS ? AppResources.FineTuningInfo : AppResources.FineTuningInfoXlr);
@@ -624,7 +624,7 @@ public partial class FineTunePageViewModel : BaseViewModel, INavigationAware, IQ
             {
                 cancellationTokenSource?.Dispose();
             }
-        }, errorMessage: AppResources.ErrorSavingWarmupTimer, useGenericConnectionError: false);
+        }, errorMessage: AppResources.ErrorSavingWarmupTimer);
     }
 
     /// <summary>
@@ -668,7 +668,7 @@ public partial class FineTunePageViewModel : BaseViewModel, INavigationAware, IQ
         {
             IsBusy = true;
 
-            _activeCarProfile = await CarProfilesRepository.GetActiveCarProfileAsync(fillRegisteredBranding: true);
+            _activeCarProfile = await CarProfilesRepository.GetActiveCarProfileAsync(loadProducts: true);
 
             // A missing profile is treated as having no modules, which falls back to GTS below.
             _registeredModules = _activeCarProfile != null ? _activeCarProfile.GetRegisteredModulesTypes() : RegisteredModules.None;

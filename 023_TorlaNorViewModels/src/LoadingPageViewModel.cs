@@ -16,7 +16,7 @@ using TorlaNor.Common.Maui.Services;
 using TorlaNor.Common.Maui.SystemServices;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.Abstractions.FileStorage;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Models;
 using TorlaNor.ViewModels.Shared;
 using NavigationRootRoutes = TorlaNor.Common.Constants.NavigationRootRoutes;
@@ -137,7 +137,7 @@ public class LoadingPageViewModel : INavigationAware {
             }
 
             // has more than one profile, ask for selection
-            if ((await carProfilesRepository.GetAllProfilesAsync(requiresCustomerCar: false, addWithSummary: true)).Count > 1) {
+            if ((await carProfilesRepository.GetAllProfilesAsync(false, true)).Count > 1) {
                 var navigationParameters = new Dictionary<string, object?>() {
                     { NavigationParameterKeys.IsStartup, null },
                 };

@@ -3,15 +3,16 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Prism.Navigation;
+using TorlaNor.Common.Maui.Navigation;
 using Microsoft.AppCenter.Analytics;
-using Xamarin.CommunityToolkit.ObjectModel;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using TorlaNor.Common;
 using TorlaNor.Common.Constants;
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Events;
-using TorlaNor.Common.XForms.Helpers;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Maui.Messages;
+using TorlaNor.Common.Maui.Helpers;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Models;
 
@@ -21,11 +22,11 @@ namespace TorlaNor.ViewModels
     /// Side menu. It is rebuilt on arrival, when registered profiles change and when the OBD error
     /// count changes, because items capture state at build time.
     /// </summary>
-    public class MasterPageViewModel : BaseViewModel, INavigatedAware
+    public class MasterPageViewModel : BaseViewModel, INavigationAware
     {
         #region Commands
 
-        public IAsyncCommand<MasterPageMenuItem> MenuSelectedCommand { get; set; }
+        public IAsyncRelayCommand<MasterPageMenuItem> MenuSelectedCommand { get; set; }
 
         #endregion
 
@@ -62,31 +63,32 @@ namespace TorlaNor.ViewModels
 
         #region Constructor
 
-        public MasterPageViewModel(ICarProfilesRepository carProfilesRepository)
+        public MasterPageViewModel(ICarProfilesRepository carProfilesRepository, IServiceProvider serviceProvider)
+            : base(serviceProvider)
         {
             CarProfilesRepository = carProfilesRepository;
             // Other view models open or close the menu through this event.
-            EventAggregator.GetEvent<DisplayMainMenuEvent>().Subscribe(open =>
+            Messenger.Register<DisplayMainMenuNotifyMessage>(this, (_, open) =>
             {
-                MainMenuDisplayed = open;
+                MainMenuDisplayed = open.Value;
             });
 
-            EventAggregator.GetEvent<RegisteredCarProfilesChangeEvent>().Subscribe(async () =>
+            Messenger.Register<RegisteredCarProfilesChangeNotifyMessage>(this, async (_, _) =>
             {
-                // Prism subscriptions take an Action, so these async handlers run as async void,
+                // Messenger handlers take an Action, so these async handlers run as async void,
                 // and their exceptions are not caught here.
                 MenuItems = await ConstructMainMenuAsync();
             });
 
-            EventAggregator.GetEvent<NewObdErrorRegisteredChangeEvent>().Subscribe(async (noOfErrors) =>
+            Messenger.Register<NewObdErrorRegisteredChangeNotifyMessage>(this, async (_, noOfErrors) =>
             {
                 // The count is set before the rebuild because the error item's tag is read from
                 // it.
-                NumberOfObdErrors = noOfErrors;
+                NumberOfObdErrors = noOfErrors.Value;
                 MenuItems = await ConstructMainMenuAsync();
             });
 
-            MenuSelectedCommand = new AsyncCommand<MasterPageMenuItem>(async selectedMenuItem =>
+            MenuSelectedCommand = new AsyncRelayCommand<MasterPageMenuItem>(async selectedMenuItem =>
             {
                 // An item without an action only closes the menu.
                 if (selectedMenuItem.OnMenuItemClickedAction is object)
@@ -162,7 +164,7 @@ namespace TorlaNor.ViewModels
                     {
                         // Toggles the count between 0 and 10 through the event, whose handler
                         // above also rebuilds the menu.
-                        EventAggregator.GetEvent<NewObdErrorRegisteredChangeEvent>().Publish(NumberOfObdErrors != 0 ? 0 : 10);
+                        Messenger.Send(new NewObdErrorRegisteredChangeNotifyMessage(NumberOfObdErrors != 0 ? 0 : 10));
                     }
                 },
                 new MasterPageMenuItem
@@ -222,18 +224,18 @@ namespace TorlaNor.ViewModels
         /// <summary>
         /// All menu navigation goes through the master-page helper.
         /// </summary>
-        protected Task NavigateTo(string page, INavigationParameters parameters = null)
-            => NavigationHelpers.MasterPageNavigateAsync(NavigationService, page, parameters);
+        protected Task NavigateTo(string page, IDictionary<string, object> parameters = null)
+            => NavigationHelpers.RootMasterPageNavigateAsync(NavigationService, page, parameters);
 
         #endregion
 
         #region INavigated
-        public void OnNavigatedFrom(INavigationParameters parameters)
+        public void OnNavigatedFrom(NavigatedFromEventArgs parameters)
         {
-            EventAggregator.GetEvent<MasterPageOnNavigatedFromEvent>().Publish();
+            Messenger.Send(new MasterPageOnNavigatedFromNotifyMessage());
         }
 
-        public async void OnNavigatedTo(INavigationParameters parameters)
+        public async void OnNavigatedTo(NavigatedToEventArgs parameters)
         {
             // Rebuilt on each arrival so the demo title, enabled states and error flag match the
             // current state.

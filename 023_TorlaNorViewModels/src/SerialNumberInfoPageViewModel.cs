@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
-using TorlaNor.Data.Maui;
 using TorlaNor.Models;
 
 namespace TorlaNor.ViewModels;

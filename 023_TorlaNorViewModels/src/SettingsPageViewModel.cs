@@ -1,18 +1,19 @@
 using System;
 using System.Threading.Tasks;
-using Prism.Navigation;
+using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Abstractions.CarConfigUpgrade;
 using TorlaNor.Abstractions.Utils;
 using TorlaNor.Common;
 using TorlaNor.Common.Constants;
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Helpers;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Maui.Helpers;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Obd2.Bluetooth;
-using Xamarin.CommunityToolkit.ObjectModel;
-using Xamarin.Forms;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Maui.Controls;
+using OSAppTheme = Microsoft.Maui.ApplicationModel.AppTheme;
 using Microsoft.AppCenter.Analytics;
 
 namespace TorlaNor.ViewModels
@@ -21,7 +22,7 @@ namespace TorlaNor.ViewModels
     /// Settings screen: loads stored settings on each navigation to it, saves every toggle as soon
     /// as it changes, and runs the car-update search and paired-module clearing.
     /// </summary>
-    public class SettingsPageViewModel : BaseViewModel, INavigatedAware
+    public class SettingsPageViewModel : BaseViewModel, INavigationAware
     {
         private readonly ICarConfigUpgradeFacade _carConfigUpgradeFacade;
         protected readonly ICarProfilesRepository CarProfilesRepository;
@@ -41,7 +42,9 @@ namespace TorlaNor.ViewModels
             ICarConfigUpgradeFacade carConfigUpgradeFacade,
             IOpenCaristaAppService openCaristaAppService,
             IChipModuleManager chipModuleManager,
-            IDemoChipModuleManager demoChipModuleManager)
+            IDemoChipModuleManager demoChipModuleManager,
+            IServiceProvider serviceProvider)
+            : base(serviceProvider)
         {
             _torlaNorSettingsFacade = torlaNorSettingsFacade;
             CarProfilesRepository = carProfilesRepository;
@@ -89,19 +92,19 @@ namespace TorlaNor.ViewModels
 
             // Every command runs through ExecuteAsBusy, so only the busy handling in that helper
             // guards against a second tap.
-            SearchForCarUpdatesCommand = new AsyncCommand(async () => { await ExecuteAsBusy(async () => await SearchForCarUpdatesAsync()); });
-            ClearDeviceListCommand = new AsyncCommand(async () => { await ExecuteAsBusy(async () => await ClearDeviceListAsync()); });
-            InfoCommand = new AsyncCommand(async () => { await ExecuteAsBusy(async () => await OpenInfoAsync()); });
-            GoToCaristaCommand = new AsyncCommand(async () => { await ExecuteAsBusy(async () => await GoToCaristaAsync()); });
+            SearchForCarUpdatesCommand = new AsyncRelayCommand(async () => { await ExecuteAsBusy(async () => await SearchForCarUpdatesAsync()); });
+            ClearDeviceListCommand = new AsyncRelayCommand(async () => { await ExecuteAsBusy(async () => await ClearDeviceListAsync()); });
+            InfoCommand = new AsyncRelayCommand(async () => { await ExecuteAsBusy(async () => await OpenInfoAsync()); });
+            GoToCaristaCommand = new AsyncRelayCommand(async () => { await ExecuteAsBusy(async () => await GoToCaristaAsync()); });
         }
 
-        public IAsyncCommand SearchForCarUpdatesCommand { get; set; }
+        public IAsyncRelayCommand SearchForCarUpdatesCommand { get; set; }
 
-        public IAsyncCommand ClearDeviceListCommand { get; set; }
+        public IAsyncRelayCommand ClearDeviceListCommand { get; set; }
 
-        public IAsyncCommand InfoCommand { get; set; }
+        public IAsyncRelayCommand InfoCommand { get; set; }
 
-        public IAsyncCommand GoToCaristaCommand { get; set; }
+        public IAsyncRelayCommand GoToCaristaCommand { get; set; }
 
         public bool AutomaticUpdatesEnabled
         {
@@ -194,7 +197,7 @@ namespace TorlaNor.ViewModels
 
         private async Task OpenInfoAsync()
         {
-            await ExecuteAsBusy(async () => await NavigationHelpers.ShowInfoPageAsync(NavigationService,
+            await ExecuteAsBusy(async () => await DialogService.DisplayInfoMessage(
                 TranslateManager.TranslateKey("ApplicationSettingsTitle"), TranslateManager.TranslateKey("ApplicationSettingsInfo")));
         }
 
@@ -241,7 +244,7 @@ namespace TorlaNor.ViewModels
                         {
                             defaultCarProfile.DeleteTuning();
 
-                            await CarProfilesRepository.AddOrUpdateCarProfileAsync(defaultCarProfile);
+                            await CarProfilesRepository.UpdateCarProfileAsync(defaultCarProfile);
                             Analytics.TrackEvent(TrackEventNames.ClearedUsedModules, null);
                         }
                     }
@@ -263,7 +266,7 @@ namespace TorlaNor.ViewModels
                         {
                             defaultCarProfile.DeleteXlr();
 
-                            await CarProfilesRepository.AddOrUpdateCarProfileAsync(defaultCarProfile);
+                            await CarProfilesRepository.UpdateCarProfileAsync(defaultCarProfile);
                             Analytics.TrackEvent(TrackEventNames.ClearedUsedModules, null);
                         }
                     }
@@ -272,7 +275,7 @@ namespace TorlaNor.ViewModels
                 // Once no car profile is left, the user is sent to add a first product.
                 if (!await CarProfilesRepository.HasCarProfileAsync())
                 {
-                    await NavigationService.NavigateAsync("AddFirstProductPage");
+                    await NavigationService.NavigateToAsync(NavigationRootRoutes.AddFirstProductRoute);
                 }
             }
             catch
@@ -414,15 +417,15 @@ namespace TorlaNor.ViewModels
             }
         }
         
-        public void OnNavigatedFrom(INavigationParameters parameters)
+        public void OnNavigatedFrom(NavigatedFromEventArgs parameters)
         {
         }
 
         /// <summary>
-        /// async void: Prism cannot await this, so the screen may show before the settings are
+        /// async void: navigation cannot await this, so the screen may show before the settings are
         /// loaded.
         /// </summary>
-        public async void OnNavigatedTo(INavigationParameters parameters)
+        public async void OnNavigatedTo(NavigatedToEventArgs parameters)
         {
             await BindSettingsAsync();
         }

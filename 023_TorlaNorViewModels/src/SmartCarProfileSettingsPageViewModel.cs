@@ -16,7 +16,7 @@ using TorlaNor.Data.Abstractions.BackendClientV2;
 using TorlaNor.Data.Abstractions.BackendClientV2.Models;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.Helpers;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Models;
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,6 @@ using Microsoft.Maui.Storage;
 using Microsoft.Maui.ApplicationModel;
 using TorlaNor.Abstractions;
 using TorlaNor.Abstractions.SerialNumberValidation;
-using TorlaNor.Models.Enums;
 using TorlaNor.ViewModels.Shared;
 using ReportData = TorlaNor.Data.Abstractions.BackendClientV2.Models.ReportData;
 
@@ -80,6 +79,26 @@ namespace TorlaNor.ViewModels
 
         [ObservableProperty]
         private string _serialNumberTuning;
+
+        public SmartCarProfileSettingsPageViewModel(
+            ICarProfilesRepository carProfilesRepository,
+            ISerialNumberValidatorService serialNumberValidatorService,
+            IChipModuleManager chipModuleManager,
+            IBackendDataServiceV2 backendService,
+            ITorlaNorManualUrlService torlaNorManualUrlService,
+            ILogger logger,
+            IServiceProvider serviceProvider)
+            : base(serviceProvider)
+        {
+            _carProfilesRepository = carProfilesRepository;
+            _serialNumberValidatorService = serialNumberValidatorService;
+            _chipModuleManager = chipModuleManager;
+            _backendService = backendService;
+            _torlaNorManualUrlService = torlaNorManualUrlService;
+            _logger = logger;
+            _services = serviceProvider;
+        }
+
         /// <summary>
         /// The equality check avoids raising a change notification when the type is unchanged.
         /// </summary>
@@ -245,7 +264,7 @@ namespace TorlaNor.ViewModels
             try
             {
                 // Read without tracking, so this copy is only used for reading and never saved.
-                var selectedCarProfile = await _carProfilesRepository.GetCarProfileByIdAsync(ExistingCarProfileSelection.Value, asNoTracking: true);
+                var selectedCarProfile = await _carProfilesRepository.GetCarProfileByIdAsync(ExistingCarProfileSelection.Value, loadProducts: true);
                 IRegisteredProduct registeredProduct = null;
 
                 if (peripheralType == PeripheralType.Rx)

@@ -13,7 +13,7 @@ using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Common.Types;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace TorlaNor.ViewModels;

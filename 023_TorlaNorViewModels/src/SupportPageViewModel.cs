@@ -7,7 +7,7 @@ using TorlaNor.Abstractions.System;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.Configuration;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 namespace TorlaNor.ViewModels;
 public partial class SupportPageViewModel : BaseViewModel, INavigationAware
 {

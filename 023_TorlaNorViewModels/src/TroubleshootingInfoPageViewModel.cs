@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel.Communication;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 namespace TorlaNor.ViewModels;
 public partial class TroubleshootingInfoPageViewModel : BaseViewModel
 {

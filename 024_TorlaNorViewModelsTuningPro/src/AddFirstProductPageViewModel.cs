@@ -40,9 +40,8 @@ public partial class AddFirstProductPageViewModel : global::TorlaNor.ViewModels.
 		try 
 		{
 			var currentUser = UserSession;
-			// allowInvalidActivation is true so a branding image can still be chosen while the
-			// active profile is not fully valid.
-			var activeCarProfile = await _carProfileRepository.GetActiveCarProfileAsync(allowInvalidActivation: true);
+			// The products are loaded, since the branding image is read from them.
+			var activeCarProfile = await _carProfileRepository.GetActiveCarProfileAsync(loadProducts: true);
 			TitleImageIdentifier = ViewModelUtils.TryGettingTitleImageIdentifier(currentUser, activeCarProfile); 
 		}
 		catch (Exception ex)

@@ -1,15 +1,16 @@
 using System;
 using System.Threading.Tasks;
 using TorlaNor.Common.Types;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui.Localization;
+using TorlaNor.Common.Constants;
 using TorlaNor.Data.Abstractions.Data;
-using Xamarin.CommunityToolkit.ObjectModel;
+using CommunityToolkit.Mvvm.Input;
 
 namespace TorlaNor.ViewModels.TuningPro
 {
     public class CarProfileSettingsPageViewModel : ViewModels.CarProfileSettingsPageViewModel
     {
-        public IAsyncCommand<CarProfileType> ChangeDeviceCommand { get; set; }
+        public IAsyncRelayCommand<CarProfileType> ChangeDeviceCommand { get; set; }
 
         private string _logoImageIdentifier;
 
@@ -43,12 +44,12 @@ namespace TorlaNor.ViewModels.TuningPro
             set => SetProperty(ref _serialNumber, value);
         }
 
-        public CarProfileSettingsPageViewModel(ICarProfilesRepository carProfilesRepository)
-            : base(carProfilesRepository)
+        public CarProfileSettingsPageViewModel(ICarProfilesRepository carProfilesRepository, IServiceProvider serviceProvider)
+            : base(carProfilesRepository, serviceProvider)
         {
             // The page data is reloaded after the busy block finishes, so the reload runs even
             // when the selected module equals the current one and nothing changed.
-            ChangeDeviceCommand = new AsyncCommand<CarProfileType>(
+            ChangeDeviceCommand = new AsyncRelayCommand<CarProfileType>(
                 async selectedModule =>
                 {
                     await ExecuteAsBusy(async () =>
@@ -62,7 +63,7 @@ namespace TorlaNor.ViewModels.TuningPro
 
             // A profile with a registered product gets that product removed; a profile without one
             // goes to serial entry. Nothing happens when no profile is selected.
-            UpdateProductCommand = new AsyncCommand(
+            UpdateProductCommand = new AsyncRelayCommand(
                 async () => await ExecuteAsBusy(async () =>
                 {
                     // Demo mode only shows a warning and never touches the repository or
@@ -102,7 +103,7 @@ namespace TorlaNor.ViewModels.TuningPro
                             }
                             else
                             {
-                                await NavigationService.NavigateAsync("EnterSerialPage");
+                                await NavigationService.NavigateToAsync(NavigationRootRoutes.EnterSerialNumberRoute);
                             }
                         }
                     }
@@ -163,7 +164,7 @@ namespace TorlaNor.ViewModels.TuningPro
                 // profile.
                 LogoImageIdentifier = UserSession.IsInDemoMode ? null :
                                           ViewModelUtils.TryGettingTitleImageIdentifier(UserSession, SelectedCarProfile);
-                ProductName = ViewModelUtils.GetDistributorInfoDataByCarProfile(SelectedCarProfile)?.ModuleName;
+                ProductName = ViewModelUtils.GetDistributorInfoDataByCarProfile(SelectedCarProfile, null)?.ModuleName;
 
                 // Same tuning, xlr, rx precedence as the removal command. When none is registered,
                 // SerialNumber keeps its previous value.

@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Data.Abstractions.Data;
+using TorlaNor.Bluetooth.Abstractions.Managers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,16 @@ public class CarProfilesPageViewModel : global::TorlaNor.ViewModels.CarProfilesP
 {
 	private readonly ICarProfilesRepository _carProfileRepository;
 	private readonly ILogger _logger;
+
+	public CarProfilesPageViewModel(
+		ICarProfilesRepository carProfilesRepository,
+		IChipModuleManager chipModuleManager,
+		ILogger logger,
+		IServiceProvider serviceProvider)
+		: base(carProfilesRepository, chipModuleManager, logger, serviceProvider)
+	{
+		_carProfileRepository = carProfilesRepository;
+	}
 
     private IAsyncRelayCommand<ICarProfile> _carProfileSelectedCommand;
     /// <summary>

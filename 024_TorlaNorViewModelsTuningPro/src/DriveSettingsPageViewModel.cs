@@ -8,6 +8,13 @@ using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.ViewModels;
 using TorlaNor.ViewModels.TuningPro;
+using TorlaNor.Abstractions;
+using TorlaNor.Abstractions.DevicePeripheral;
+using TorlaNor.Abstractions.ModuleManagement;
+using TorlaNor.Abstractions.SerialNumberValidation;
+using TorlaNor.Bluetooth.Abstractions;
+using TorlaNor.Bluetooth.Abstractions.Managers;
+using TorlaNor.Data.Abstractions.Data;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,6 +32,26 @@ public partial class DriveSettingsPageViewModel : global::TorlaNor.ViewModels.Dr
     
     [ObservableProperty]
     string _resellerIdentifier;
+
+    public DriveSettingsPageViewModel(
+        ICarProfilesRepository carProfilesRepository,
+        ISystemBluetoothService systemBluetoothService,
+        ISerialNumberValidatorService serialNumberValidatorService,
+        IChipModuleManager chipModuleManager,
+        IDemoChipModuleManager demoChipModuleManager,
+        IWarmupTimerService warmupTimerService,
+        IPinContainer pinContainer,
+        ITorlaNorSettingsFacade torlaNorSettingsFacade,
+        IPeripheralsStatusMonitorService peripheralsStatusMonitorService,
+        ILogger logger,
+        IServiceProvider serviceProvider,
+        IBluetoothAddressResolveService bluetoothAddressResolveService)
+        : base(carProfilesRepository, systemBluetoothService, serialNumberValidatorService, chipModuleManager,
+            demoChipModuleManager, warmupTimerService, pinContainer, torlaNorSettingsFacade,
+            peripheralsStatusMonitorService, logger, serviceProvider, bluetoothAddressResolveService)
+    {
+        _logger = logger;
+    }
     
     Task Info()
     {
@@ -48,11 +75,11 @@ public partial class DriveSettingsPageViewModel : global::TorlaNor.ViewModels.Dr
     {
         try
         {
-            var activeCarProfile = await CarProfilesRepository.GetActiveCarProfileAsync(allowInvalidActivation: true);
+            var activeCarProfile = await CarProfilesRepository.GetActiveCarProfileAsync(loadProducts: true);
             LogoImageIdentifier = ViewModelUtils.TryGettingTitleImageIdentifier(UserSession, activeCarProfile);
             // The light-theme title image identifier doubles as the reseller identifier used in
             // the help text.
-            ResellerIdentifier = ViewModelUtils.TryGettingTitleImageIdentifier(UserSession, activeCarProfile, isLigthTheme: true);
+            ResellerIdentifier = ViewModelUtils.TryGettingTitleImageIdentifier(UserSession, activeCarProfile, true);
             // If no active profile is returned this throws and is logged; the two identifiers
             // above may already be set.
             CarDescription = activeCarProfile.ProfileName;
@@ -73,7 +100,7 @@ public partial class DriveSettingsPageViewModel : global::TorlaNor.ViewModels.Dr
         // earlier device state.
         await _activeChipModuleManager.TuningBluetoothDevice.SetWarmUpTimerTypeAsync(WarmupTimerType.Deactivated);
 
-        var currentThermoStartInfo = await _activeChipModuleManager.TuningBluetoothDevice.GetWarmupTimerTypeAsync(isUnitTest: false, cancellationTokenSource.Token);
+        var currentThermoStartInfo = await _activeChipModuleManager.TuningBluetoothDevice.GetWarmupTimerTypeAsync(returnOnlyTimerType: false, cancellationTokenSource.Token);
         
         // Both numeric parts must be present; otherwise null is returned and the caller gets no
         // timer info.

@@ -17,6 +17,16 @@ using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.BackendClient;
 using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Models;
+using TorlaNor.Abstractions.Location;
+using TorlaNor.Abstractions.Network;
+using TorlaNor.Abstractions.System;
+using TorlaNor.Abstractions.Utils;
+using TorlaNor.Bluetooth.Abstractions;
+using TorlaNor.Bluetooth.Abstractions.Managers;
+using TorlaNor.Common.Maui.SystemServices;
+using TorlaNor.Data.Abstractions.BackendClient;
+using TorlaNor.Data.Abstractions.BackendClientV2;
+using TorlaNor.Data.Abstractions.FileStorage;
 
 namespace TorlaNor.ViewModels.TuningPro;
 
@@ -26,6 +36,33 @@ public partial class EnterSerialPageViewModel : TorlaNor.ViewModels.EnterSerialP
 
     [ObservableProperty]
     private string _titleImageIdentifier;
+
+    public EnterSerialPageViewModel(
+        ICarConfigUploader carConfigUploader,
+        INetworkService networkService,
+        IBackendDataService backendDataService,
+        ICarProfilesRepository carProfilesRepository,
+        ISerialNumberValidatorService serialNumberValidatorService,
+        IFlashlightService flashlightService,
+        IChipModuleManager chipModuleManager,
+        IObjectStorageService objectStorageService,
+        IPinContainer pinContainer,
+        ILocationService locationService,
+        IBluetoothCheckService bluetoothCheckService,
+        IPermissionService permissionService,
+        IBackendDataServiceV2 backendDataServiceV2,
+        ITorlaNorManualUrlService torlaNorManualUrlService,
+        ILogger logger,
+        IServiceProvider serviceProvider,
+        IBluetoothAddressResolveService bluetoothAddressResolveService,
+        IConnectingDevicePersistanceService connectingDevicePersistanceService)
+        : base(carConfigUploader, networkService, backendDataService, carProfilesRepository, serialNumberValidatorService,
+            flashlightService, chipModuleManager, objectStorageService, pinContainer, locationService, bluetoothCheckService,
+            permissionService, backendDataServiceV2, torlaNorManualUrlService, logger, serviceProvider,
+            bluetoothAddressResolveService, connectingDevicePersistanceService)
+    {
+        _pageLogger = logger;
+    }
 
     public async Task InitializeAsync(IDictionary<string, object> parameters)
     {

@@ -5,6 +5,7 @@ using TorlaNor.Abstractions.Session;
 using TorlaNor.Data.Abstractions.BackendClient;
 using TorlaNor.Data.Abstractions.BackendClientV2;
 using TorlaNor.Data.Abstractions.Data;
+using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.ViewModels.TuningPro;
 
 namespace TorlaNor.ViewModels.TuningPro
@@ -23,6 +24,23 @@ namespace TorlaNor.ViewModels.TuningPro
         string _resellerIdentifier;
         [ObservableProperty]
         bool _isComboTuningXlr;
+
+        public FineTunePageViewModel(
+            ICarProfilesRepository carProfilesRepository,
+            IChipModuleManager chipModuleManager,
+            IDemoChipModuleManager demoChipModuleManager,
+            ISerialNumberValidatorService serialNumberValidatorService,
+            IBackendDataService backendDataService,
+            IBackendDataServiceV2 backendDataServiceV2,
+            ILogger logger,
+            IServiceProvider serviceProvider)
+            : base(carProfilesRepository, chipModuleManager, demoChipModuleManager, logger, serviceProvider)
+        {
+            _serialNumberValidatorService = serialNumberValidatorService;
+            _backendDataService = backendDataService;
+            _backendDataServiceV2 = backendDataServiceV2;
+            _logger = logger;
+        }
 
         /// <summary>
         /// Runs on every navigation to this page, so the logo follows whichever car profile is

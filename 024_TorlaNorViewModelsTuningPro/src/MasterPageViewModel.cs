@@ -1,5 +1,5 @@
 using TorlaNor.Abstractions.Session;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Models;
 using System;
@@ -11,8 +11,8 @@ namespace TorlaNor.ViewModels.TuningPro
 {
     public class MasterPageViewModel : ViewModels.MasterPageViewModel
     {
-        public MasterPageViewModel(ICarProfilesRepository carProfilesRepository)
-            : base(carProfilesRepository)
+        public MasterPageViewModel(ICarProfilesRepository carProfilesRepository, IServiceProvider serviceProvider)
+            : base(carProfilesRepository, serviceProvider)
         {
         }
 

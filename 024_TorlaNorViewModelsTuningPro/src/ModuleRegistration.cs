@@ -1,10 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Hosting;
-using TorlaNor.Data.Abstractions.Processing;
 using System.Diagnostics.CodeAnalysis;
 using TorlaNor.Abstractions.Gui;
 using TorlaNor.ViewModels;
-using TorlaNor.Abstractions.Processing;
 
 #nullable disable
 namespace TorlaNor.ViewModels.TuningPro

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Prism.Navigation;
 using TorlaNor.Abstractions.CarConfigUpgrade;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Data.Abstractions.Data;
@@ -18,13 +17,15 @@ namespace TorlaNor.ViewModels.TuningPro
             ITorlaNorSettingsFacade torlaNorSettingsFacade,
             ICarConfigUpgradeFacade carConfigUpgradeFacade,
             IChipModuleManager chipModuleManager,
-            IDemoChipModuleManager demoChipModuleManager) :
+            IDemoChipModuleManager demoChipModuleManager,
+            IServiceProvider serviceProvider) :
             base(carProfilesRepository,
             torlaNorSettingsFacade,
             carConfigUpgradeFacade,
             null,
             chipModuleManager,
-            demoChipModuleManager)
+            demoChipModuleManager,
+            serviceProvider)
         {
             // Kept in a field, but the title image lookup below goes through the inherited
             // CarProfilesRepository.
@@ -42,7 +43,7 @@ namespace TorlaNor.ViewModels.TuningPro
         /// <summary>
         /// Runs when the page is navigated to; the navigation parameters are not read.
         /// </summary>
-        public async Task InitializeAsync(INavigationParameters parameters)
+        public async Task InitializeAsync(IDictionary<string, object> parameters)
         {
             await TryBindingTitleImageIdentifier();
         }

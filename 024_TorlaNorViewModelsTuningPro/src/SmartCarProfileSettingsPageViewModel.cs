@@ -7,6 +7,9 @@ using TorlaNor.Common.Types;
 using TorlaNor.Data.Abstractions.BackendClient;
 using TorlaNor.Data.Abstractions.BackendClientV2;
 using TorlaNor.Data.BackendClient.V2;
+using TorlaNor.Data.Abstractions.Data;
+using TorlaNor.Bluetooth.Abstractions.Managers;
+using TorlaNor.Abstractions.Utils;
 
 
 #nullable disable
@@ -33,6 +36,23 @@ namespace TorlaNor.ViewModels.TuningPro
         bool _isComboTuningXlr;
         [ObservableProperty]
         string _deviceType;
+
+        public SmartCarProfileSettingsPageViewModel(
+            ICarProfilesRepository carProfilesRepository,
+            ISerialNumberValidatorService serialNumberValidatorService,
+            IChipModuleManager chipModuleManager,
+            IBackendDataService backendDataService,
+            IBackendDataServiceV2 backendDataServiceV2,
+            ITorlaNorManualUrlService torlaNorManualUrlService,
+            ILogger logger,
+            IServiceProvider serviceProvider)
+            : base(carProfilesRepository, serialNumberValidatorService, chipModuleManager, backendDataServiceV2, torlaNorManualUrlService, logger, serviceProvider)
+        {
+            _serialNumberValidatorService = serialNumberValidatorService;
+            _backendDataService = backendDataService;
+            _backendDataServiceV2 = backendDataServiceV2;
+            _logger = logger;
+        }
         /// <summary>
         /// Runs the base load first so that SelectedCarProfile and the serial numbers are set
         /// before they are read here.

@@ -20,6 +20,20 @@ namespace TorlaNor.ViewModels.TuningPro
         [ObservableProperty]
         string _titleImageIdentifier;
 
+        public SupportPageViewModel(
+            IAppInfoService appInfoService,
+            IConfigurationService configurationService,
+            ICarProfilesRepository carProfilesRepository,
+            ILogger logger,
+            IServiceProvider serviceProvider)
+            : base(appInfoService, configurationService, serviceProvider)
+        {
+            _appInfo = appInfoService;
+            _configurationService = configurationService;
+            _carProfilesRepository = carProfilesRepository;
+            _logger = logger;
+        }
+
         /// <summary>
         /// Only the title image is bound here; the contact details come from BindData.
         /// </summary>

@@ -1,5 +1,5 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Internals;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
 
 namespace TorlaNor.Views.Plus
 {

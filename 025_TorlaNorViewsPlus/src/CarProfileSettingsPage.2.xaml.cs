@@ -1,10 +1,10 @@
 using prism=Prism;
 using Prism.Ioc;
 
-using TorlaNor.Common.XForms;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Enums;
 
 namespace TorlaNor.Views.Plus

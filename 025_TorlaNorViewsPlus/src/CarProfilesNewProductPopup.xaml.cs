@@ -1,8 +1,8 @@
 using System.Runtime.CompilerServices;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms.Internals;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Mopups.Pages;
+using Microsoft.Maui.Controls.Internals;
 
 namespace TorlaNor.Views.Plus {
     [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]

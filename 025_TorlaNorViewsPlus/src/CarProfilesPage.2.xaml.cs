@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.CommunityToolkit.Converters;
 
 using TorlaNor.Common.XForms.Extensions;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 
 using TorlaNor.ViewModels.Plus;
-using TorlaNor.Common.XForms.Controls;
-using TorlaNor.Common.XForms.Converters;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui.Controls;
+using TorlaNor.Common.Maui.Converters;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Data.Abstractions.Data;
 
 namespace TorlaNor.Views.Plus
@@ -117,7 +117,7 @@ namespace TorlaNor.Views.Plus
             var profiles = new ListView
             {
                 Margin = new Thickness(5, 0, 5, 0),
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
                 RowHeight = 100,
                 SeparatorVisibility = SeparatorVisibility.None,

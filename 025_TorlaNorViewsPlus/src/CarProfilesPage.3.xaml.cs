@@ -1,8 +1,8 @@
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms;
-using Xamarin.Forms.Shapes;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Shapes;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {
@@ -19,7 +19,7 @@ namespace TorlaNor.Views.Plus
 
             var rowLayout = new StackLayout
             {
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 Orientation = StackOrientation.Horizontal
             };
             // Dims the row under the same conditions that disable the cell, so disabled rows look
@@ -33,7 +33,7 @@ namespace TorlaNor.Views.Plus
                 StyleId = "CarProfileFrame",
                 Margin = new Thickness(10, 0, 10, 0),
                 Padding = new Thickness(1),
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 CornerRadius = 40f,
                 HasShadow = false,
                 HeightRequest = 80,
@@ -42,7 +42,7 @@ namespace TorlaNor.Views.Plus
                 WidthRequest = 1000
             };
             // Border is black in the light theme and gray in the dark theme.
-            carProfileFrame.SetAppThemeColor(Frame.BorderColorProperty, Color.Black, Color.Gray);
+            carProfileFrame.SetAppThemeColor(Frame.BorderColorProperty, Colors.Black, Colors.Gray);
 
             var frameLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 using ZXing.Common;
 using ZXing.QrCode;
@@ -14,10 +14,10 @@ using TorlaNor.Abstractions.Query;
 using TorlaNor.Abstractions.Repositories;
 using TorlaNor.Abstractions.Services;
 using TorlaNor.Common.Utilities;
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Converters;
-using TorlaNor.Common.XForms.Gui;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Maui.Converters;
+using TorlaNor.Common.Maui.Gui;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.Common.XForms.Messages;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Models;
@@ -149,7 +149,7 @@ namespace TorlaNor.Views.Plus
             {
                 Margin = new Thickness(10, 0, 10, 0),
                 Padding = new Thickness(1),
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 CornerRadius = 40,
                 HasShadow = false,
                 HeightRequest = 80,
@@ -163,7 +163,7 @@ namespace TorlaNor.Views.Plus
                 }
             };
             // The first colour is used under the light theme and the second under the dark theme.
-            carProfileFrame.SetAppThemeColor(Frame.BorderColorProperty, Color.Black, Color.Gray);
+            carProfileFrame.SetAppThemeColor(Frame.BorderColorProperty, Colors.Black, Colors.Gray);
 
             var deleteButton = new ImageButton { Style = (Style)FindResource("DeleteCarProfileButtonImage") };
             // The source is the page rather than the row, because the command lives on the page's
@@ -176,7 +176,7 @@ namespace TorlaNor.Views.Plus
 
             var cellLayout = new StackLayout
             {
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 Orientation = StackOrientation.Horizontal,
                 Children = { carProfileFrame, deleteButton }
             };

@@ -1,5 +1,5 @@
 using TorlaNor.Data.Abstractions.Data;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace TorlaNor.Views.Plus
 {

@@ -1,15 +1,15 @@
 using Prism.Services;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Services;
+using Mopups.Services;
 using TorlaNor.Common;
 using TorlaNor.Common.XForms.Dialogues;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Factories.Abstractions;
 using TorlaNor.Managers.Abstractions;
 using TorlaNor.Models;
 using TorlaNor.ViewModels.Plus;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

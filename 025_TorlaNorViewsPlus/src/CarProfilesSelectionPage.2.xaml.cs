@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using Prism.Navigation;
-using TorlaNor.Common.XForms.Controls;
-using TorlaNor.Common.XForms.Converters;
-using TorlaNor.Common.XForms.Gui;
-using TorlaNor.Common.XForms.Localization;
+using TorlaNor.Common.Maui.Controls;
+using TorlaNor.Common.Maui.Converters;
+using TorlaNor.Common.Maui.Gui;
+using TorlaNor.Common.Maui.Localization;
 using TorlaNor.ViewModels;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {
@@ -161,7 +161,7 @@ namespace TorlaNor.Views.Plus
         {
             var list = new ListView
             {
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
                 RowHeight = 200,
                 SeparatorVisibility = SeparatorVisibility.None,

@@ -1,8 +1,8 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 using Prism.Navigation;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Data.Abstractions.Data;
 
 namespace TorlaNor.Views.Plus

@@ -3,13 +3,13 @@ using Prism.Ioc;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Enums;
 using TorlaNor.Common.Resources;
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Controls;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Maui.Controls;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.ViewModels;
 using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

@@ -1,9 +1,9 @@
 using System;
-using Rg.Plugins.Popup.Pages;
+using Mopups.Pages;
 using TorlaNor.Abstractions.Gui;
 using System.Threading.Tasks;
 using TorlaNor.ViewModels;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

@@ -1,7 +1,7 @@
 using TorlaNor.ViewModels;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using TorlaNor.Common.XForms.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.Common.Maui.Gui;
 
 namespace TorlaNor.Views.Plus
 {

@@ -1,8 +1,8 @@
 using System.Linq;
-using Rg.Plugins.Popup.Pages;
-using TorlaNor.Common.XForms;
+using Mopups.Pages;
+using TorlaNor.Common.Maui;
 using TorlaNor.Abstractions.Gui;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace TorlaNor.Views.Plus
 {

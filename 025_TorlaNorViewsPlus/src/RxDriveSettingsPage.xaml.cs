@@ -1,5 +1,5 @@
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

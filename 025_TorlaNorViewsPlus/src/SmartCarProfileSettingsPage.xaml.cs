@@ -1,5 +1,5 @@
-using Xamarin.Forms.Xaml;
-using TorlaNor.Common.XForms.Gui;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.Common.Maui.Gui;
 
 namespace TorlaNor.Views.Plus
 {

@@ -1,6 +1,6 @@
 using System;
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

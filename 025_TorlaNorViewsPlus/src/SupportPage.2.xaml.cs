@@ -1,13 +1,13 @@
 using System;
-using TorlaNor.Common.XForms.Controls;
-using TorlaNor.Common.XForms.Gui;
-using TorlaNor.Common.XForms.Localization;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Controls;
+using TorlaNor.Common.Maui.Gui;
+using TorlaNor.Common.Maui.Localization;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {
-    public partial class SupportPage : TorlaNor.Common.XForms.Gui.BaseContentPage
+    public partial class SupportPage : TorlaNor.Common.Maui.Gui.BaseContentPage
     {
         /// <summary>
         /// Resources must be filled before any FindStaticResource call, because lookups check the

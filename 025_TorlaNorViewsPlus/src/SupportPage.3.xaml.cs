@@ -1,6 +1,6 @@
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

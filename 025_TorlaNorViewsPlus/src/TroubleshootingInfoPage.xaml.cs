@@ -1,6 +1,6 @@
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Mopups.Pages;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {

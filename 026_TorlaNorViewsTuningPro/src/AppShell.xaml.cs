@@ -1,6 +1,7 @@
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.ViewModels;
+using TorlaNor.Views.Plus;
 
 namespace TorlaNor.Views.TuningPro;
 

@@ -1,15 +1,17 @@
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using TorlaNor.ViewModels.TuningPro;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class CarProfilesNewProductPopup : PopupPage
+    public partial class CarProfilesNewProductPopup : SimpleBasePopupPage
     {
-        public CarProfilesNewProductPopup()
+        public CarProfilesNewProductPopup(CarProfilesNewProductPopupDialogViewModel carProfilesNewProductPopupDialogViewModel)
         {
             // Loads the compiled XAML; its bindings resolve only once a BindingContext is set.
             InitializeComponent();
+            BindingContext = carProfilesNewProductPopupDialogViewModel;
         }
     }
 }

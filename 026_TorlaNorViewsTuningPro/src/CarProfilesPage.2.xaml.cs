@@ -1,13 +1,13 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using TorlaNor.Abstractions;
-using TorlaNor.Common.XForms;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Models.CarProfileRequester;
 using TorlaNor.Models.Requests;
 using TorlaNor.ViewModels.TuningPro;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro
 {

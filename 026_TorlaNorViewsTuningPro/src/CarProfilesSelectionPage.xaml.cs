@@ -1,4 +1,5 @@
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.ViewModels;
 
 namespace TorlaNor.Views.TuningPro
 {
@@ -8,10 +9,11 @@ namespace TorlaNor.Views.TuningPro
         /// <summary>
         /// Layout lives in XAML resources; content starts as the portrait template.
         /// </summary>
-        public CarProfilesSelectionPage()
+        public CarProfilesSelectionPage(CarProfilesSelectionPageViewModel carProfilesSelectionPageViewModel)
         {
             // Must run first; compiled XAML builds the page and its templates.
             InitializeComponent();
+            BindingContext = carProfilesSelectionPageViewModel;
         }
     }
 }

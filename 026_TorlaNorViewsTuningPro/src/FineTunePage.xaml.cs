@@ -1,6 +1,7 @@
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.ViewModels.TuningPro;
 
 namespace TorlaNor.Views.TuningPro
 {
@@ -10,10 +11,13 @@ namespace TorlaNor.Views.TuningPro
         /// <summary>
         /// Layout comes from the paired XAML, compiled ahead of time by XamlCompilation.
         /// </summary>
-        public FineTunePage()
+        public FineTunePage(FineTunePageViewModel fineTunePageViewModel)
         {
             // Must run first; named XAML elements stay null until it returns.
             InitializeComponent();
+
+            // The view model comes from the container, which builds it from its dependencies.
+            BindingContext = fineTunePageViewModel;
         }
     }
 }

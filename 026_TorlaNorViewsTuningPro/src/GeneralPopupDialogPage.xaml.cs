@@ -1,16 +1,15 @@
 using System;
 using System.Threading.Tasks;
-using Prism.Mvvm;
 using TorlaNor.Abstractions.Gui;
-using Rg.Plugins.Popup.Pages;
+using TorlaNor.Common.Maui.Gui;
 
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class GeneralPopupDialogPage : PopupPage, IGeneralPopupDialogView
+    public partial class GeneralPopupDialogPage : SimpleBasePopupPage, IGeneralPopupDialogView
     {
         public GeneralPopupDialogPage(IGeneralPopupDialogViewModel generalPopupDialogViewModel)
         {

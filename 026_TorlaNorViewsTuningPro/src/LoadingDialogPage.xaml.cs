@@ -1,14 +1,13 @@
 using System.Linq;
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using TorlaNor.Abstractions.Gui;
-using TorlaNor.Common.XForms;
 
 namespace TorlaNor.Views.TuningPro
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class LoadingDialogPage : PopupPage, ILoadingDialogView
+	public partial class LoadingDialogPage : SimpleBasePopupPage, ILoadingDialogView
     {
         public LoadingDialogPage()
         {

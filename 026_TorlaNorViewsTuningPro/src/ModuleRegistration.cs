@@ -3,6 +3,7 @@ using TorlaNor.Common;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.ViewModels;
+using TorlaNor.Views.Plus;
 
 namespace TorlaNor.Views.TuningPro;
 
@@ -35,6 +36,8 @@ public static class ModuleRegistration
         mauiAppBuilder.Services.AddSingleton<EnterSerialPage>();
 
         mauiAppBuilder.Services.AddSingleton<ScanBarCodePage>();
+
+        mauiAppBuilder.Services.AddSingleton<EngineCodesPage>();
 
         mauiAppBuilder.Services.AddTransient<SmartSettingsPage>();
 

@@ -1,14 +1,14 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Services;
-using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Pages;
+using Mopups.Services;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Abstractions.Gui;
 
 namespace TorlaNor.Views.TuningPro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ProgressDialogPage : PopupPage, IProgressDialogView
+    public partial class ProgressDialogPage : SimpleBasePopupPage, IProgressDialogView
     {
         public ProgressDialogPage(IProgressDialogViewModel progressDialogViewModel)
         {
@@ -25,9 +25,9 @@ namespace TorlaNor.Views.TuningPro
         {
             // Popping with an empty stack would fail, so closing when no popup is shown does
             // nothing.
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
+            if (MopupService.Instance.PopupStack.Count > 0)
             {
-                await PopupNavigation.Instance.PopAsync(animate);
+                await MopupService.Instance.PopAsync(animate);
             }
         }
 
@@ -35,14 +35,14 @@ namespace TorlaNor.Views.TuningPro
         {
             base.OnSizeAllocated(width, height);
 
-            var mergedResourceDictionaries = Xamarin.Forms.Application.Current.Resources.MergedDictionaries.ToArray();
+            var mergedResourceDictionaries = Application.Current.Resources.MergedDictionaries.ToArray();
 
             // Orientation is inferred from size alone: width greater than height picks the
             // landscape style, so a square size gets the portrait one. Both keys are looked up in
             // the first merged dictionary, so it must exist and hold them.
             PageBackgroundImage.Style = width > height ?
-                                            (Xamarin.Forms.Style)mergedResourceDictionaries[0]["SecondaryBackgroundImageLandscape"] :
-                                            (Xamarin.Forms.Style)mergedResourceDictionaries[0]["SecondaryBackgroundImage"];
+                                            (Style)mergedResourceDictionaries[0]["SecondaryBackgroundImageLandscape"] :
+                                            (Style)mergedResourceDictionaries[0]["SecondaryBackgroundImage"];
         }
     }
 }

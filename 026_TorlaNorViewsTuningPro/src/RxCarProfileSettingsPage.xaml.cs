@@ -9,12 +9,24 @@ using TorlaNor.Common.Maui.Controls;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.ViewModels.TuningPro;
+using ImageButton = Microsoft.Maui.Controls.ImageButton;
 
 namespace TorlaNor.Views.TuningPro;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class RxCarProfileSettingsPage : BaseContentPage
 {
+    private ImageButton CarProfileAvatarPortrait;
+    private ImageButton CarProfileAvatarLandscape;
+    private FontImageSource UpdateRxProductFontImageSourceOverview;
+    private FontImageSource UpdateRxProductFontImageSource;
+
+    public RxCarProfileSettingsPage(SmartCarProfileSettingsPageViewModel smartCarProfileSettingsPageViewModel)
+    {
+        InitializeComponent();
+        BindingContext = smartCarProfileSettingsPageViewModel;
+    }
+
     /// <summary>
     /// Builds the page in code: both orientation layouts and both title views are created up front
     /// and stored as resources, and the page starts on the portrait layout. Controls and layouts

@@ -1,17 +1,20 @@
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.ViewModels.TuningPro;
 
 namespace TorlaNor.Views.TuningPro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RxDriveSettingsPage
     {
-        public RxDriveSettingsPage(IStyleManager styleManager)
+        public RxDriveSettingsPage(IStyleManager styleManager, DriveSettingsPageViewModel driveSettingsPageViewModel)
         {
             // Style is applied before InitializeComponent so XAML StaticResource lookups resolve
             // against it.
             styleManager.ApplyStyle("rxstyle");
             InitializeComponent();
+            // Shares DriveSettingsPageViewModel with DriveSettingsPage, as the old module did.
+            BindingContext = driveSettingsPageViewModel;
         }
     }
 }

@@ -1,20 +1,19 @@
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
-using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using TorlaNor.ViewModels.TuningPro;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SerialNumberInfoPage : PopupPage
+    public partial class SerialNumberInfoPage : SimpleBasePopupPage
     {
-        public SerialNumberInfoPage()
+        public SerialNumberInfoPage(SerialNumberInfoPageViewModel serialNumberInfoPageViewModel)
         {
             // Builds the XAML layout; its GoBackCommand and CanHaveXlr bindings need an external
             // BindingContext.
             InitializeComponent();
+            BindingContext = serialNumberInfoPageViewModel;
         }
     }
 }

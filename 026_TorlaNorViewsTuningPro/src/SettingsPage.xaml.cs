@@ -1,6 +1,6 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using TorlaNor.Common.XForms.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.Common.Maui.Gui;
 
 namespace TorlaNor.Views.TuningPro
 {

@@ -7,6 +7,13 @@ namespace TorlaNor.Views.TuningPro
 	
 	public partial class SmartCarProfileSettingsPage : BaseContentPage
 	{
+		public SmartCarProfileSettingsPage(SmartCarProfileSettingsPageViewModel smartCarProfileSettingsPageViewModel)
+		{
+			InitializeComponent();
+			ApplyLayoutBindings();
+			BindingContext = smartCarProfileSettingsPageViewModel;
+		}
+
 		/// <summary>
 		/// Binds named controls to the view model by property name, so each binding resolves
 		/// against whatever BindingContext the page holds; a renamed view-model property breaks

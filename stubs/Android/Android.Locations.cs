@@ -1,6 +1,6 @@
 // Stand-in for Android.Locations, Android.Provider.Settings and BluetoothAdapter of the Android
 // platform (Mono.Android), with the Context, Application and Intent members the location switch
-// uses (as extension members, so the classes above stay as they are): the system's location switch
+// uses (as extension members, so the Android.Content and Android.App classes stay as they are): the location switch
 // and Bluetooth radio, both on, and the activities an intent starts, recorded in StartedActivities.
 using Android.Locations;
 

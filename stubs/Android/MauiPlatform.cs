@@ -70,6 +70,42 @@ namespace Microsoft.Maui
             IPlatformApplication platformApplication = IPlatformApplication.Current;
             var context = new MauiContext(platformApplication.Services);
             MauiWindow = platformApplication.Application.CreateWindow(new ActivationState(context));
+            // The activity is the window's platform view; its context serves the pages' services.
+            var windowHandler = new PlatformWindowHandler(this);
+            windowHandler.SetMauiContext(context);
+            MauiWindow.Handler = windowHandler;
+            if (MauiWindow.Content is { } page)
+            {
+                var pageHandler = new PlatformPageHandler();
+                pageHandler.SetMauiContext(context);
+                page.Handler = pageHandler;
+            }
+            if ((MauiWindow as Window)?.Page is Shell shell)
+            {
+                ShowCurrentContent(shell);
+                shell.PropertyChanged += (_, e) =>
+                {
+                    if (e.PropertyName is nameof(Shell.CurrentItem) or nameof(Shell.CurrentState))
+                        ShowCurrentContent(shell);
+                };
+            }
+        }
+
+        /// <summary>
+        /// Android's shell renderer creates the page of the shell content it shows from its template.
+        /// </summary>
+        private static void ShowCurrentContent(Shell shell) =>
+            (shell.CurrentItem?.CurrentItem?.CurrentItem as IShellContentController)?.GetOrCreateContent();
+
+        private sealed class PlatformWindowHandler(Activity activity) : WindowHandler
+        {
+            protected override object CreatePlatformElement() => activity;
+        }
+
+        /// <summary>The view that shows the window's page; nothing is drawn.</summary>
+        private sealed class PlatformPageHandler() : ViewHandler<IView, object>(ViewMapper)
+        {
+            protected override object CreatePlatformView() => new object();
         }
 
         protected override void OnPostCreate(Bundle savedInstanceState)

@@ -1,12 +1,7 @@
-using TorlaNor.Abstractions.Data;
-using TorlaNor.Abstractions.DeviceInformation;
 using TorlaNor.Abstractions.File;
-using TorlaNor.Abstractions.Utils;
-using TorlaNor.Common.XForms.Maintenance;
-using TorlaNor.Data.XForms.LocalStorage.Exceptions;
-using TorlaNor.Data.XForms.LocalStorage.Models;
+using TorlaNor.Common.Maui.Maintenance;
 
-namespace TorlaNor.TuningPro.Services
+namespace TorlaNor.Bootstrapper.Services
 {
     /// <summary>
     /// Adds nothing to the base upgrade service; the file service and database file name pass

@@ -71,6 +71,16 @@ namespace TorlaNor.TuningPro.Services
         }
 
         /// <summary>
+        /// TuningPro knows no OBD dongle among its product types, so no serial is one.
+        /// </summary>
+        public bool IsValidObdDongleSerialNumber(string serialNumber) => false;
+
+        /// <summary>
+        /// A controller is the product type 23 that ProductTypeIdFromSerialNumber gives.
+        /// </summary>
+        public bool IsValidControllerSerialNumber(string serialNumber) => ProductTypeIdFromSerialNumber(serialNumber)?.Id == 23;
+
+        /// <summary>
         /// Returns null for unrecognized serials and on any exception, including a null serial
         /// throwing at StartsWith.
         /// </summary>

@@ -1,5 +1,5 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.TuningPro.Style
 {
@@ -13,6 +13,13 @@ namespace TorlaNor.TuningPro.Style
         {
             // Without this call the dictionary stays empty.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Parses this type's embedded XAML at runtime to build its styles.
+        /// </summary>
+        private void __InitComponentRuntime() {
+            global::Microsoft.Maui.Controls.Xaml.Extensions.LoadFromXaml(this, typeof(RxStyle));
         }
     }
 }

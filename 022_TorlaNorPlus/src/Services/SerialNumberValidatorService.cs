@@ -84,6 +84,14 @@ namespace TorlaNor.Plus.Services
             return CheckTorlaNorSerialNumber(serialNumber).ModuleGeneration;
         }
 
+        /// <summary>
+        /// No product type here is an OBD dongle, so no serial is one.
+        /// </summary>
+        public bool IsValidObdDongleSerialNumber(string serialNumber) => false;
+
+        public bool IsValidControllerSerialNumber(string serialNumber) =>
+            ProductTypeIdFromSerialNumber(serialNumber)?.Id == (int)ModelProductType.Controller;
+
         public ProductTypeInfo ProductTypeIdFromSerialNumber(string serialNumber)
         {
             try

@@ -1,14 +1,14 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Prism.Mvvm;
+using CommunityToolkit.Mvvm.ComponentModel;
 using TorlaNor.Abstractions;
 using TorlaNor.Abstractions.ModuleManagement;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Common;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.Helpers;
-using Xamarin.CommunityToolkit.ObjectModel;
+using CommunityToolkit.Mvvm.Input;
 using Microsoft.AppCenter.Analytics;
 
 namespace TorlaNor.ViewModels.Controls;
@@ -17,11 +17,11 @@ namespace TorlaNor.ViewModels.Controls;
 /// Shown while the modules are switched off; switching on sends the last chosen drive mode to each
 /// registered module.
 /// </summary>
-public class DeactivatedStateViewModel : BindableBase, IActivatedAware
+public class DeactivatedStateViewModel : ObservableObject, IActivatedAware
 {
     public event Action OnSwitchOn;
     public ICommand OpenMenuCommand { get; set; }
-    public IAsyncCommand SwitchOnCommand { get; set; }
+    public IAsyncRelayCommand SwitchOnCommand { get; set; }
     public DriveMode LastSelectedMode { get; set; }
     private RegisteredModules RegisteredModules { get; set; }
 
@@ -65,7 +65,7 @@ public class DeactivatedStateViewModel : BindableBase, IActivatedAware
     {
         _chipModuleManager = chipModuleManager;
         
-        SwitchOnCommand = new AsyncCommand(async () =>
+        SwitchOnCommand = new AsyncRelayCommand(async () =>
         {
             await TuningOnSync();
         });
@@ -84,7 +84,7 @@ public class DeactivatedStateViewModel : BindableBase, IActivatedAware
             {
                 var tunigModeValue = DrivingModeHelper.GetTuningPresetValueFromDrivingMode(LastSelectedMode == DriveMode.Off
                     ? DriveMode.neutral
-                    : LastSelectedMode, ActiveCarProfile);
+                    : LastSelectedMode, ActiveCarProfile, null);
 
                 // A missing device or a mode with no preset value for this profile is skipped with
                 // no message.
@@ -112,10 +112,10 @@ public class DeactivatedStateViewModel : BindableBase, IActivatedAware
                 var xlrModeValue = RegisteredModules == RegisteredModules.Rx
                     ? DrivingModeHelper.GetRxPresetValueFromDrivingMode(LastSelectedMode == DriveMode.Off
                         ? DriveMode.neutral
-                        : LastSelectedMode, ActiveCarProfile)
+                        : LastSelectedMode, ActiveCarProfile, null)
                     : DrivingModeHelper.GetXlrPresetValueFromDrivingMode(LastSelectedMode == DriveMode.Off
                         ? DriveMode.neutral
-                        : LastSelectedMode, ActiveCarProfile);
+                        : LastSelectedMode, ActiveCarProfile, null);
                 if (_chipModuleManager.XlrBluetoothDevice is not null && xlrModeValue is not null)
                 {
                     await _chipModuleManager.XlrBluetoothDevice.SetDriveModeAsync(

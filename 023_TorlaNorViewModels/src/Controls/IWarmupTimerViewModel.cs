@@ -4,10 +4,8 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using TorlaNor.Abstractions.ModuleManagement;
-using TorlaNor.Abstractions.NavigationService;
 using TorlaNor.Abstractions.Types;
 using TorlaNor.Bluetooth.Abstractions.Managers;
-using TorlaNor.Common.Services.Snackbar;
 using TorlaNor.Localization;
 
 namespace TorlaNor.ViewModels.Controls;

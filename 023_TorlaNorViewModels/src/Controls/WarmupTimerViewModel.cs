@@ -1,12 +1,13 @@
 using System;
 using System.Windows.Input;
-using Prism.Mvvm;
+using CommunityToolkit.Mvvm.ComponentModel;
 using TorlaNor.Abstractions;
 using TorlaNor.Abstractions.ModuleManagement;
+using TorlaNor.Abstractions.Types;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Common;
 using TorlaNor.Common.Constants;
-using Xamarin.CommunityToolkit.ObjectModel;
+using CommunityToolkit.Mvvm.Input;
 using Microsoft.AppCenter.Analytics;
 
 namespace TorlaNor.ViewModels.Controls;
@@ -14,15 +15,25 @@ namespace TorlaNor.ViewModels.Controls;
 /// <summary>
 /// Shows the engine warm-up countdown from the tuning module and lets the user skip it.
 /// </summary>
-public class WarmupTimerViewModel : BindableBase, IActivatedAware, IWarmupTimerViewModel
+public class WarmupTimerViewModel : ObservableObject, IActivatedAware, IWarmupTimerViewModel
 {
-    private readonly IWarmupTimerService _warmupTimerService;
-    private readonly IChipModuleManager _chipModuleManager;
+    private IWarmupTimerService _warmupTimerService;
+    private IChipModuleManager _chipModuleManager;
+
+    public IWarmupTimerService WarmupTimerService { get => _warmupTimerService; set => _warmupTimerService = value; }
+    public IChipModuleManager ChipModuleManager { get => _chipModuleManager; set => _chipModuleManager = value; }
 
     public event Action OnWarmupTimerEnd;
     public ICommand CancelWarmupTimerCommand { get; set; }
-    public ICommand OpenMenuCommand { get; set; }
-    public ICommand InfoCommand { get; set; }
+    public IAsyncRelayCommand OpenMenuCommand { get; set; }
+    public IAsyncRelayCommand InfoCommand { get; set; }
+
+    private bool _isVisible;
+    public bool IsVisible
+    {
+        get => _isVisible;
+        set => SetProperty(ref _isVisible, value);
+    }
 
     private int _warmUpTimerCountdown;
     public int WarmUpTimerCountdown
@@ -46,7 +57,7 @@ public class WarmupTimerViewModel : BindableBase, IActivatedAware, IWarmupTimerV
         _warmupTimerService = warmupTimerService;
         _chipModuleManager = chipModuleManager;
 
-        CancelWarmupTimerCommand = new AsyncCommand(async () =>
+        CancelWarmupTimerCommand = new AsyncRelayCommand(async () =>
         {
             try
             {
@@ -68,9 +79,9 @@ public class WarmupTimerViewModel : BindableBase, IActivatedAware, IWarmupTimerV
         // Updates without a countdown value are ignored and leave the last shown value.
         _warmupTimerService.OnWarmUpTimerValueUpdated += (sender, callbackArgs) =>
         {
-            if (callbackArgs.WarmupTimerCountDown != null)
+            if (callbackArgs.WarmupTimerValue != null)
             {
-                WarmUpTimerCountdown = callbackArgs.WarmupTimerCountDown.Value;
+                WarmUpTimerCountdown = callbackArgs.WarmupTimerValue.Value;
             }
         };
     }
@@ -78,15 +89,15 @@ public class WarmupTimerViewModel : BindableBase, IActivatedAware, IWarmupTimerV
     private void StartPullingWarmupTimerData()
     {
         // Stopping first avoids leaving a running poll behind when the view is activated again.
-        _warmupTimerService.Stop();
-        _warmupTimerService.Start();
+        _warmupTimerService.StopAsync();
+        _warmupTimerService.StartAsync();
     }
 
     public async void OnActivated()
     {
         try
         {
-            int warmupTimer = await _chipModuleManager.TuningBluetoothDevice.GetWarmUpTimerCountdownAsync();
+            int warmupTimer = await _chipModuleManager.TuningBluetoothDevice.GetWarmUpTimerCountdownAsync() ?? 0;
 
             // A zero read at activation does not end the timer; polling decides instead.
             if (warmupTimer != 0)
@@ -104,6 +115,23 @@ public class WarmupTimerViewModel : BindableBase, IActivatedAware, IWarmupTimerV
 
     public void OnDeactivated()
     {
-        _warmupTimerService?.Stop();
+        _warmupTimerService?.StopAsync();
+    }
+
+    /// <summary>
+    /// The host's way in: shows the timer and starts it like an activation does.
+    /// </summary>
+    public Task LoadAsync(Tuple<WarmupTimerType, int, int> initialData)
+    {
+        IsVisible = true;
+        OnActivated();
+        return Task.CompletedTask;
+    }
+
+    public Task UnloadAsync()
+    {
+        IsVisible = false;
+        OnDeactivated();
+        return Task.CompletedTask;
     }
 }

@@ -4,7 +4,7 @@ using Plugin.BLE.Abstractions;
 using TorlaNor.Abstractions.Gui;
 using TorlaNor.Abstractions.Obd;
 using TorlaNor.Common.Constants;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Obd2.Bluetooth;
 using TorlaNor.Obd2.Common;
 using System;

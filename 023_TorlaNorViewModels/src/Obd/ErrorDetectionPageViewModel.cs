@@ -6,15 +6,13 @@ using Microsoft.Maui.Controls;
 using TorlaNor.Abstractions.Gui;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.CommonUI;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using CommunityToolkit.Mvvm.ComponentModel;
 using TorlaNor.Obd2.Bluetooth;
 using TorlaNor.Obd2.Common;
-using AppResources = TorlaNor.Localization.LocalizationResources.AppResources;
+using AppResources = TorlaNor.Localization.TuningPro.LocalizationResources.AppResources;
 using TorlaNor.Abstractions.Utils;
 using TorlaNor.Abstractions.Obd;
-using TorlaNor.ViewModels.@base;
 
 public partial class ErrorDetectionPageViewModel : CheckErrorBaseViewModel, INavigationAware, IQueryAttributable
 {

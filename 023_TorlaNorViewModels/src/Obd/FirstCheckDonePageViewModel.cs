@@ -11,7 +11,7 @@ using TorlaNor.Abstractions.Utils;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.FileStorage;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Models;
 
 namespace TorlaNor.ViewModels.Obd;

@@ -5,8 +5,7 @@ using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using TorlaNor.Common.Maui.Services;
-using TorlaNor.CommonUI;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using System;
 
 /// <summary>

@@ -5,8 +5,7 @@ using Microsoft.Maui.Controls;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Navigation;
-using TorlaNor.CommonUI;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using System.Threading.Tasks;
 
 /// <summary>

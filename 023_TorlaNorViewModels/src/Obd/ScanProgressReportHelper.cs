@@ -1,5 +1,4 @@
 using TorlaNor.Abstractions.Gui;
-using TorlaNor.Common.Entities;
 
 namespace TorlaNor.ViewModels.Obd
 {

@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using TorlaNor.Abstractions.Gui;
 using TorlaNor.Common;
 using TorlaNor.Common.Helpers;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 using TorlaNor.Obd2.Bluetooth;
 using TorlaNor.Obd2.Common;
 using System;
@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Plugin.BLE.Abstractions;
 using TorlaNor.Abstractions.Obd;
+using Constants = TorlaNor.Common.Constants;
+using LocalizationResources = TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels.Obd;
 

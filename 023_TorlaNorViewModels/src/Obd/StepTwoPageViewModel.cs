@@ -5,6 +5,7 @@ using Microsoft.Maui.ApplicationModel;
 using TorlaNor.Common;
 using TorlaNor.Common.Helpers;
 using TorlaNor.Common.Maui.Navigation;
+using Constants = TorlaNor.Common.Constants;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

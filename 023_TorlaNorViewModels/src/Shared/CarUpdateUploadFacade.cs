@@ -55,9 +55,9 @@ public static class CarUpdateUploadFacade
             // Only a successful upgrade is shown to the user; any other status ends silently.
             if (await carConfigUpgradeFacade.CarConfigUpgradeAsync() == CarConfigUpgradeStatus.Success)
             {
-                await dialogService.DisplayMessage(Localization.LocalizationResources.AppResources.InfoPageTitle,
-                    Localization.LocalizationResources.AppResources.ConfigUpgradeSuccessful,
-                    Localization.LocalizationResources.AppResources.OkMessage);
+                await dialogService.DisplayMessage(Localization.TuningPro.LocalizationResources.AppResources.InfoPageTitle,
+                    Localization.TuningPro.LocalizationResources.AppResources.ConfigUpgradeSuccessful,
+                    Localization.TuningPro.LocalizationResources.AppResources.OkMessage);
             }
         }
         catch (Exception e)

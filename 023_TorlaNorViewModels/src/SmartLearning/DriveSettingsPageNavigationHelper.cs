@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using Prism.Navigation;
+using TorlaNor.Common.Constants;
+using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.Data;
 
 namespace TorlaNor.ViewModels.SmartLearning;
@@ -11,21 +12,19 @@ public static class DriveSettingsPageNavigationHelper
     /// Opens the RX drive settings only when the active profile has an RX; a null profile or any
     /// error goes to the plain drive settings page.
     /// </summary>
-    public static async Task<INavigationResult> NavigateToDrivingPageAsync(ICarProfilesRepository carProfilesRepository, INavigationService navigationService)
+    public static async Task NavigateToDrivingPageAsync(ICarProfilesRepository carProfilesRepository, INavigationService navigationService)
     {
         try
         {
             var carProfile = await carProfilesRepository.GetActiveCarProfileAsync();
-            await navigationService.NavigateAsync(carProfile is { HasRx: true }
-                ? "RxDriveSettingsPage"
-                : "DriveSettingsPage");
+            await navigationService.NavigateToAsync(carProfile is { HasRx: true }
+                ? NavigationRootRoutes.RxDriveSettingsRoute
+                : NavigationRootRoutes.DriveSettingsRoute);
         }
         catch (Exception e)
         {
             _ = e;
-            await navigationService.NavigateAsync("DriveSettingsPage");
+            await navigationService.NavigateToAsync(NavigationRootRoutes.DriveSettingsRoute);
         }
-        // Always returns a new empty result, whatever happened in the navigation calls.
-        return new NavigationResult();
     }
 }

@@ -7,7 +7,7 @@ using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 namespace TorlaNor.ViewModels.SmartLearning;
 public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigationAware
 {
@@ -61,7 +61,7 @@ public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigat
             // With a null device the conditional access returns a null Task, which the caller
             // would await and fault on; only synchronous throws are caught here, faults inside the
             // returned task reach the caller.
-            return _chipModuleManager.XlrBluetoothDevice?.SetSmartFeaturesAsync(enabled: true, cancellationToken);
+            return _chipModuleManager.XlrBluetoothDevice?.SetSmartFeaturesAsync(smartFeaturesEnabled: true, cancellationToken);
         }
         catch (Exception ex)
         {
@@ -71,7 +71,7 @@ public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigat
     }
     private async Task<bool> UpdateCalibrationExecutedOnActiveXlrProductAsync(CancellationToken cancellationToken = default(CancellationToken))
     {
-        ICarProfile activeCarProfile = await _carProfilesRepository.GetActiveCarProfileAsync(refresh: true, cancellationToken);
+        ICarProfile activeCarProfile = await _carProfilesRepository.GetActiveCarProfileAsync(true, cancellationToken);
         // The Rx product takes precedence; a profile with neither Rx nor Xlr is saved unchanged.
         if (activeCarProfile.HasRx)
         {
@@ -85,7 +85,7 @@ public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigat
     }
     private async Task<bool> UpdateSmartFeatureEnabledOnActiveXlrProductAsync(CancellationToken cancellationToken = default(CancellationToken))
     {
-        ICarProfile activeCarProfile = await _carProfilesRepository.GetActiveCarProfileAsync(refresh: true, cancellationToken);
+        ICarProfile activeCarProfile = await _carProfilesRepository.GetActiveCarProfileAsync(true, cancellationToken);
         if (activeCarProfile.HasRx)
         {
             activeCarProfile.RegisteredRxProduct.SmartFeatureEnabled = true;
@@ -98,7 +98,7 @@ public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigat
     }
     private async Task<bool> ActiveXlrHasControllerAsync(CancellationToken cancellationToken = default(CancellationToken))
     {
-        ICarProfile activeCarProfile = await _carProfilesRepository.GetActiveCarProfileAsync(refresh: true, cancellationToken);
+        ICarProfile activeCarProfile = await _carProfilesRepository.GetActiveCarProfileAsync(true, cancellationToken);
         // For Rx profiles the Rx controller flag decides, whatever the Xlr product holds.
         if (activeCarProfile.HasRx)
         {

@@ -9,7 +9,7 @@ using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Maui.Helpers;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.Data;
-using TorlaNor.Localization.LocalizationResources;
+using TorlaNor.Localization.TuningPro.LocalizationResources;
 
 namespace TorlaNor.ViewModels.SmartLearning;
 
@@ -46,7 +46,7 @@ public partial class MinSignalCalibrationPageViewModel : BaseViewModel, INavigat
             await DialogService.DisplayMessage(AppResources.LearningFailedTitle,
                 AppResources.LearningFailedText,
                 AppResources.OkMessage);
-            await _styleManager.NavigateToConnectingToControllerAsync(_carProfilesRepository, NavigationService);
+            await NavigationHelpers.NavigateToConnectingToControllerAsync(_styleManager, _carProfilesRepository, NavigationService);
         }
         else
         {

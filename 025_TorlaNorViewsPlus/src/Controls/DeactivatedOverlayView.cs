@@ -1,8 +1,8 @@
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 using TorlaNor.ViewModels;
 using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.Controls
 {

@@ -1,12 +1,12 @@
 namespace TorlaNor.Views.Plus.Controls {
-    using Xamarin.Forms;
-    using Xamarin.Forms.Internals;
-    using Xamarin.Forms.Xaml;
+    using Microsoft.Maui.Controls;
+    using Microsoft.Maui.Controls.Internals;
+    using Microsoft.Maui.Controls.Xaml;
     using TorlaNor.Abstractions;
-    using TorlaNor.Common.XForms.Controls;
-    using TorlaNor.Common.XForms.Converters;
-    using TorlaNor.Common.XForms.Gui;
-    using TorlaNor.Common.XForms.Localization;
+    using TorlaNor.Common.Maui.Controls;
+    using TorlaNor.Common.Maui.Converters;
+    using TorlaNor.Common.Maui.Gui;
+    using TorlaNor.Common.Maui.Localization;
 
     public partial class DrivingModeLandscapeView : BaseOverlayView {
 
@@ -19,7 +19,7 @@ namespace TorlaNor.Views.Plus.Controls {
                 { "DriveModeToActiveImageConverter", driveModeToActiveImageConverter },
                 { "DriveModeToBackgroundColorConverter", driveModeToBackgroundColorConverter }
             };
-            BackgroundColor = Color.Transparent;
+            BackgroundColor = Colors.Transparent;
             HorizontalOptions = LayoutOptions.FillAndExpand;
             VerticalOptions = LayoutOptions.FillAndExpand;
 
@@ -44,7 +44,7 @@ namespace TorlaNor.Views.Plus.Controls {
                     EndPoint = new Point(1, 1),
                     GradientStops =
                     {
-                        new GradientStop { Offset = 0f, Color = Color.Transparent },
+                        new GradientStop { Offset = 0f, Color = Colors.Transparent },
                         gradientEndStop
                     }
                 }
@@ -90,7 +90,7 @@ namespace TorlaNor.Views.Plus.Controls {
             var driveModeButtonsGrid = new Grid
             {
                 Padding = new Thickness(10),
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 ColumnDefinitions =
                 {
                     new ColumnDefinition { Width = GridLength.Star },
@@ -199,17 +199,17 @@ namespace TorlaNor.Views.Plus.Controls {
             };
             Grid.SetColumn(actionButtonsGrid, 1);
 
-            var switchOffButton = CreateCircleButton(0, "on_off.png", "SwitchOffCommand", Color.Gray);
+            var switchOffButton = CreateCircleButton(0, "on_off.png", "SwitchOffCommand", Colors.Gray);
             actionButtonsGrid.Children.Add(switchOffButton);
 
-            var fineTuningButton = CreateCircleButton(1, "settings1.png", "GoToFineTuningCommand", Color.Gray);
+            var fineTuningButton = CreateCircleButton(1, "settings1.png", "GoToFineTuningCommand", Colors.Gray);
             actionButtonsGrid.Children.Add(fineTuningButton);
 
-            var tabLimiter = CreateCircleButton(2, "limiter.png", "LimiterSwitchCommand", Color.Gray);
+            var tabLimiter = CreateCircleButton(2, "limiter.png", "LimiterSwitchCommand", Colors.Gray);
             tabLimiter.SetBinding(VisualElement.IsVisibleProperty, "LimiterEnabled");
             actionButtonsGrid.Children.Add(tabLimiter);
 
-            var tabAntiTheft = CreateCircleButton(3, "anti_theft.png", "AntiTheftCommand", Color.Blue);
+            var tabAntiTheft = CreateCircleButton(3, "anti_theft.png", "AntiTheftCommand", Colors.Blue);
             tabAntiTheft.SetBinding(VisualElement.IsVisibleProperty, "AntiTheftEnabled");
             actionButtonsGrid.Children.Add(tabAntiTheft);
 
@@ -257,7 +257,7 @@ namespace TorlaNor.Views.Plus.Controls {
             var image = new Image
             {
                 Aspect = Aspect.AspectFill,
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 HorizontalOptions = horizontalOptions,
                 VerticalOptions = LayoutOptions.Center
             };

@@ -1,11 +1,11 @@
 using System;
 using TorlaNor.Abstractions;
-using TorlaNor.Common.XForms.Controls;
-using TorlaNor.Common.XForms.Converters;
-using TorlaNor.Common.XForms.Gui;
-using TorlaNor.Common.XForms.Localization;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Controls;
+using TorlaNor.Common.Maui.Converters;
+using TorlaNor.Common.Maui.Gui;
+using TorlaNor.Common.Maui.Localization;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.Controls
 {
@@ -30,7 +30,7 @@ namespace TorlaNor.Views.Plus.Controls
                 { "OnOffStatusToColorConverter", onOffStatusToColorConverter }
             };
 
-            BackgroundColor = Color.Transparent;
+            BackgroundColor = Colors.Transparent;
             HorizontalOptions = LayoutOptions.FillAndExpand;
             VerticalOptions = LayoutOptions.FillAndExpand;
 
@@ -49,7 +49,7 @@ namespace TorlaNor.Views.Plus.Controls
                     EndPoint = new Point(1, 1),
                     GradientStops =
                     {
-                        new GradientStop { Offset = 0f, Color = Color.Transparent },
+                        new GradientStop { Offset = 0f, Color = Colors.Transparent },
                         modeColorStop
                     }
                 }
@@ -112,23 +112,23 @@ namespace TorlaNor.Views.Plus.Controls
 
             var switchOffButton = CreateCircleButton(0, "on_off.png", "SwitchOffCommand");
             switchOffButton.BackgroundColor = (Color)LookupResource("PrimaryWhite");
-            switchOffButton.SetValue(CircleButton.TintColorProperty, Color.Gray);
+            switchOffButton.SetValue(CircleButton.TintColorProperty, Colors.Gray);
 
             var fineTuningButton = CreateCircleButton(1, "settings1.png", "GoToFineTuningCommand");
             fineTuningButton.BackgroundColor = (Color)LookupResource("PrimaryWhite");
-            fineTuningButton.SetValue(CircleButton.TintColorProperty, Color.Gray);
+            fineTuningButton.SetValue(CircleButton.TintColorProperty, Colors.Gray);
 
             var tabLimiter = CreateCircleButton(2, "limiter.png", "LimiterSwitchCommand");
             tabLimiter.SetBinding(CircleButton.BackgroundColorProperty, new Binding("LimiterOn",
                 converter: onOffStatusToColorConverter, converterParameter: "LimiterOnColor|PrimaryWhite"));
             tabLimiter.SetBinding(VisualElement.IsVisibleProperty, "LimiterEnabled");
-            tabLimiter.SetValue(CircleButton.TintColorProperty, Color.Gray);
+            tabLimiter.SetValue(CircleButton.TintColorProperty, Colors.Gray);
 
             var tabValet = CreateCircleButton(3, "valet.png", "ValetCommand");
             tabValet.SetBinding(CircleButton.BackgroundColorProperty, new Binding("ValetOn",
                 converter: onOffStatusToColorConverter, converterParameter: "ValetOnColor|PrimaryWhite"));
             tabValet.SetBinding(VisualElement.IsVisibleProperty, "ValetEnabled");
-            tabValet.SetValue(CircleButton.TintColorProperty, Color.Gray);
+            tabValet.SetValue(CircleButton.TintColorProperty, Colors.Gray);
 
             var tabAntiTheft = CreateCircleButton(4, "anti_theft.png", "AntiTheftCommand");
             tabAntiTheft.BackgroundColor = (Color)LookupResource("PrimaryWhite");
@@ -184,7 +184,7 @@ namespace TorlaNor.Views.Plus.Controls
                 HorizontalOptions = LayoutOptions.Start,
                 InputTransparent = true,
                 Text = Translate("SwitchCar"),
-                TextColor = Color.White,
+                TextColor = Colors.White,
                 TextTransform = TextTransform.Uppercase,
                 VerticalOptions = LayoutOptions.Center
             };
@@ -217,7 +217,7 @@ namespace TorlaNor.Views.Plus.Controls
             var overlay = new Image
             {
                 Aspect = Aspect.AspectFill,
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 HorizontalOptions = LayoutOptions.Center,
                 Source = overlaySource,
                 VerticalOptions = LayoutOptions.Center
@@ -239,7 +239,7 @@ namespace TorlaNor.Views.Plus.Controls
             var button = new Image
             {
                 Aspect = Aspect.AspectFill,
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Colors.Transparent,
                 HorizontalOptions = imageOptions,
                 VerticalOptions = imageOptions
             };

@@ -1,5 +1,7 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Internals;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
+using System.ComponentModel;
+using Microsoft.Maui.Graphics.Converters;
 
 namespace TorlaNor.Views.Plus.Controls
 {

@@ -1,8 +1,8 @@
 using TorlaNor.Abstractions;
-using TorlaNor.Common.XForms.Converters;
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Converters;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.Controls
 {

@@ -1,7 +1,7 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 
 namespace TorlaNor.Views.Plus.Controls
 {

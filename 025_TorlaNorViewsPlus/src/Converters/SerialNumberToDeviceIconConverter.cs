@@ -5,7 +5,7 @@ using TorlaNor.Models;
 using System;
 using System.Globalization;
 using System.Linq;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace TorlaNor.Views.Plus.Converters
 {

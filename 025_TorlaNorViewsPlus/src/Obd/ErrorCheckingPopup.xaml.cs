@@ -1,7 +1,7 @@
 using TorlaNor.Abstractions.Gui;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.Obd
 {

@@ -1,7 +1,7 @@
 using TorlaNor.Abstractions.Gui;
-using TorlaNor.Common.XForms.Gui;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.Obd
 {

@@ -1,12 +1,9 @@
-using FormsControls.Base;
-using TorlaNor.Common.XForms.Gui;
+using TorlaNor.Common.Maui.Gui;
 
 namespace TorlaNor.Views.Plus.Obd
 {
-	public abstract class ObdAnimationPage : BaseContentPage, IAnimationPage
+	public abstract class ObdAnimationPage : BaseContentPage
     {
-		public IPageAnimation PageAnimation { get; }
-
 		public void OnAnimationStarted(bool isPopAnimation)
 		{
 		}
@@ -17,13 +14,8 @@ namespace TorlaNor.Views.Plus.Obd
 
 		protected ObdAnimationPage()
 		{
-			// Assigned only here, so every derived OBD screen slides up from the bottom at medium
-			// speed.
-			PageAnimation = new PushPageAnimation
-			{
-				Duration = AnimationDuration.Medium,
-				Subtype = AnimationSubtype.FromBottom
-			};
+			// The old version slid each OBD screen up from the bottom (FormsControls.Base page
+			// animation); MAUI's Shell navigation has no such per-page animation.
 		}
 	}
 }

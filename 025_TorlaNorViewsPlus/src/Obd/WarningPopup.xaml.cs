@@ -1,7 +1,8 @@
 namespace TorlaNor.Views.Plus.Obd
 {
-    using Common.XForms.Gui;
-    using Xamarin.Forms;
+    using Common.Maui.Gui;
+    using Microsoft.Maui.Controls;
+    using Microsoft.Maui.Controls.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WarningPopup : CustomPopupPage

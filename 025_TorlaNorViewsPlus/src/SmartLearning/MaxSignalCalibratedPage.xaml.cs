@@ -1,7 +1,7 @@
-using TorlaNor.Common.XForms.Gui;
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using TorlaNor.Common.Maui.Gui;
+using Mopups.Pages;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.SmartLearning
 {

@@ -1,9 +1,9 @@
 namespace TorlaNor.Views.Plus.SmartLearning
 {
-    using Xamarin.Forms.Xaml;
+    using Microsoft.Maui.Controls.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MaxSignalCalibrationPage : global::Rg.Plugins.Popup.Pages.PopupPage
+    public partial class MaxSignalCalibrationPage : global::Mopups.Pages.PopupPage
     {
         public MaxSignalCalibrationPage()
         {

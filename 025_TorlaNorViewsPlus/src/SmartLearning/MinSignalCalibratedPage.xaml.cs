@@ -3,8 +3,8 @@
 namespace TorlaNor.Views.Plus.SmartLearning {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class MinSignalCalibratedPage : global::Rg.Plugins.Popup.Pages.PopupPage {
+    [global::Microsoft.Maui.Controls.Xaml.XamlCompilationAttribute(global::Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
+    public partial class MinSignalCalibratedPage : global::Mopups.Pages.PopupPage {
         
         public MinSignalCalibratedPage() {
             this.InitializeComponent();

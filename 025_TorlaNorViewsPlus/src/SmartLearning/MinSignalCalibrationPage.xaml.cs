@@ -1,5 +1,5 @@
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms.Xaml;
+using Mopups.Pages;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.SmartLearning
 {

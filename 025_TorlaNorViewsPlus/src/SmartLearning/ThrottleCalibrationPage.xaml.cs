@@ -1,6 +1,6 @@
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
-using Rg.Plugins.Popup.Pages;
+using Mopups.Pages;
 
 namespace TorlaNor.Views.Plus.SmartLearning
 {

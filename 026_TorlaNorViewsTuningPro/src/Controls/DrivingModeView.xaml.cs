@@ -1,9 +1,9 @@
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro.Controls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class DrivingModeView : TorlaNor.Common.XForms.Gui.BaseOverlayView
+    public partial class DrivingModeView : TorlaNor.Common.Maui.Gui.BaseOverlayView
     {
         public DrivingModeView()
         {

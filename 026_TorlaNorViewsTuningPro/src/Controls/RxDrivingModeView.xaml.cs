@@ -1,9 +1,9 @@
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro.Controls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class RxDrivingModeView : global::TorlaNor.Common.XForms.Gui.BaseOverlayView
+    public partial class RxDrivingModeView : global::TorlaNor.Common.Maui.Gui.BaseOverlayView
     {
         public RxDrivingModeView()
         {

@@ -27,6 +27,9 @@ public partial class SmartSettingsView : ContentView
     }
 
     /// <summary>
+    /// Category of settings this panel shows, set by the hosting page.
+    /// Registered under the name SettingsType with this view as owner, so XAML refers to it by that
+    /// name.
     /// Bindable so the panel's settings kind can be bound from a parent; when nothing sets it, the
     /// default is SettingsType.Custom.
     /// </summary>

@@ -49,29 +49,25 @@ public class NavigationAndStyleTests
         Application.Current = app;
         var converters = new CommonConverterRegistry();
         app.Resources.MergedDictionaries.Add(converters);
-        var manager = new StyleManager(new Dictionary<string, IResourceDictionary>
-        {
-            ["default"] = new DefaultStyle { ["DefaultAppColor"] = Colors.Orange },
-            ["rxstyle"] = new RxStyle { ["DefaultAppColor"] = Colors.Red }
-        });
+        var defaultStyle = new TorlaNor.TuningPro.Style.Style();
+        var rxStyle = new TorlaNor.TuningPro.Style.RxStyle();
+        var manager = new StyleManager(new Dictionary<string, IResourceDictionary> { ["default"] = defaultStyle, ["rxstyle"] = rxStyle });
         var changes = 0;
         manager.StyleChanged += (_, _) => changes++;
 
         manager.ApplyStyle("default");
-        Assert.Equal(Colors.Orange, app.Resources["DefaultAppColor"]);
+        Assert.Equal(defaultStyle["DefaultAppColor"], app.Resources["DefaultAppColor"]);
         manager.ApplyStyle("rxstyle");
         manager.ApplyStyle("unknown");
 
-        Assert.Equal(Colors.Red, app.Resources["DefaultAppColor"]);
-        Assert.Equal(new ResourceDictionary[] { converters, (ResourceDictionary)manager.Styles["rxstyle"] }, app.Resources.MergedDictionaries);
+        Assert.NotEqual(defaultStyle["DefaultAppColor"], app.Resources["DefaultAppColor"]);
+        Assert.Equal(rxStyle["DefaultAppColor"], app.Resources["DefaultAppColor"]);
+        Assert.IsType<Style>(app.Resources["TitleLabel"]);
+        Assert.Equal(new ResourceDictionary[] { converters, rxStyle }, app.Resources.MergedDictionaries);
         Assert.Equal(2, changes);
         Assert.IsType<CommunityToolkit.Maui.Converters.InvertedBoolConverter>(app.Resources["InverseBoolConverter"]);
         await Task.CompletedTask;
     });
 
     private class InfoPopup : SimpleBasePopupPage;
-
-    private class DefaultStyle : ResourceDictionary;
-
-    private class RxStyle : ResourceDictionary;
 }
