@@ -87,11 +87,12 @@ namespace TorlaNor.Bluetooth
             return Task.FromResult(true);
         }
         /// <inheritdoc />
-        public virtual Task<bool> SetDriveModeAsync(DriveModeWithMapping driveModeWithMapping, bool isRx = false,
+        public virtual async Task<bool> SetDriveModeAsync(DriveModeWithMapping driveModeWithMapping, bool isRx = false,
             CancellationToken cancellationToken = default)
         {
+            await Initialization;
             DriveModeWithMapping = driveModeWithMapping;
-            return Task.FromResult(true);
+            return true;
         }
 
         /// <inheritdoc />
@@ -108,10 +109,11 @@ namespace TorlaNor.Bluetooth
         }
         
         /// <inheritdoc />
-        public Task<bool> DisableChipAsync(CancellationToken cancellationToken = default)
+        public async Task<bool> DisableChipAsync(CancellationToken cancellationToken = default)
         {
+            await Initialization;
             DriveModeWithMapping = new DriveModeWithMapping {DriveMode = DriveMode.Eco, Mapping = 0};
-            return Task.FromResult(true);
+            return true;
         }
         
         /// <inheritdoc />
