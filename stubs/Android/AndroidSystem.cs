@@ -11,6 +11,8 @@ using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
 
 namespace Android.OS
 {
@@ -43,8 +45,29 @@ namespace Android.OS
             // VersionTracking's own implementation reads the preferences and app info above; null
             // makes it start again on them.
             Set(typeof(VersionTracking), "SetDefault", null);
+#pragma warning disable CS0612, CS0618 // named font sizes are obsolete in MAUI, but the styles still use them
+            DependencyService.RegisterSingleton<IFontNamedSizeService>(new FontNamedSizeStandIn());
             return dispatcher;
         }
+
+        /// <summary>Android's sizes, in device-independent units, of the named font sizes.</summary>
+        private sealed class FontNamedSizeStandIn : IFontNamedSizeService
+        {
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+            {
+                NamedSize.Micro => 10,
+                NamedSize.Small => 14,
+                NamedSize.Medium => 17,
+                NamedSize.Large => 22,
+                NamedSize.Body => 16,
+                NamedSize.Caption => 12,
+                NamedSize.Subtitle => 16,
+                NamedSize.Title => 24,
+                NamedSize.Header => 96,
+                _ => 14
+            };
+        }
+#pragma warning restore CS0612, CS0618
 
         private static void Set(Type api, string hook, object implementation) =>
             api.GetMethod(hook, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(null, new[] { implementation });

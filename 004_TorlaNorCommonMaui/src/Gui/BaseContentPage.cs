@@ -30,6 +30,9 @@ public abstract class BaseContentPage : ContentPage
     public static readonly BindableProperty AppColorProperty =
         BindableProperty.Create(nameof(AppColor), typeof(Color), typeof(BaseContentPage));
 
+    public static readonly BindableProperty SafePaddingProperty =
+        BindableProperty.Create(nameof(SafePadding), typeof(Thickness), typeof(BaseContentPage));
+
     public static readonly BindableProperty IsLandscapeOrientedProperty =
         BindableProperty.Create(
           nameof(IsLandscapeOriented),
@@ -118,6 +121,15 @@ public abstract class BaseContentPage : ContentPage
     public string? BackgroundImageLandscape { get; set; }
 
     public string? BackgroundImagePortrait { get; set; }
+
+    /// <summary>
+    /// The safe-area insets the pages pad their content with; the iOS insets, zero on Android.
+    /// </summary>
+    public Thickness SafePadding
+    {
+        get => (Thickness)GetValue(SafePaddingProperty);
+        set => SetValue(SafePaddingProperty, value);
+    }
 
     public bool IsLandscapeOriented
     {
