@@ -26,6 +26,7 @@ namespace TorlaNor.ViewModels.TuningPro
             mauiAppBuilder.Services.AddSingleton<AppShellViewModel>();
             mauiAppBuilder.Services.AddSingleton<LoadingPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<SerialNumberInfoPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<TroubleshootingInfoPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<AddFirstProductPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<SupportPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<FineTunePageViewModel>();
@@ -38,6 +39,7 @@ namespace TorlaNor.ViewModels.TuningPro
             mauiAppBuilder.Services.AddSingleton<CarProfilesSelectionPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<CarProfilesPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<CarProfilesNewProductPopupViewModel>();
+            mauiAppBuilder.Services.AddSingleton<CarProfilesNewProductPopupDialogViewModel>();
             mauiAppBuilder.Services.AddSingleton<ConnectControllerToXlrPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<TestNavigationPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<GeneralPopupDialogViewModel>();

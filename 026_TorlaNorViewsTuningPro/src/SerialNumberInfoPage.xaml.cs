@@ -10,7 +10,7 @@ namespace TorlaNor.Views.TuningPro
     {
         public SerialNumberInfoPage(SerialNumberInfoPageViewModel serialNumberInfoPageViewModel)
         {
-            // Builds the XAML layout; its GoBackCommand and CanHaveXlr bindings need an external
+            // Builds the XAML layout; its CloseCommand and CanHaveXlr bindings need an external
             // BindingContext.
             InitializeComponent();
             BindingContext = serialNumberInfoPageViewModel;

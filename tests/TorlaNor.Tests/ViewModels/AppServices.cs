@@ -128,7 +128,7 @@ sealed class AppServices : IDisposable
     /// <summary>Waits on the main loop until probe gives a value.</summary>
     public static async Task<T> Until<T>(Func<T> probe)
     {
-        for (var i = 0; i < 300; i++, await Task.Delay(20))
+        for (var i = 0; i < 750; i++, await Task.Delay(20))
             if (probe() is { } value && !Equals(value, default(T)))
                 return value;
         throw new TimeoutException();

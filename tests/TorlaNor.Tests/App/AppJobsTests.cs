@@ -1,0 +1,279 @@
+using System.Reflection;
+using Android.Bluetooth;
+using Android.Content;
+using Microsoft.Maui.Devices;
+using TorlaNor.Abstractions;
+using TorlaNor.Abstractions.Security;
+using TorlaNor.Common;
+using TorlaNor.Common.Helpers;
+using TorlaNor.Common.Constants;
+using TorlaNor.Common.Maui.Navigation;
+using TorlaNor.Data.Abstractions.BackendClient;
+using TorlaNor.Data.BackendClient.Helpers;
+using TorlaNor.Data.Abstractions.Data;
+using TorlaNor.Data.Maui.LocalStorage.Models;
+using TorlaNor.Tests.CommonMaui;
+using TorlaNor.ViewModels.TuningPro;
+using TorlaNor.Views.TuningPro;
+using AppResources = TorlaNor.Localization.TuningPro.LocalizationResources.AppResources;
+using Base = TorlaNor.ViewModels;
+
+namespace TorlaNor.Tests.App;
+
+/// <summary>Each job of the app from its start, driven through what its pages bind.</summary>
+[Collection("MauiMainLoop")]
+public class AppJobsTests
+{
+    static Task<Base.EnterSerialPageViewModel> Started(AppStart app) => app.At<Base.EnterSerialPageViewModel>("//EnterSerialPage");
+
+    /// <summary>A stored profile with a tuning product, as a registration leaves it.</summary>
+    static async Task AddProfile(AppStart app, string name, RegisteredProductV6 product = null) =>
+        Assert.True(await app.Get<ICarProfilesRepository>().AddCarProfileAsync(new CarProfileV6
+            { ProfileName = name, IsDefault = true, Products = [product ?? new() { DeviceType = "tuning", SerialNumber = $"{name}-1" }] }));
+
+    [Fact]
+    public void Start_WithAnEmptyDatabase_OpensSerialEntry() => MainLoop.Run(async () =>
+    {
+        // PLAN names AddFirstProduct here; LoadingPageViewModel sends a garage without a profile to
+        // serial entry (to the scanner where the camera is allowed).
+        using var app = new AppStart();
+        await Started(app);
+        Assert.Equal(AppResources.SerialNumber, app.Page.Title);
+    });
+
+    [Fact]
+    public void AddFirstProduct_InfoShopAndAddChip() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        await app.TapMenu(AppResources.ProfilesMenuItem);
+        var page = await app.At<AddFirstProductPageViewModel>("//AddFirstProductPage");
+
+        AppStart.Tap(page.InfoCommand);
+        Assert.Contains(AppResources.ManageSerialInfo, await app.Message());
+        await AppStart.Until(() => app.Popups.Count == 0);
+        AppStart.Tap(page.GoToShopCommand);
+        Assert.Equal($"open http://{AppResources.WebPage}/", await AppStart.Until(() => app.Launcher.Requests.LastOrDefault()));
+        AppStart.Tap(page.AddChipCommand);
+        await Started(app);
+    });
+
+    [Fact]
+    public void EnterSerial_EmptyInvalidAndValidSerials_FlashlightAndInfo() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        var page = await Started(app);
+        async Task<string> Next(string serial)
+        {
+            app.Page.FindByName<Entry>("SerialNumberEntry").Text = serial;
+            AppStart.Tap(page.NextCommand);
+            return await app.Message();
+        }
+        Assert.Contains(AppResources.SerialNumberMandatoryLabel, await Next(""));
+        Assert.Contains(AppResources.WrongSerialNumberDescription, await Next("9990000000000"));
+        // On the Android device MAUI's Permissions can't be answered off a phone: the page says so.
+        Assert.Contains(AppResources.ErrorLocPermissionGranted, await Next("1010927123456"));
+        // Reported as another platform, the page skips its Android-only permission step and scans.
+        var setCurrent = typeof(DeviceInfo).GetMethod("SetCurrent", BindingFlags.Static | BindingFlags.NonPublic)!;
+        var android = DeviceInfo.Current;
+        setCurrent.Invoke(null, [new OtherPlatform(android)]);
+        try
+        {
+            Assert.Contains(AppResources.ConnectionFailed, await Next("1010927123456"));
+        }
+        finally
+        {
+            setCurrent.Invoke(null, [android]);
+        }
+
+        AppStart.Tap(page.SwitchFlashlightCommand);
+        Assert.True(await AppStart.Until(() => page.FlashlightOn));
+        AppStart.Tap(page.ScanBarCodeCommand);
+        Assert.Contains(AppResources.CameraMustGranted, await app.Message());
+    });
+
+    [Fact]
+    public void ScanBarCode_OpensWithTheCamera_AndTypingInsteadGoesToSerialEntry() => MainLoop.Run(async () =>
+    {
+        // The route the app opens once the camera is allowed.
+        using var app = new AppStart();
+        await Started(app);
+        await app.Shell.GoToAsync(NavigationRootRoutes.ScanBarCodeRoute.ToString());
+        var scan = await app.At<Base.ScanBarCodePageViewModel>("//EnterSerialPage/ScanBarCodePage");
+        Assert.True(scan.IsScanning);
+        AppStart.Tap(scan.GoToEnterSerialNumberCommand);
+        await Started(app);
+    });
+
+    [Fact]
+    public void DemoMode_FromTheMenu_ThroughProfileDriveModeFineTuneAndSmartSettings() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        await app.TapMenu("demo");
+        var selection = await app.At<Base.CarProfilesSelectionPageViewModel>("//CarProfilesSelectionPage");
+        AppStart.Tap(selection.CarProfileSelectedCommand, await AppStart.Until(() => selection.RegisteredCarProfiles.FirstOrDefault()));
+        var drive = await app.At<DriveSettingsPageViewModel>("//DriveSettingsPage");
+        await AppStart.Until(() => !drive.IsBusy && drive.CurrentDriveMode == DriveMode.Sport);
+
+        AppStart.Tap(drive.ChangeDriveModeCommand, DriveMode.Race);
+        await AppStart.Until(() => !drive.IsBusy && drive.CurrentDriveMode == DriveMode.Race);
+        AppStart.Tap(drive.GoToFineTuningCommand);
+        var fineTune = await app.At<FineTunePageViewModel>("//DriveSettingsPage/FineTunePage");
+        var race = int.Parse(await AppStart.Until(() => fineTune.IsBusy ? null : fineTune.RaceFineTuning));
+        AppStart.Tap(fineTune.ChangeFineSettingsCommand, "race+");
+        await AppStart.Until(() => !fineTune.IsBusy && fineTune.RaceFineTuning == $"{race + 1}");
+
+        await app.TapMenu("settingsmenu");
+        var settings = await app.At<Base.SmartSettingsPageViewModel>("//SmartSettingsPage");
+        AppStart.Tap(settings.ClearDeviceListCommand);
+        Assert.Contains(AppResources.NotSupportedInDemoMode, await app.Message());
+    });
+
+    [Fact]
+    public void CarProfiles_AddEditAndDelete() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        await AddProfile(app, "Golf");
+        await AddProfile(app, "Audi");
+        await app.TapMenu(AppResources.ProfilesMenuItem);
+        var profiles = await app.At<CarProfilesPageViewModel>("//CarProfilesPage");
+        await AppStart.Until(() => profiles.RegisteredCarProfiles.Count == 2);
+
+        // Edit: the profile's settings, its name typed in edit mode.
+        AppStart.Tap(profiles.CarProfileSelectedCommand, profiles.RegisteredCarProfiles.Single(p => p.ProfileName == "Golf"));
+        var settings = await app.At<SmartCarProfileSettingsPageViewModel>("//CarProfilesPage/SmartCarProfileSettingsPage");
+        await AppStart.Until(() => settings.CarProfileName == "Golf");
+        AppStart.Tap(settings.CarProfileEditCommand);
+        app.Page.FindByName<Entry>("ProfileNameEntry").Text = "Polo";
+        AppStart.Tap(settings.CarProfileEditCommand);
+        await AppStart.Until(() => !settings.IsCarProfileEditable && settings.CarProfileName == "Polo");
+
+        // Delete, confirmed.
+        await app.TapMenu(AppResources.ProfilesMenuItem);
+        await app.At<CarProfilesPageViewModel>("//CarProfilesPage");
+        AppStart.Tap(profiles.DeleteCarProfileCommand, profiles.RegisteredCarProfiles.Single(p => p.ProfileName == "Audi").Id);
+        Assert.Contains(AppResources.DeleteProfileConfirmation, await app.Message());
+        await AppStart.Until(() => !profiles.IsBusy && profiles.RegisteredCarProfiles.Count == 1);
+        Assert.Equal("Polo", profiles.RegisteredCarProfiles.Single().ProfileName);
+
+        // Add: the new-product popup (its new-profile button needs the camera, which MAUI can't
+        // grant off a phone); closing it leaves the list.
+        AppStart.Tap(profiles.AddNewCarProfileCommand);
+        var popup = await app.Popup<CarProfilesNewProductPopup>();
+        var newProduct = Assert.IsType<CarProfilesNewProductPopupDialogViewModel>(popup.BindingContext);
+        AppStart.Tap(newProduct.CloseCommand);
+        await AppStart.Until(() => app.Popups.Count == 0);
+        Assert.Equal("//CarProfilesPage", app.Location);
+    });
+
+    [Fact]
+    public void Support_ShowsTheDealerTheBackendGaveForTheProduct_AndCallsIt() => MainLoop.Run(async () =>
+    {
+        using var backend = new Backend.BackendServer();
+        using var app = new AppStart();
+        await Started(app);
+        app.UseBackend(backend.Url);
+        // Registration needs a module on the radio, which isn't here: the product is stored as
+        // registration stores it, with the dealer the app's backend client gets for its serial.
+        var car = await app.Get<IBackendDataService>().GetCarDataAsync("6230000000001");
+        await AddProfile(app, "Golf", new() { DeviceType = "tuning", SerialNumber = "6230000000001", DistributorInfoData = car.DistributorInfo.ToXmlString(null) });
+        await app.TapMenu("supportmenu");
+        var support = await app.At<SupportPageViewModel>("//SupportPage");
+        Assert.Equal(("Autoteile Nord GmbH", "+49 40 000000"), await AppStart.Until(() => support.Distributor is null ? default : (support.Distributor, support.Phone)));
+        AppStart.Tap(support.CallCenterCommand);
+        Assert.Equal("open tel:+49 40 000000", await AppStart.Until(() => app.Launcher.Requests.LastOrDefault()));
+    });
+
+    [Fact]
+    public void EngineCodes_InDemoMode_ReadNoCodes() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        await app.TapMenu("demo");
+        var selection = await app.At<Base.CarProfilesSelectionPageViewModel>("//CarProfilesSelectionPage");
+        AppStart.Tap(selection.CarProfileSelectedCommand, await AppStart.Until(() => selection.RegisteredCarProfiles.FirstOrDefault()));
+        await app.At<DriveSettingsPageViewModel>("//DriveSettingsPage");
+        // The demo profiles hold no OBD product, so the menu has no error item; its route opens the page.
+        await app.Shell.GoToAsync("//EngineCodesPage");
+        var codes = await app.At<Base.EngineCodesPageViewModel>("//EngineCodesPage");
+        // The page reads the chip manager, not the demo one: with no module there it lists no code.
+        AppStart.Tap(codes.ReadErrorCodesCommand);
+        await AppStart.Until(() => !codes.IsBusy && codes.ConfirmedErrorCodes != null);
+        Assert.Empty(codes.ConfirmedErrorCodes);
+    });
+
+    [Fact]
+    public void SerialNumberInfoAndTroubleshootingPopups_OpenAndClose() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        var page = await Started(app);
+        AppStart.Tap(page.GoToInfoPageCommand);
+        await app.Popup<SerialNumberInfoPage>();
+        await app.Message();
+        await AppStart.Until(() => app.Popups.Count == 0);
+
+        // No page of this app opens the troubleshooting popup; it opens through its modal route.
+        await app.Get<INavigationService>().NavigateToModalAsync(ModalNavigationRoutes.TroubleshootingInfoRoute);
+        var troubleshooting = await app.Popup<TroubleshootingInfoPage>();
+        AppStart.Tap(((Base.TroubleshootingInfoPageViewModel)troubleshooting.BindingContext).SupportCommand);
+        var mail = (Android.OS.EmailStandIn)Microsoft.Maui.ApplicationModel.Communication.Email.Default;
+        Assert.Equal($"mail to {AppResources.MailLabel}: {AppResources.TroubleshootingEmailSubject}", await AppStart.Until(() => mail.Requests.LastOrDefault()));
+        await app.Message();
+        await AppStart.Until(() => app.Popups.Count == 0);
+    });
+
+    [Fact]
+    public void Pairing_IsAnsweredWithTheModulesPinOnlyWhileResumed() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        var pin = "1010927123456".SerialNumberToPin();
+        app.Get<IPinContainer>().Pin = pin; // as serial entry's connect step sets it
+        BluetoothDevice Request()
+        {
+            var module = new BluetoothDevice("00:11:22:33:44:55", pin);
+            app.Activity.SendOrderedBroadcast(new Intent(BluetoothDevice.ActionPairingRequest).PutExtra(BluetoothDevice.ExtraDevice, module), null);
+            return module;
+        }
+        app.Activity.PerformPause();
+        Assert.Null(Request().ReceivedPin);
+        app.Activity.PerformResume();
+        Assert.Equal(Bond.Bonded, Request().BondState);
+    });
+
+    [Fact]
+    public void EveryRoute_OpensItsPageWithItsViewModel() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        await app.TapMenu("demo");
+        await app.At<Base.CarProfilesSelectionPageViewModel>("//CarProfilesSelectionPage");
+        var shellContents = app.Shell.Items.Select(i => "//" + i.CurrentItem.CurrentItem.Route).ToList();
+        string[] registered = [NavigationRoutes.SmartCarProfileSettingsRoute, NavigationRoutes.RxCarProfileSettingsRoute, NavigationRoutes.FineTuneRoute];
+        foreach (var route in shellContents.Concat(registered.Select(r => "//DriveSettingsPage/" + r)).Append("//EnterSerialPage/ScanBarCodePage"))
+        {
+            await app.Shell.GoToAsync(route, new Dictionary<string, object> { { NavigationParameterKeys.CurrentDriveMode, DriveMode.Sport } });
+            Assert.Equal(route.Split('/')[^1], app.Page.GetType().Name);
+            Assert.EndsWith("ViewModel", app.Page.BindingContext?.GetType().Name);
+            Assert.IsNotType<Base.AppShellViewModel>(app.Page.BindingContext);
+            if (route == "//LoadingPage") // it sends the user on; that navigation lands before the next route opens
+                await AppStart.Until(() => app.Location != route);
+        }
+        Assert.Equal(11, shellContents.Count);
+    });
+
+    /// <summary>The device reported as another platform than Android.</summary>
+    internal sealed class OtherPlatform(IDeviceInfo device) : IDeviceInfo
+    {
+        public string Model => device.Model;
+        public string Manufacturer => device.Manufacturer;
+        public string Name => device.Name;
+        public string VersionString => device.VersionString;
+        public Version Version => device.Version;
+        public DevicePlatform Platform => DevicePlatform.Create("Host");
+        public DeviceIdiom Idiom => device.Idiom;
+        public DeviceType DeviceType => device.DeviceType;
+    }
+}
