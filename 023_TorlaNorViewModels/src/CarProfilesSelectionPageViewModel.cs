@@ -108,8 +108,7 @@ public partial class CarProfilesSelectionPageViewModel : BaseViewModel, INavigat
                 var activeProfile = await _carProfilesRepository.GetActiveCarProfileAsync(loadProducts: true);
                 if (activeProfile?.HasTuning == true)
                 {
-                    // Assumes the dialog service also implements IProgressDialogService; otherwise
-                    // the cast throws inside the busy block.
+                    // IDialogService extends IProgressDialogService, so the cast always holds.
                     await ((IProgressDialogService)DialogService).ShowProgressDialogAsync(0.2, LocalizationResources.AppResources.StartCheckingForNewUpdates, LocalizationResources.AppResources.StartCheckingForNewUpdates, false);
                     await CarUpdateUploadFacade.CheckAndTryCarUpdateAsync(
                         activeProfile.RegisteredTuningProduct,

@@ -8,5 +8,6 @@ public enum SettingsType
     Undefined,
     App,
     Tuning,
-    Xlr
+    Xlr,
+    Custom
 }

@@ -7,7 +7,6 @@ using Microsoft.Maui;
 using System;
 
 namespace TorlaNor.Views.TuningPro.Controls;
-[XamlFilePath("Controls\\SmartSettingsView.xaml")]
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SmartSettingsView : ContentView
 {

@@ -24,6 +24,8 @@ namespace TorlaNor.Tests.App;
 [Collection("MauiMainLoop")]
 public class AppJobsTests
 {
+    public AppJobsTests() => MainLoop.Settle();
+
     static Task<Base.EnterSerialPageViewModel> Started(AppStart app) => app.At<Base.EnterSerialPageViewModel>("//EnterSerialPage");
 
     /// <summary>A stored profile with a tuning product, as a registration leaves it.</summary>

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Globalization;
-using System.Security.Cryptography;
 using Microsoft.Extensions.Logging.Abstractions;
 using TorlaNor.Abstractions.Localization;
 using TorlaNor.Data.Abstractions.BackendClient;
@@ -19,7 +18,9 @@ public sealed class BackendServer : IDisposable
     public BackendServer()
     {
         var dll = Path.Combine(AppContext.BaseDirectory, "Backend.dll");
-        _process = Process.Start(new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", $"\"{dll}\" --urls http://127.0.0.1:0")
+        // The host the app's settings (app.config) name for the backend.
+        var host = new Uri(new TorlaNor.Data.Configuration.ConfigurationService(typeof(BackendServer).Assembly).TorlaNorBackendRootUrl).Host;
+        _process = Process.Start(new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", $"\"{dll}\" --urls http://{host}:0")
             { RedirectStandardOutput = true, UseShellExecute = false })!;
         string line;
         while ((line = _process.StandardOutput.ReadLine()) != null && !line.Contains("Now listening on:")) { }
@@ -43,7 +44,7 @@ public class BackendClientTests : IClassFixture<BackendServer>
     public BackendClientTests(BackendServer server)
     {
         var config = new Config { TorlaNorBackendRootUrl = server.Url + "/v1", TorlaNorBackendRootV2Url = server.Url + "/v2", TorlaNorBackendUserId = "tuningpro", TorlaNorBackendAppKey = "local" };
-        _v1 = new BackendDataService(config, new SessionKey(), new Locale(), NullLogger.Instance);
+        _v1 = new BackendDataService(config, new TorlaNor.Bootstrapper.Services.BackendSecurityService(), new Locale(), NullLogger.Instance);
         _v2 = new BackendDataServiceV2(config, NullLogger.Instance);
     }
 
@@ -132,20 +133,5 @@ public class BackendClientTests : IClassFixture<BackendServer>
         public CultureInfo GetCurrentCultureInfo() => new("de-DE");
         public void SetLocale(CultureInfo ci) { }
         public string LocalizationAssembly { get; set; }
-    }
-
-    /// <summary>The session-key exchange the V1 backend uses: the app's AES key goes out as PubKey, the answer comes back as Base64(IV + CBC cipher).</summary>
-    private class SessionKey : IBackendSecurityService
-    {
-        public byte[] RandomAesKey { get; } = RandomNumberGenerator.GetBytes(32);
-        public string PublicKeyInHex => Convert.ToHexString(RandomAesKey);
-
-        public string Decrypt(string content)
-        {
-            var bytes = Convert.FromBase64String(content);
-            using var aes = Aes.Create();
-            aes.Key = RandomAesKey;
-            return System.Text.Encoding.UTF8.GetString(aes.DecryptCbc(bytes.AsSpan(16), bytes.AsSpan(0, 16)));
-        }
     }
 }

@@ -40,6 +40,7 @@ using TorlaNor.Data.BackendClient.V2;
 using TorlaNor.Data.Configuration;
 using TorlaNor.Data.FileStorage;
 using TorlaNor.Models;
+using TorlaNor.Tests.CommonMaui;
 using TorlaNor.Tests.Storage;
 using TorlaNor.TuningPro.Services;
 using TorlaNor.ViewModels;
@@ -139,21 +140,4 @@ sealed class AppServices : IDisposable
         Until(() => Popups.PopupStack.LastOrDefault() is GeneralPage page ? page.ViewModel : null);
 
     public void Dispose() => Folder.Dispose();
-
-    class GeneralPage : SimpleBasePopupPage, IGeneralPopupDialogView
-    {
-        public IGeneralPopupDialogViewModel ViewModel { get; set; }
-        public Task<bool> WaitForUserConfirmation() => ViewModel.GetResponseAsync();
-    }
-
-    class MessagePage : SimpleBasePopupPage, IMessagePageView
-    {
-        public IMessagePageViewModel ViewModel { get; set; }
-        public Task<bool> WaitForUserConfirmation() => ViewModel.GetResponseAsync();
-    }
-
-    class ProgressPage(IProgressDialogViewModel viewModel) : SimpleBasePopupPage, IProgressDialogView
-    {
-        public IProgressDialogViewModel ViewModel => viewModel;
-    }
 }
