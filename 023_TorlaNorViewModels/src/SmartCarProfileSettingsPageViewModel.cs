@@ -263,7 +263,7 @@ namespace TorlaNor.ViewModels
         {
             try
             {
-                // Read without tracking, so this copy is only used for reading and never saved.
+                // Read with its products, since the report is built from the registered product.
                 var selectedCarProfile = await _carProfilesRepository.GetCarProfileByIdAsync(ExistingCarProfileSelection.Value, loadProducts: true);
                 IRegisteredProduct registeredProduct = null;
 

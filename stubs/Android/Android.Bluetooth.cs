@@ -19,13 +19,10 @@ namespace Android.Bluetooth
 
         private readonly string _modulePin;
 
-        public BluetoothDevice(string address, string modulePin)
+        public BluetoothDevice(string modulePin)
         {
-            Address = address;
             _modulePin = modulePin;
         }
-
-        public string Address { get; }
 
         public Bond BondState { get; private set; } = Bond.None;
 

@@ -1,7 +1,7 @@
 // Stand-in for Android.Locations, Android.Provider.Settings and BluetoothAdapter of the Android
 // platform (Mono.Android), with the Context, Application and Intent members the location switch
 // uses (as extension members, so the Android.Content and Android.App classes stay as they are): the location switch
-// and Bluetooth radio, both on, and the activities an intent starts, recorded in StartedActivities.
+// and Bluetooth radio, both on; an intent's activity is not started.
 using Android.Locations;
 
 namespace Android.Locations
@@ -47,9 +47,6 @@ namespace Android.Content
         private static readonly LocationManager Location = new();
         private static readonly Context ApplicationContext = new();
 
-        /// <summary>The intents passed to StartActivity, oldest first.</summary>
-        public static List<Intent> StartedActivities { get; } = new();
-
         extension(Context)
         {
             public static string LocationService => "location";
@@ -66,7 +63,6 @@ namespace Android.Content
 
             public void StartActivity(Intent intent)
             {
-                lock (StartedActivities) StartedActivities.Add(intent);
             }
         }
 

@@ -52,17 +52,7 @@ namespace Android.Runtime
 {
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2
-    }
-
-    /// <summary>Resource ids are fixed constants here; nothing is remapped.</summary>
-    public static class ResourceIdManager
-    {
-        public static void UpdateIdValues()
-        {
-        }
+        DoNotTransfer = 0
     }
 
     /// <summary>

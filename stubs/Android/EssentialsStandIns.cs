@@ -1,5 +1,5 @@
 // Stand-ins for the Essentials platform services an Android phone provides (Microsoft.Maui.Essentials'
-// Android implementations): they use this machine where it has the thing (folders, the network),
+// Android implementations): they use this machine's folders, report the network as always on,
 // and record and print what would leave the app (opened links, mails, calls, the flashlight).
 // AndroidSystem.Install puts them in place through Essentials' own SetDefault/SetCurrent hooks.
 using System;
@@ -204,7 +204,7 @@ namespace Android.OS
         }
     }
 
-    /// <summary>This machine's network: reported as Internet over WiFi; it never changes.</summary>
+    /// <summary>Always Internet over WiFi, whatever this machine's network; it never changes.</summary>
     public sealed class ConnectivityStandIn : IConnectivity
     {
         public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };

@@ -131,7 +131,6 @@ namespace Microsoft.Maui
         protected override void OnStop()
         {
             base.OnStop();
-            Raise<AndroidLifecycle.OnStop>(nameof(AndroidLifecycle.OnStop), del => del(this));
             MauiWindow?.Stopped();
         }
     }
@@ -153,7 +152,6 @@ namespace Microsoft.Maui.LifecycleEvents
         public delegate void OnCreate(Activity activity, Bundle savedInstanceState);
         public delegate void OnResume(Activity activity);
         public delegate void OnPause(Activity activity);
-        public delegate void OnStop(Activity activity);
     }
 
     public interface IAndroidLifecycleBuilder : ILifecycleBuilder
@@ -173,8 +171,6 @@ namespace Microsoft.Maui.LifecycleEvents
         public static IAndroidLifecycleBuilder OnResume(this IAndroidLifecycleBuilder lifecycle, AndroidLifecycle.OnResume del) => Add(lifecycle, nameof(AndroidLifecycle.OnResume), del);
 
         public static IAndroidLifecycleBuilder OnPause(this IAndroidLifecycleBuilder lifecycle, AndroidLifecycle.OnPause del) => Add(lifecycle, nameof(AndroidLifecycle.OnPause), del);
-
-        public static IAndroidLifecycleBuilder OnStop(this IAndroidLifecycleBuilder lifecycle, AndroidLifecycle.OnStop del) => Add(lifecycle, nameof(AndroidLifecycle.OnStop), del);
 
         private static IAndroidLifecycleBuilder Add<TDelegate>(IAndroidLifecycleBuilder lifecycle, string eventName, TDelegate del) where TDelegate : Delegate
         {

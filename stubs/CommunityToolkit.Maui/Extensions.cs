@@ -1,10 +1,8 @@
-// Stand-in for the MAUI Community Toolkit's collection extension (CommunityToolkit.Maui.Core.Extensions).
-using System.Collections.ObjectModel;
-
+// Stand-in for the MAUI Community Toolkit's collection extensions (CommunityToolkit.Maui.Core.Extensions):
+// the app calls none, a file only names the namespace (using), so it holds one empty type.
 namespace CommunityToolkit.Maui.Core.Extensions
 {
     public static class ObservableCollectionExtensions
     {
-        public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source) => new(source);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft App Center (AppCenter, Analytics, Crashes): a telemetry service that is
-// not rebuilt here. Start records the services it was given; events and errors go to the console log.
+// not rebuilt here. Start prints the services it was given; events and errors go to the console log.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,11 +8,8 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static bool Configured { get; private set; }
-
         public static void Start(string appSecret, params Type[] services)
         {
-            Configured = true;
             Console.WriteLine($"[AppCenter] started: {string.Join(", ", services.Select(s => s.Name))}");
         }
     }

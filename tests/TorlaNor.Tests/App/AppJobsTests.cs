@@ -235,7 +235,7 @@ public class AppJobsTests
         app.Get<IPinContainer>().Pin = pin; // as serial entry's connect step sets it
         BluetoothDevice Request()
         {
-            var module = new BluetoothDevice("00:11:22:33:44:55", pin);
+            var module = new BluetoothDevice(pin);
             app.Activity.SendOrderedBroadcast(new Intent(BluetoothDevice.ActionPairingRequest).PutExtra(BluetoothDevice.ExtraDevice, module), null);
             return module;
         }

@@ -16,7 +16,7 @@ public class PairingReceiverTests
         var systemDialog = new Later();
         context.RegisterReceiver(receiver, new IntentFilter(BluetoothDevice.ActionPairingRequest));
         context.RegisterReceiver(systemDialog, new IntentFilter(BluetoothDevice.ActionPairingRequest));
-        var module = new BluetoothDevice("00:11:22:33:44:55", "4711");
+        var module = new BluetoothDevice("4711");
 
         try
         {
@@ -41,7 +41,7 @@ public class PairingReceiverTests
         var systemDialog = new Later();
         context.RegisterReceiver(receiver, new IntentFilter(BluetoothDevice.ActionPairingRequest));
         context.RegisterReceiver(systemDialog, new IntentFilter(BluetoothDevice.ActionPairingRequest));
-        var module = new BluetoothDevice("00:11:22:33:44:55", "4711");
+        var module = new BluetoothDevice("4711");
 
         context.SendOrderedBroadcast(new Intent(BluetoothDevice.ActionPairingRequest).PutExtra(BluetoothDevice.ExtraDevice, module), null);
         context.UnregisterReceiver(receiver);
