@@ -3,6 +3,8 @@ using Microsoft.Maui.Hosting;
 using System.Diagnostics.CodeAnalysis;
 using TorlaNor.Abstractions.Gui;
 using TorlaNor.ViewModels;
+using TorlaNor.ViewModels.Obd;
+using TorlaNor.ViewModels.SmartLearning;
 
 #nullable disable
 namespace TorlaNor.ViewModels.TuningPro
@@ -41,6 +43,19 @@ namespace TorlaNor.ViewModels.TuningPro
             mauiAppBuilder.Services.AddSingleton<CarProfilesNewProductPopupViewModel>();
             mauiAppBuilder.Services.AddSingleton<CarProfilesNewProductPopupDialogViewModel>();
             mauiAppBuilder.Services.AddSingleton<ConnectControllerToXlrPageViewModel>();
+            // The OBD check and the throttle calibration, which registration and start-up open.
+            mauiAppBuilder.Services.AddSingleton<PresentationPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<StepOnePageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<FirstCheckDonePageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<StepTwoPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<StepThreePageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<ObdSupportPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<ErrorDetectionPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<ThrottleCalibrationPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<MinSignalCalibrationPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<MinSignalCalibratedPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<MaxSignalCalibrationPageViewModel>();
+            mauiAppBuilder.Services.AddSingleton<MaxSignalCalibratedPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<TestNavigationPageViewModel>();
             mauiAppBuilder.Services.AddSingleton<GeneralPopupDialogViewModel>();
             mauiAppBuilder.Services.AddSingleton<CustomPopupDialogViewModel>();

@@ -2,6 +2,7 @@ using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
 using TorlaNor.ViewModels;
 using TorlaNor.Views.Plus;
+using TorlaNor.Views.Plus.Obd;
 
 namespace TorlaNor.Views.TuningPro;
 
@@ -63,5 +64,12 @@ public partial class AppShell : Shell
     Routing.RegisterRoute(NavigationRoutes.SmartCarProfileSettingsRoute, typeof(SmartCarProfileSettingsPage));
     Routing.RegisterRoute(NavigationRoutes.RxCarProfileSettingsRoute, typeof(RxCarProfileSettingsPage));
     Routing.RegisterRoute(NavigationRoutes.FineTuneRoute, typeof(FineTunePage));
+    Routing.RegisterRoute(ObdPages.PresentationPage, typeof(PresentationPage));
+    Routing.RegisterRoute(NavigationRoutes.ObdStepOneRoute, typeof(StepOnePage));
+    Routing.RegisterRoute(NavigationRoutes.ObdFirstCheckDoneRoute, typeof(FirstCheckDonePage));
+    Routing.RegisterRoute(NavigationRoutes.ObdStepTwoRoute, typeof(StepTwoPage));
+    Routing.RegisterRoute(NavigationRoutes.ObdStepThreeRoute, typeof(StepThreePage));
+    Routing.RegisterRoute(NavigationRoutes.ObdErrorDetectionRoute, typeof(ErrorDetectionPage));
+    Routing.RegisterRoute(NavigationRoutes.ObdSupportRoute, typeof(ObdSupportPage));
   }
 }

@@ -2,8 +2,13 @@ using TorlaNor.Abstractions.Gui;
 using TorlaNor.Common;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
+using Mopups.Pages;
 using TorlaNor.ViewModels;
+using TorlaNor.ViewModels.Obd;
+using TorlaNor.ViewModels.SmartLearning;
 using TorlaNor.Views.Plus;
+using TorlaNor.Views.Plus.Obd;
+using TorlaNor.Views.Plus.SmartLearning;
 
 namespace TorlaNor.Views.TuningPro;
 
@@ -55,12 +60,36 @@ public static class ModuleRegistration
 
         mauiAppBuilder.Services.AddSingleton<RxDriveSettingsPage>();
 
+        // The OBD check's pages, opened by their shell routes; transient, as a repeated error
+        // check opens the error detection page over itself.
+        AddPage<PresentationPage, PresentationPageViewModel>(mauiAppBuilder.Services);
+        AddPage<StepOnePage, StepOnePageViewModel>(mauiAppBuilder.Services);
+        AddPage<FirstCheckDonePage, FirstCheckDonePageViewModel>(mauiAppBuilder.Services);
+        AddPage<StepTwoPage, StepTwoPageViewModel>(mauiAppBuilder.Services);
+        AddPage<StepThreePage, StepThreePageViewModel>(mauiAppBuilder.Services);
+        AddPage<ObdSupportPage, ObdSupportPageViewModel>(mauiAppBuilder.Services);
+        AddPage<ErrorDetectionPage, ErrorDetectionPageViewModel>(mauiAppBuilder.Services);
+
+        // The throttle calibration popups and the controller popup it ends in, under their modal routes.
+        AddPopup<ThrottleCalibrationPage, ThrottleCalibrationPageViewModel>(mauiAppBuilder.Services, ModalNavigationRoutes.ThrottleCalibrationRoute);
+        AddPopup<MinSignalCalibrationPage, MinSignalCalibrationPageViewModel>(mauiAppBuilder.Services, ModalNavigationRoutes.MinSignalCalibrationRoute);
+        AddPopup<MinSignalCalibratedPage, MinSignalCalibratedPageViewModel>(mauiAppBuilder.Services, ModalNavigationRoutes.MinSignalCalibratedRoute);
+        AddPopup<MaxSignalCalibrationPage, MaxSignalCalibrationPageViewModel>(mauiAppBuilder.Services, ModalNavigationRoutes.MaxSignalCalibrationRoute);
+        AddPopup<MaxSignalCalibratedPage, MaxSignalCalibratedPageViewModel>(mauiAppBuilder.Services, ModalNavigationRoutes.MaxSignalCalibratedRoute);
+        AddPopup<ConnectControllerToXlrPage, ConnectControllerToXlrPageViewModel>(mauiAppBuilder.Services, ModalNavigationRoutes.ConnectControllerToXlrRoute);
+
         // Dialog views and their view models are registered as singletons, so each dialog shares
         // one view model across every showing.
         RegisterDialogServices(mauiAppBuilder.Services);
 
         return mauiAppBuilder;
     }
+
+    private static void AddPage<TPage, TViewModel>(IServiceCollection serviceCollection) where TPage : Page, new() =>
+        serviceCollection.AddTransient(x => new TPage { BindingContext = x.GetRequiredService<TViewModel>() });
+
+    private static void AddPopup<TPage, TViewModel>(IServiceCollection serviceCollection, ModalRouteInfo route) where TPage : PopupPage, new() =>
+        serviceCollection.AddKeyedSingleton<PopupPage>(route.ToString(), (x, _) => new TPage { BindingContext = x.GetRequiredService<TViewModel>() });
 
     private static void RegisterDialogServices(IServiceCollection serviceCollection)
     {
@@ -80,6 +109,12 @@ public static class ModuleRegistration
         // This key must match the caller's string exactly, and the instance is distinct from the
         // ConnectionReadyPage singleton registered by concrete type.
         serviceCollection.AddKeyedSingleton<ICustomPopupDialogView, ConnectionReadyPage>("ConnectionReadyPage");
+        // The OBD check's popups, under the keys its view models ask the dialog service for.
+        serviceCollection.AddKeyedSingleton<ICustomPopupDialogView, ErrorInformationPopup>(ObdPopupPages.ErrorInformationPopup);
+        serviceCollection.AddKeyedSingleton<ICustomPopupDialogView, WarningPopup>(ObdPopupPages.WarningPopup);
+        serviceCollection.AddKeyedSingleton<ICustomPopupDialogView, CheckPopup>(ObdPopupPages.CheckPopup);
+        serviceCollection.AddKeyedSingleton<ICustomPopupDialogView, ErrorCheckingPopup>(ObdPopupPages.ErrorCheckingPopup);
+        serviceCollection.AddKeyedSingleton<ICustomPopupDialogView, InternetConnectionPopup>(ObdPopupPages.InternetConnectionPopup);
         serviceCollection.AddSingleton<IDialogService, DialogService>();
         serviceCollection.AddSingleton<IProgressDialogViewModel, ProgressDialogViewModel>();
         serviceCollection.AddSingleton<IProgressDialogView, ProgressDialogPage>();

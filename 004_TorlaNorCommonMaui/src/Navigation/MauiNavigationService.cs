@@ -7,6 +7,7 @@ using TorlaNor.Common.Maui.Gui;
 using TorlaNor.Common.Constants;
 using Microsoft.Extensions.DependencyInjection;
 using Mopups.Interfaces;
+using Mopups.Pages;
 
 public class MauiNavigationService : INavigationService
 {
@@ -37,9 +38,9 @@ public class MauiNavigationService : INavigationService
 
     public Task NavigateToModalAsync(ModalRouteInfo modalRouteInfo, IDictionary<string, object> routeParameters = null)
     {
-        // Looks for a popup keyed by the route name, first as SimpleBasePopupPage and then as
-        // ICustomPopupDialogView cast to it.
-        var page = _serviceProvider.GetKeyedService<SimpleBasePopupPage>(modalRouteInfo.ToString()) ?? (SimpleBasePopupPage?) _serviceProvider.GetKeyedService<ICustomPopupDialogView>(modalRouteInfo.ToString());
+        // Looks for a popup keyed by the route name, first as SimpleBasePopupPage, then as a plain
+        // PopupPage and then as ICustomPopupDialogView cast to it.
+        var page = _serviceProvider.GetKeyedService<SimpleBasePopupPage>(modalRouteInfo.ToString()) ?? _serviceProvider.GetKeyedService<PopupPage>(modalRouteInfo.ToString()) ?? (SimpleBasePopupPage?) _serviceProvider.GetKeyedService<ICustomPopupDialogView>(modalRouteInfo.ToString());
         return _popupNavigation.PushAsync(page);
     }
 
@@ -60,6 +61,13 @@ public class MauiNavigationService : INavigationService
         if (closeAllModals && _popupNavigation.PopupStack.Count > 0)
         {
             await CloseModalAsync();
+        }
+
+        // A modal route names a popup, which the popup stack shows rather than the shell.
+        if (route is ModalRouteInfo modalRouteInfo)
+        {
+            await NavigateToModalAsync(modalRouteInfo, routeParameters);
+            return;
         }
 
         if (routeParameters != null) await Shell.Current.GoToAsync(shellNavigation, routeParameters);

@@ -64,8 +64,9 @@ public abstract class CheckErrorBaseViewModel : BaseViewModel
                 }
                 else
                 {
+                    // Forced, as the progress dialog is still open and would suppress it.
                     await DialogService.DisplayCustomMessage("WarningPopup", AppResources.CommunicationFailWithObdTitle,
-                        AppResources.CommunicationFailWithObdMessage, AppResources.TryAgainButton);
+                        AppResources.CommunicationFailWithObdMessage, AppResources.TryAgainButton, true);
                 }
 
                 return false;
@@ -87,8 +88,9 @@ public abstract class CheckErrorBaseViewModel : BaseViewModel
                 }
                 else
                 {
+                    // Forced, as the progress dialog is still open and would suppress it.
                     await DialogService.DisplayCustomMessage("WarningPopup", AppResources.CommunicationFailWithObdTitle,
-                        AppResources.CommunicationFailWithObdMessage, AppResources.TryAgainButton);
+                        AppResources.CommunicationFailWithObdMessage, AppResources.TryAgainButton, true);
                 }
 
                 return false;

@@ -41,6 +41,9 @@ public partial class ErrorDetectionPageViewModel : CheckErrorBaseViewModel, INav
     }
 
     [RelayCommand]
+    private Task GoBack() => ExecuteAsBusy(() => NavigationService.GoBackAsync());
+
+    [RelayCommand]
     private async Task ShowErrorInfo()
     {
         await DialogService.DisplayCustomMessage("ErrorInformationPopup", string.Empty, string.Empty, AppResources.CloseButton, false);

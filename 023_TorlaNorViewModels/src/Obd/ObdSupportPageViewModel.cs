@@ -24,6 +24,9 @@ public partial class ObdSupportPageViewModel : BaseViewModel
         _logger = logger;
     }
 
+    [RelayCommand]
+    private Task GoBack() => ExecuteAsBusy(() => NavigationService.GoBackAsync());
+
     /// <summary>
     /// Initiate a call to the Obd support
     /// </summary>

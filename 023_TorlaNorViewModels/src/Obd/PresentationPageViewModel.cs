@@ -25,6 +25,9 @@ public partial class PresentationPageViewModel : BaseViewModel, IQueryAttributab
         _navigateParameters = query;
     }
 
+    [RelayCommand]
+    private Task GoBack() => ExecuteAsBusy(() => NavigationService.GoBackAsync());
+
     /// <summary>
     /// Trigger load async method navigate to the next page
     /// </summary>

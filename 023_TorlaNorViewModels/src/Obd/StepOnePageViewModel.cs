@@ -196,6 +196,9 @@ public partial class StepOnePageViewModel : BaseViewModel, Microsoft.Maui.Contro
     }
 
     [RelayCommand]
+    private Task GoBack() => ExecuteAsBusy(() => NavigationService.GoBackAsync());
+
+    [RelayCommand]
     private async Task ExecuteFirstObdCheck()
     {
         await ExecuteAsBusy(async () =>

@@ -25,8 +25,10 @@ sealed class AppStart : IDisposable
     public LauncherStandIn Launcher { get; } = new();
     public IServiceProvider Services { get; }
 
-    public AppStart()
+    /// <param name="beforeStart">Gets the app's data folder before the app starts, to put files in place.</param>
+    public AppStart(Action<string> beforeStart = null)
     {
+        beforeStart?.Invoke(_folder.Root);
         UnregisterAppShellRoutes();
         Set(typeof(FileSystem), "SetCurrent", new FileSystemStandIn(_folder.Root));
         Set(typeof(Preferences), "SetDefault", new PreferencesStandIn());
