@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -12,6 +13,7 @@ using TorlaNor.Abstractions.DevicePeripheral;
 using TorlaNor.Abstractions.Session;
 using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Gui;
+using TorlaNor.Common.Maui.Messages;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Localization;
@@ -99,6 +101,12 @@ namespace TorlaNor.ViewModels
             {
                 MenuItems = await ConstructMainMenuAsync();
             });
+
+            // A page's menu button opens the flyout, and added or deleted profiles rebuild the menu,
+            // as the master page received these messages.
+            var messenger = serviceProvider.GetRequiredService<IMessenger>();
+            messenger.Register<DisplayMainMenuNotifyMessage>(this, (_, open) => IsFlyoutOpen = open.Value);
+            messenger.Register<RegisteredCarProfilesChangeNotifyMessage>(this, async (_, _) => MenuItems = await ConstructMainMenuAsync());
 
             // The whole menu is rebuilt on a style change, so items pick up the new style.
             styleManager.StyleChanged += async (a, b) =>

@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using TorlaNor.Abstractions.File;
 using TorlaNor.Abstractions.Localization;
+using TorlaNor.Abstractions.Obd;
 using TorlaNor.Abstractions.Utils;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Common.Maui.Navigation;
@@ -25,6 +26,7 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
     private readonly IChipModuleManager chipModuleManager;
     private readonly IBackendDataServiceV2 backendDataServiceV2;
     private readonly ILocalizationService localizationService;
+    private readonly IObdErrorStorage obdErrorStorage;
     private readonly ILogger logger;
     /// <summary>
     /// Null until the cache is first loaded, and an empty list when no cache file exists. Lookups
@@ -39,6 +41,9 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
 
     [ObservableProperty]
     private ObservableCollection<ObdError> _ignoredErrorCodes;
+
+    [ObservableProperty]
+    private ObservableCollection<ObdError> _pendingErrorCodes;
 
     #endregion
 
@@ -395,6 +400,23 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
     }
 
     /// <summary>
+    /// Binding pending codes, which the OBD error storage holds beside the permanent ones
+    /// </summary>
+    private void BindPendingObdCodes()
+    {
+        PendingErrorCodes.Clear();
+
+        foreach (var pendingObdError in obdErrorStorage.PendingErrors ?? new List<string>())
+        {
+            PendingErrorCodes.Add(new ObdError()
+            {
+                Id = pendingObdError,
+                Description = _allErrorCodes?.FirstOrDefault(x => x.Id == pendingObdError)?.Description ?? LocalizationResources.AppResources.ObdDescriptionNotAvailable
+            });
+        }
+    }
+
+    /// <summary>
     /// Disconnects the obd dongle from tuning device.
     /// </summary>
     /// <returns></returns>
@@ -447,6 +469,9 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
             // set before they run.
             await LoadObdListFromCacheAsync();
 
+            // Bind pending codes from the OBD error storage
+            BindPendingObdCodes();
+
             // Bind confirmed codes from tuning 
             var bindConfirmedObdCodesTask = BindConfirmedObdCodesAsync();
 
@@ -472,6 +497,7 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
         IChipModuleManager chipModuleManager,
         IBackendDataServiceV2 backendDataServiceV2,
         ILocalizationService localizationService,
+        IObdErrorStorage obdErrorStorage,
         ILogger logger,
         IServiceProvider serviceProvider) 
         : base(serviceProvider)
@@ -483,11 +509,13 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
         this.chipModuleManager = chipModuleManager;
         this.backendDataServiceV2 = backendDataServiceV2;
         this.localizationService = localizationService;
+        this.obdErrorStorage = obdErrorStorage;
         this.logger = logger;
-        // Both collections are created here so the bind methods can call Clear before any data has
+        // The collections are created here so the bind methods can call Clear before any data has
         // loaded.
         ConfirmedErrorCodes = new ();
         IgnoredErrorCodes = new ();
+        PendingErrorCodes = new ();
     }
 
     #region INavigation

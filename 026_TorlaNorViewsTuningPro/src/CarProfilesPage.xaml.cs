@@ -72,7 +72,7 @@ namespace TorlaNor.Views.TuningPro
             enabledBinding.Bindings.Add(new Binding("HasRx"));
             // A cell's binding context is its own profile item, so the page-wide mode is read
             // through the page's BindingContext.
-            enabledBinding.Bindings.Add(new Binding("BindingContext.SelectOnlyProfileMode", source: CarProfilesPageReference));
+            enabledBinding.Bindings.Add(new Binding("BindingContext.AddingProductToExistingCarProfile", source: CarProfilesPageReference));
             cell.SetBinding(Cell.IsEnabledProperty, enabledBinding);
 
             var rowLayout = new StackLayout
@@ -90,7 +90,7 @@ namespace TorlaNor.Views.TuningPro
             opacityBinding.Bindings.Add(new Binding("HasTuning"));
             opacityBinding.Bindings.Add(new Binding("HasXlr"));
             opacityBinding.Bindings.Add(new Binding("HasRx"));
-            opacityBinding.Bindings.Add(new Binding("BindingContext.SelectOnlyProfileMode", source: CarProfilesPageReference));
+            opacityBinding.Bindings.Add(new Binding("BindingContext.AddingProductToExistingCarProfile", source: CarProfilesPageReference));
             rowLayout.SetBinding(VisualElement.OpacityProperty, opacityBinding);
 
             // A corner radius of 40 is half the 80-unit height, which rounds the frame's ends
@@ -172,7 +172,7 @@ namespace TorlaNor.Views.TuningPro
             deleteButton.SetBinding(ImageButton.CommandProperty, new Binding("BindingContext.DeleteCarProfileCommand", source: CarProfilesPageReference));
             // Passes the row's Id so the shared page command knows which profile to delete.
             deleteButton.SetBinding(ImageButton.CommandParameterProperty, new Binding("Id"));
-            deleteButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.SelectOnlyProfileMode",
+            deleteButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.AddingProductToExistingCarProfile",
                 converter: (IValueConverter)FindResource("InverseBoolConverter"),
                 source: CarProfilesPageReference));
             deleteButton.Style = (Style)FindResource("DeleteCarProfileButtonImage");

@@ -3,13 +3,15 @@ using System.Globalization;
 namespace TorlaNor.Common.Maui.Converters;
 
 /// <summary>
-/// Full opacity when none of the bound values is true, else dimmed like a disabled row.
+/// Full opacity for a row MultipleBoolInverterConverter enables, else dimmed like a disabled row.
 /// </summary>
 public class MultipleOpacityConverter : IMultiValueConverter
 {
+    private readonly MultipleBoolInverterConverter _enabled = new();
+
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
-        return values == null || !values.Any(v => v is true) ? 1.0 : 0.5;
+        return (bool)_enabled.Convert(values, targetType, parameter, culture) ? 1.0 : 0.5;
     }
 
     public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

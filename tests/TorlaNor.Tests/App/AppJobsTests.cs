@@ -7,6 +7,7 @@ using TorlaNor.Abstractions.Security;
 using TorlaNor.Common;
 using TorlaNor.Common.Helpers;
 using TorlaNor.Common.Constants;
+using TorlaNor.Common.Maui.Controls;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.BackendClient;
 using TorlaNor.Data.BackendClient.Helpers;
@@ -15,6 +16,7 @@ using TorlaNor.Data.Maui.LocalStorage.Models;
 using TorlaNor.Tests.CommonMaui;
 using TorlaNor.ViewModels.TuningPro;
 using TorlaNor.Views.TuningPro;
+using TorlaNor.Views.TuningPro.Controls;
 using AppResources = TorlaNor.Localization.TuningPro.LocalizationResources.AppResources;
 using Base = TorlaNor.ViewModels;
 
@@ -32,6 +34,20 @@ public class AppJobsTests
     static async Task AddProfile(AppStart app, string name, RegisteredProductV6 product = null) =>
         Assert.True(await app.Get<ICarProfilesRepository>().AddCarProfileAsync(new CarProfileV6
             { ProfileName = name, IsDefault = true, Products = [product ?? new() { DeviceType = "tuning", SerialNumber = $"{name}-1" }] }));
+
+    /// <summary>Demo mode switched on from the menu and its first profile chosen: its drive page, set from sport to race.</summary>
+    static async Task<DriveSettingsPageViewModel> DemoDriveInRaceMode(AppStart app)
+    {
+        await Started(app);
+        await app.TapMenu("demo");
+        var selection = await app.At<Base.CarProfilesSelectionPageViewModel>("//CarProfilesSelectionPage");
+        AppStart.Tap(selection.CarProfileSelectedCommand, await AppStart.Until(() => selection.RegisteredCarProfiles.FirstOrDefault()));
+        var drive = await app.At<DriveSettingsPageViewModel>("//DriveSettingsPage");
+        await AppStart.Until(() => !drive.IsBusy && drive.CurrentDriveMode == DriveMode.Sport);
+        AppStart.Tap(drive.ChangeDriveModeCommand, DriveMode.Race);
+        await AppStart.Until(() => !drive.IsBusy && drive.CurrentDriveMode == DriveMode.Race);
+        return drive;
+    }
 
     [Fact]
     public void Start_WithAnEmptyDatabase_OpensSerialEntry() => MainLoop.Run(async () =>
@@ -111,15 +127,7 @@ public class AppJobsTests
     public void DemoMode_FromTheMenu_ThroughProfileDriveModeFineTuneAndSmartSettings() => MainLoop.Run(async () =>
     {
         using var app = new AppStart();
-        await Started(app);
-        await app.TapMenu("demo");
-        var selection = await app.At<Base.CarProfilesSelectionPageViewModel>("//CarProfilesSelectionPage");
-        AppStart.Tap(selection.CarProfileSelectedCommand, await AppStart.Until(() => selection.RegisteredCarProfiles.FirstOrDefault()));
-        var drive = await app.At<DriveSettingsPageViewModel>("//DriveSettingsPage");
-        await AppStart.Until(() => !drive.IsBusy && drive.CurrentDriveMode == DriveMode.Sport);
-
-        AppStart.Tap(drive.ChangeDriveModeCommand, DriveMode.Race);
-        await AppStart.Until(() => !drive.IsBusy && drive.CurrentDriveMode == DriveMode.Race);
+        var drive = await DemoDriveInRaceMode(app);
         AppStart.Tap(drive.GoToFineTuningCommand);
         var fineTune = await app.At<FineTunePageViewModel>("//DriveSettingsPage/FineTunePage");
         var race = int.Parse(await AppStart.Until(() => fineTune.IsBusy ? null : fineTune.RaceFineTuning));
@@ -168,6 +176,91 @@ public class AppJobsTests
         AppStart.Tap(newProduct.CloseCommand);
         await AppStart.Until(() => app.Popups.Count == 0);
         Assert.Equal("//CarProfilesPage", app.Location);
+    });
+
+    [Fact]
+    public void DriveSettings_InDemoMode_TheDeactivatedOverlaysSwitchOnPutsTheChipBackInItsLastMode() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        var drive = await DemoDriveInRaceMode(app);
+        AppStart.Tap(drive.SwitchOffCommand);
+        var overlay = await AppStart.Until(() => drive.IsDeactivatedMode ? AppStart.Descendants<DeactivatedOverlayView>(app.Page).SingleOrDefault() : null);
+        Assert.Same(drive.OpenMenuCommand, AppStart.Descendants<TopHeader>(overlay).Single().OpenMenuCommand);
+        AppStart.Tap(AppStart.Descendants<ImageButton>(overlay).Single(b => b.Source is FileImageSource { File: "on_off.png" }).Command);
+        await AppStart.Until(() => !drive.IsBusy && !drive.IsDeactivatedMode && drive.CurrentDriveMode == DriveMode.Race);
+    });
+
+    [Fact]
+    public void CarProfiles_AStoredProfilesRowIsEnabled_AndOpensItsSettingsOrSerialEntryToAddAProductToIt() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        await AddProfile(app, "Golf");
+        await app.TapMenu(AppResources.ProfilesMenuItem);
+        var profiles = await app.At<CarProfilesPageViewModel>("//CarProfilesPage");
+        async Task TapTheRow()
+        {
+            var list = app.Page.FindByName<ListView>("CarProfilesListView");
+            var row = (ViewCell)await AppStart.Until(() => list.TemplatedItems.FirstOrDefault(c => ((ICarProfile)c.BindingContext).ProfileName == "Golf"));
+            Assert.True(row.IsEnabled);
+            Assert.Equal(1.0, row.View.Opacity);
+            list.NotifyRowTapped(0, row);
+        }
+        await TapTheRow();
+        var settings = await app.At<SmartCarProfileSettingsPageViewModel>("//CarProfilesPage/SmartCarProfileSettingsPage");
+        await AppStart.Until(() => settings.CarProfileName == "Golf");
+
+        // The new-product popup's "add to an existing profile" opens the page in its select-only mode.
+        await app.TapMenu(AppResources.ProfilesMenuItem);
+        await app.At<CarProfilesPageViewModel>("//CarProfilesPage");
+        AppStart.Tap(profiles.AddNewCarProfileCommand);
+        var popup = await app.Popup<CarProfilesNewProductPopup>();
+        AppStart.Tap(((CarProfilesNewProductPopupDialogViewModel)popup.BindingContext).AddProductToExistingProfileCommand);
+        await AppStart.Until(() => app.Popups.Count == 0 && profiles.AddingProductToExistingCarProfile && !profiles.IsBusy);
+        await TapTheRow();
+        var serial = await Started(app);
+        // Serial entry checks the new product against the chosen profile, which holds a tuning module.
+        app.Page.FindByName<Entry>("SerialNumberEntry").Text = "6230000000001";
+        AppStart.Tap(serial.NextCommand);
+        Assert.Contains(AppResources.TuningAlreadyInSelectedProfile, await app.Message());
+    });
+
+    [Fact]
+    public void InstallationReadyPopup_ItsButtonsAnswerTheRegistrationFlow() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        var page = await Started(app);
+        var show = typeof(Base.EnterSerialPageViewModel).GetMethod("ShowInstallationAndManualMessageAsync", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        async Task<bool> Answer(int button)
+        {
+            var answer = (Task<bool>)show.Invoke(page, ["http://127.0.0.1/manual"]);
+            var popup = await app.Popup<InstallationReadyPage>();
+            AppStart.Tap(AppStart.Descendants<Button>(popup).ElementAt(button).Command);
+            await AppStart.Until(() => app.Popups.Count == 0);
+            return await answer;
+        }
+        Assert.True(await Answer(0)); // scanner: on to the connection step
+        Assert.False(await Answer(1)); // skip: the flow stops
+    });
+
+    [Fact]
+    public void Menu_APagesMenuButtonOpensTheFlyout_AndItsItemsFollowTheGarage() => MainLoop.Run(async () =>
+    {
+        using var app = new AppStart();
+        await Started(app);
+        var shell = (Base.AppShellViewModel)app.Shell.BindingContext;
+        bool ItemsEnabled(bool enabled) => shell.MenuItems?.Where(i => i.Tag == "settingsmenu" || i.Title == AppResources.DriveSettingsMenuItem).All(i => i.IsMenuItemEnabled == enabled) == true;
+        await AddProfile(app, "Golf");
+        await AppStart.Until(() => ItemsEnabled(true));
+        await app.TapMenu(AppResources.ProfilesMenuItem);
+        var profiles = await app.At<CarProfilesPageViewModel>("//CarProfilesPage");
+        AppStart.Tap(AppStart.Descendants<TopHeader>(app.Page).Single().OpenMenuCommand);
+        await AppStart.Until(() => app.Shell.FlyoutIsPresented);
+
+        AppStart.Tap(profiles.DeleteCarProfileCommand, (await AppStart.Until(() => profiles.RegisteredCarProfiles.SingleOrDefault())).Id);
+        Assert.Contains(AppResources.DeleteProfileConfirmation, await app.Message());
+        await app.At<AddFirstProductPageViewModel>("//AddFirstProductPage");
+        await AppStart.Until(() => ItemsEnabled(false));
     });
 
     [Fact]
