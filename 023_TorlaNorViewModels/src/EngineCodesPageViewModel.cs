@@ -358,7 +358,7 @@ public partial class EngineCodesPageViewModel : BaseViewModel, INavigationAware
         {
             // Resolve ignore code description from error list
             var ignoreCodeDescription = _allErrorCodes?.FirstOrDefault(x => x.Id == ignoreCode)?.Description ?? "Description not available";
-            IgnoredErrorCodes.Add(new ObdError() { Id = ignoreCode, Description = ignoreCodeDescription });
+            IgnoredErrorCodes.Add(new ObdError() { Id = ignoreCode, Description = ignoreCodeDescription, Ignored = true });
         }
     }
 

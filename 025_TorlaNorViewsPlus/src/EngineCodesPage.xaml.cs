@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
+using TorlaNor.Data.Abstractions.BackendClientV2.Models;
 using TorlaNor.ViewModels;
 
 namespace TorlaNor.Views.Plus
@@ -22,6 +24,18 @@ namespace TorlaNor.Views.Plus
                 // A bare throw keeps the original stack trace for callers.
                 throw;
             }
+        }
+
+        /// <summary>
+        /// Ticking a code's box adds the code to the ignore list, clearing a ticked box takes it off.
+        /// A box the list itself sets (an ignored code shows ticked) runs neither.
+        /// </summary>
+        private void OnIgnoredCheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            if (sender is not CheckBox { BindingContext: ObdError obdError } || BindingContext is not EngineCodesPageViewModel viewModel
+                || viewModel.IgnoredErrorCodes.Any(x => x.Id == obdError.Id) == e.Value)
+                return;
+            (e.Value ? viewModel.AddToIgnoreListCommand : viewModel.RemoveFromIgnoreListCommand).Execute(obdError);
         }
     }
 }

@@ -10,6 +10,7 @@ using TorlaNor.Common.Constants;
 using TorlaNor.Common.Maui.Controls;
 using TorlaNor.Common.Maui.Navigation;
 using TorlaNor.Data.Abstractions.BackendClient;
+using TorlaNor.Data.Abstractions.BackendClientV2.Models;
 using TorlaNor.Data.BackendClient.Helpers;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.Maui.LocalStorage.Models;
@@ -282,21 +283,30 @@ public class AppJobsTests
     });
 
     [Fact]
-    public void EngineCodes_InDemoMode_ReadNoCodes() => MainLoop.Run(async () =>
+    public void EngineCodes_ATickIgnoresAPendingCode_AndClearingItTakesItOff() => MainLoop.Run(async () =>
     {
-        using var app = new AppStart();
-        await Started(app);
-        await app.TapMenu("demo");
-        var selection = await app.At<Base.CarProfilesSelectionPageViewModel>("//CarProfilesSelectionPage");
-        AppStart.Tap(selection.CarProfileSelectedCommand, await AppStart.Until(() => selection.RegisteredCarProfiles.FirstOrDefault()));
-        await app.At<DriveSettingsPageViewModel>("//DriveSettingsPage");
-        // The demo profiles hold no OBD product, so the menu has no error item; its route opens the page.
-        await app.Shell.GoToAsync("//EngineCodesPage");
+        // An interrupted OBD check left its pending codes; the start resumes the check.
+        using var app = new AppStart(data => File.WriteAllText(Path.Combine(data, "obd-flow-cache.json"),
+            """{"SerialNumber":"6230000000001","ObdErrorStorage":{"PermanentErrors":[],"PendingErrors":["P0420","P0300"],"NoOfErrors":2}}"""));
+        await app.At<Base.Obd.StepTwoPageViewModel>("//EnterSerialPage/PresentationPage/StepOnePage/StepTwoPage");
+        await AddProfile(app, "Golf", new() { DeviceType = "tuning", SerialNumber = "6230000000001", IsObd = true });
+        await app.TapMenu(AppResources.ErrorNotificationsMenuItem);
         var codes = await app.At<Base.EngineCodesPageViewModel>("//EngineCodesPage");
-        // The page reads the chip manager, not the demo one: with no module there it lists no code.
-        AppStart.Tap(codes.ReadErrorCodesCommand);
-        await AppStart.Until(() => !codes.IsBusy && codes.ConfirmedErrorCodes != null);
-        Assert.Empty(codes.ConfirmedErrorCodes);
+        var settings = app.Get<ITorlaNorSettingsFacade>();
+        // The page's lists in order: pending, confirmed, ignored.
+        Task<CheckBox> Box(int list, string code) => AppStart.Until(() => AppStart.Descendants<TorlaNor.Views.Plus.Controls.ErrorCodeControl>(app.Page)
+            .ElementAtOrDefault(list) is { } rows ? AppStart.Descendants<CheckBox>(rows).FirstOrDefault(b => ((ObdError)b.BindingContext).Id == code) : null);
+
+        var pending = await Box(0, "P0420");
+        Assert.False(pending.IsChecked);
+        pending.IsChecked = true;
+        var ignored = await Box(2, "P0420");
+        Assert.True(ignored.IsChecked);
+        Assert.Equal(["P0420"], await settings.GetIgnoreObdCodeSettingAsync());
+
+        ignored.IsChecked = false;
+        await AppStart.Until(() => codes.IgnoredErrorCodes.Count == 0);
+        Assert.Empty(await settings.GetIgnoreObdCodeSettingAsync());
     });
 
     [Fact]

@@ -13,6 +13,10 @@ namespace TorlaNor.Data.Abstractions.BackendClientV2.Models
 
         [JsonPropertyName("description")]
         public string Description { get; set; }
+
+        /// <summary>Whether the code stands in the ignore list; the engine codes page ticks its box.</summary>
+        [JsonIgnore]
+        public bool Ignored { get; set; }
     }
 
     public class ObdErrorList
