@@ -14,7 +14,8 @@ namespace TorlaNor.Common.Maui.Controls
         typeof(double),
         typeof(CustomOpacityImageButton),
         OpacityOn,
-        BindingMode.Default);
+        BindingMode.Default,
+        propertyChanged: OnDisabledOpacityPropertyChanged);
 
         public static readonly BindableProperty IsBlinkingProperty =
         BindableProperty.Create(
