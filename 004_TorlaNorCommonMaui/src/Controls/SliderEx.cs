@@ -35,6 +35,6 @@ public class SliderEx : Slider
     private static void Execute(ICommand command, double value)
     {
         if (command is null) return;
-        if (command.CanExecute(value)) command.Execute((int)value);
+        if (command.CanExecute((int)value)) command.Execute((int)value);
     }
 }
