@@ -11,13 +11,13 @@ public class EmptyStringToGlyphKeyConverter : IValueConverter
 {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        if (value is string checkedValue)
+        if (value is null || value is string)
         {
             if (parameter is string[] parameters)
             {
                 if (parameters.Length >= 2)
                 {
-                    if (!string.IsNullOrEmpty(checkedValue))
+                    if (!string.IsNullOrEmpty(value as string))
                     {
                         return parameters[1];
                     }
@@ -25,8 +25,8 @@ public class EmptyStringToGlyphKeyConverter : IValueConverter
                 }
             }
         }
-        // Null is also returned when the value is not a string, so a null value does not select
-        // entry 0.
+        // Null is also returned when the value is not a string, or when the parameter is not
+        // a string[] with at least two entries.
         return null;
     }
 
