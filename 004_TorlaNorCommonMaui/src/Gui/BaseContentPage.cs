@@ -68,7 +68,7 @@ public abstract class BaseContentPage : ContentPage
 
         // Subscribes for the page's lifetime; each style change adds another StatusBarBehavior
         // through UpdateStyles.
-        _styleManager.StyleChanged += (_, __) =>
+        if (_styleManager != null) _styleManager.StyleChanged += (_, __) =>
         {
             UpdateStyles();
         };
