@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.DependencyInjection;
@@ -172,9 +173,12 @@ public class DialogService : IDialogService, IProgressDialogService
             await _popupNavigationService.PopAllAsync(true);
             await _popupNavigationService.PushAsync((SimpleBasePopupPage)customPopupView);
 
-            // Waits the full closeTimeout, then pops whatever popup is on top at that moment.
+            // Waits the full closeTimeout, then removes this popup if it is still on the stack.
             await Task.Delay(closeTimeout);
-            await _popupNavigationService.PopAsync(true);
+            if (_popupNavigationService.PopupStack.Contains((SimpleBasePopupPage)customPopupView))
+            {
+                await _popupNavigationService.RemovePageAsync((SimpleBasePopupPage)customPopupView);
+            }
         }
         catch (Exception e)
         {

@@ -57,16 +57,29 @@ public class DialogServiceTests
         await _dialogs.CloseProgressDialogAsync();
         Assert.Empty(_popups.PopupStack);
     });
+
+    [Fact]
+    public void AutoClosingMessageClosesItself_AndLeavesAPopupPushedMeanwhile() => MainLoop.Run(async () =>
+    {
+        var shown = _dialogs.DisplayAutoCloseCustomMessage("CheckPopup", "No errors", "Redirecting", TimeSpan.FromMilliseconds(300));
+        Assert.IsType<CustomPage>(Assert.Single(_popups.PopupStack));
+        var pushed = new GeneralPage();
+        await _popups.PushAsync(pushed);
+
+        await shown;
+        Assert.Same(pushed, Assert.Single(_popups.PopupStack));
+    });
 }
 
-internal class DialogVm : IGeneralPopupDialogViewModel, IMessagePageViewModel, IProgressDialogViewModel
+internal class DialogVm : ICustomPopupDialogViewModel, IMessagePageViewModel, IProgressDialogViewModel
 {
     private TaskCompletionSource<bool> _answer;
 
     /// <summary>A DialogService showing these test dialogs on the given popup stack.</summary>
     public static DialogService CreateDialogService(DialogVm vm, MopupService popups) => new(new GeneralPage(), new MessagePage(),
         new ServiceCollection().AddSingleton<IGeneralPopupDialogViewModel>(vm).AddSingleton<IMessagePageViewModel>(vm)
-            .AddSingleton<IProgressDialogView>(new ProgressPage(vm)).BuildServiceProvider(), popups, NullLogger.Instance);
+            .AddSingleton<IProgressDialogView>(new ProgressPage(vm)).AddKeyedSingleton<ICustomPopupDialogView>("CheckPopup", new CustomPage { ViewModel = vm })
+            .BuildServiceProvider(), popups, NullLogger.Instance);
 
     public DialogVm() => ClosePopUpCommand = new RelayCommand(() => Answer(false));
 
@@ -90,6 +103,12 @@ internal class DialogVm : IGeneralPopupDialogViewModel, IMessagePageViewModel, I
 internal class GeneralPage : SimpleBasePopupPage, IGeneralPopupDialogView
 {
     public IGeneralPopupDialogViewModel ViewModel { get; set; }
+    public Task<bool> WaitForUserConfirmation() => ViewModel.GetResponseAsync();
+}
+
+internal class CustomPage : SimpleBasePopupPage, ICustomPopupDialogView
+{
+    public ICustomPopupDialogViewModel ViewModel { get; set; }
     public Task<bool> WaitForUserConfirmation() => ViewModel.GetResponseAsync();
 }
 
