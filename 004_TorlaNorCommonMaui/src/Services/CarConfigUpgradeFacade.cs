@@ -181,11 +181,13 @@ public class CarConfigUpgradeFacade : ICarConfigUpgradeFacade
                                                                                                                 true,
                                                                                                                 uploadCarConfigCancellationTokenSource.Token);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger?.LogError(ex, "Exception in UploadCarConfiguration");
+                Crashes.TrackError(ex);
                 await _dialogService.CloseProgressDialogAsync();
-                // The dialog text reuses the confirmation keys rather than a failure message.
-                await _dialogService.DisplayMessage(TranslateKey("ConfigUploadTitle"), TranslateKey("ConfigUploadConfirmation"));
+                // The dialog text pairs the upload title with the generic error message.
+                await _dialogService.DisplayMessage(TranslateKey("ConfigUploadTitle"), TranslateKey("FinishedWithErrors"));
                 return CarConfigUpgradeStatus.CarConfigDownloadFailure;
             }
             #endregion

@@ -25,8 +25,8 @@ public class CarConfigUpgradeFacadeTests(BackendServer server) : IClassFixture<B
     private readonly DialogVm _dialog = new();
     private readonly List<(string content, string name)> _uploads = new();
 
-    /// <summary>A first-generation module of car 4711 (backend stand-in data) holding the given config.</summary>
-    private CarConfigUpgradeFacade CreateFacade(string configOnModule)
+    /// <summary>A first-generation module of car 4711 (backend stand-in data) holding the given config; by default its upload succeeds.</summary>
+    private CarConfigUpgradeFacade CreateFacade(string configOnModule, Func<object> upload = null)
     {
         var product = Fake<IRegisteredProduct>.With(new() { ["get_SerialNumber"] = () => "6230000000001", ["get_CarId"] = () => "4711" });
         var profile = Fake<ICarProfile>.With(new() { ["get_RegisteredTuningProduct"] = () => product });
@@ -34,7 +34,7 @@ public class CarConfigUpgradeFacadeTests(BackendServer server) : IClassFixture<B
         var config = Fake<IConfigurationService>.With(new() { ["get_TorlaNorBackendRootUrl"] = () => server.Url + "/v1", ["get_TorlaNorBackendUserId"] = () => "tuningpro", ["get_TorlaNorBackendAppKey"] = () => "local" });
         var backend = new BackendDataService(config, new BackendSecurityService(),
             Fake<ILocalizationService>.With(new() { ["GetCurrentCultureInfo"] = () => new CultureInfo("en-GB") }), NullLogger.Instance);
-        var uploader = Fake<ICarConfigUploader>.With(new() { ["UploadCarConfiguration"] = () => Task.FromResult(CarConfigUploadStatus.Successful) });
+        var uploader = Fake<ICarConfigUploader>.With(new() { ["UploadCarConfiguration"] = upload ?? (() => Task.FromResult(CarConfigUploadStatus.Successful)) });
         ((Fake<ICarConfigUploader>)(object)uploader).Called = args => _uploads.Add(((string)args[1], (string)args[2]));
         return new CarConfigUpgradeFacade(
             Fake<IChipModuleManager>.With(new() { ["get_TuningBluetoothDevice"] = () => module }),
@@ -58,6 +58,25 @@ public class CarConfigUpgradeFacadeTests(BackendServer server) : IClassFixture<B
         var upload = Assert.Single(_uploads);
         Assert.Equal("GTS_4711_V3", upload.name);
         Assert.StartsWith("0102030405060708090A0B0C0D0E0F10", upload.content);
+        Assert.Empty(_popups.PopupStack);
+    });
+
+    [Fact]
+    public void UploadThatThrowsEndsInAnErrorMessage_NotTheUploadQuestionAgain() => MainLoop.Run(async () =>
+    {
+        var messages = new List<string>();
+        _popups.Pushed += (_, e) =>
+        {
+            if (e.Page is not GeneralPage) return;
+            messages.Add(_dialog.Message);
+            Dispatcher.GetForCurrentThread()!.Dispatch(() => _dialog.Answer(true));
+        };
+
+        var status = await CreateFacade("GTS_4711_V2", () => Task.FromException<CarConfigUploadStatus>(new TimeoutException())).CarConfigUpgradeAsync();
+
+        Assert.Equal(CarConfigUpgradeStatus.CarConfigDownloadFailure, status);
+        Assert.Equal(2, messages.Count);
+        Assert.NotEqual(messages[0], messages[1]);
         Assert.Empty(_popups.PopupStack);
     });
 
