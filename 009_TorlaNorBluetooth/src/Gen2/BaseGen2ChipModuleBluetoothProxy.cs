@@ -129,7 +129,7 @@ public abstract class BaseGen2ChipModuleBluetoothProxy : TelitBluetoothDevice, I
     }
     public Task<byte[]> GetGlobalKeyAsync(byte[] clientKey, CancellationToken cancellationToken = default)
     {
-        return SendBytesWithResponseAsync(clientKey);
+        return SendBytesWithResponseAsync(clientKey, cancellationToken);
     }
     public Task<bool> SetDriveModeAsync(DriveModeWithMapping driveModeWithMapping, bool isRx = false,
         CancellationToken cancellationToken = default)
