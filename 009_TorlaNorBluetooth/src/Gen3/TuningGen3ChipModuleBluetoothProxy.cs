@@ -506,6 +506,8 @@ namespace TorlaNor.Bluetooth.Gen3
                     return false;
                 }
 
+                await InitializeCommunicationAsync(cancellationToken);
+
                 var mapping = Gen3MappingHelpers.GetGen3MappingToDevice(driveModeWithMapping, ModuleTypes.Tuning, false);
 
                 var response = await TorlaNorModuleApi.SetMappingAsync(mapping, cancellationToken);
