@@ -87,7 +87,7 @@ namespace TorlaNor.Bluetooth.Gen3
                 cancellationToken.ThrowIfCancellationRequested();
                 var limiter = await TorlaNorModuleApi.IsLimiterEnabledXlrAsync(cancellationToken);
                 _logger?.LogDebug($"{nameof(IsLimiterEnabledAsync)} ResponseCodes is {limiter.Data} ");
-                return limiter.Data;
+                return limiter.Message == ResponseCodes.SuccessCode ? (bool?)limiter.Data : null;
             }
             catch (Exception e)
             {
