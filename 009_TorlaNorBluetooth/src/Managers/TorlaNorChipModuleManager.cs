@@ -833,7 +833,7 @@ namespace TorlaNor.Bluetooth.Managers
             {
             }
 
-            return TuningBluetoothDevice.Device.State == DeviceState.Connected && isGatInitialized;
+            return TuningBluetoothDevice?.Device.State == DeviceState.Connected && isGatInitialized;
         }
 
         public async Task<bool> ConnectToXlrDeviceAsync(bool retry = true, CancellationToken cancellationToken = default(CancellationToken))
@@ -881,7 +881,7 @@ namespace TorlaNor.Bluetooth.Managers
             {
                 _logger?.LogDebug(ex, "Error in ConnectToXlrDeviceAsync");
             }
-            return XlrBluetoothDevice.Device.State == DeviceState.Connected && isGatInitialized;
+            return XlrBluetoothDevice?.Device.State == DeviceState.Connected && isGatInitialized;
         }
         private async void BluetoothAdapterDeviceDisconnected(object sender, DeviceEventArgs e)
         {
