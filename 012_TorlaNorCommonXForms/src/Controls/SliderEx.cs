@@ -32,9 +32,9 @@ namespace TorlaNor.Common.XForms.Controls
             if (command == null)
                 return;
 
-            // CanExecute sees the double, while Execute gets it cast to int; snapped values are
-            // whole numbers, so both agree.
-            if (command.CanExecute(value))
+            // CanExecute and Execute both get the value cast to int; snapped values are
+            // whole numbers, so nothing is lost.
+            if (command.CanExecute((int) value))
                 command.Execute((int) value);
         }
 
