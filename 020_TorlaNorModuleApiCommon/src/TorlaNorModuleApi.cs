@@ -1131,7 +1131,7 @@ namespace TorlaNor.ModuleApi.Common
 
                     var channelOptXLR = new ChannelOptXLR()
                     {
-                        Offset = Convert.ToUInt16(response[4]),
+                        Offset = BitConverter.ToUInt16(response, 4),
                         Range = response[6]
 
                     };
@@ -2478,9 +2478,8 @@ namespace TorlaNor.ModuleApi.Common
 
                     for (var i = 0; i < count; i++)
                     {
-                        // The step is 2 bytes but each read is 4 bytes, so consecutive entries
-                        // overlap.
-                        errors.Add(BitConverter.ToUInt32(response, i * 2 + 4));
+                        // Each entry is 2 bytes, read little-endian at a 2-byte step.
+                        errors.Add(BitConverter.ToUInt16(response, i * 2 + 4));
 
                     }
 
@@ -3665,18 +3664,18 @@ namespace TorlaNor.ModuleApi.Common
                     // size and, minus the 4 header bytes, how many string bytes are copied.
                     var length = Convert.ToInt32(responseBytes[1]);
 
-                    // The length is capped at 16, so the buffer never exceeds 16 bytes however
-                    // large the reply claims to be.
-                    if (length > 0x10)
+                    // The length is capped at the reply size, so the copy never reads past the
+                    // reply however large the reply claims to be.
+                    if (length > responseBytes.Length)
                     {
-                        length = 0x10;
+                        length = responseBytes.Length;
                     }
 
                     var stringBytes = new byte[length];
 
                     // Copies length - 4 bytes from offset 4 into a buffer of length bytes, so the
-                    // last 4 bytes of stringBytes stay zero. With a length byte of 0x20 the length
-                    // is capped to 16, so at most 12 payload bytes are read. A length below 4
+                    // last 4 bytes of stringBytes stay zero. A length byte larger than the reply
+                    // is capped to the reply size. A length below 4
                     // makes the count negative and ConstrainedCopy throws, which surfaces as
                     // ModuleClientException.
                     Array.ConstrainedCopy(responseBytes, 4, stringBytes, 0, length - 4);
