@@ -121,21 +121,21 @@ public class UartBluetoothManager : IUartManager
 
         foreach (string line in buffer)
         {
-            string cleanLine = line.Trim();
+            string cleanLine = line;
             string lastChar = cleanLine.Length > 0?  cleanLine.Substring(cleanLine.Length - 1, 1) : "";
             if (lastChar == ">")
             {
-                // Only one trailing '>' is removed per chunk, after trimming, so "41 00 BE\r>"
-                // becomes "41 00 BE".
+                // Only one trailing '>' is removed per chunk, so "41 00 BE\r>"
+                // becomes "41 00 BE\r".
                 cleanLine = cleanLine.Remove(cleanLine.Length - 1);
             }
 
-            responseLines.Add(cleanLine.Trim());
+            responseLines.Add(cleanLine);
         }
 
         // Chunks are joined without separators, so a reply split as "41 0" and "0 BE>" becomes "41
         // 00 BE".
-        var finalResponse = string.Join(string.Empty, responseLines.ToArray());
+        var finalResponse = string.Join(string.Empty, responseLines.ToArray()).Trim();
         // When echo is on, the reply starts with the command text; it is stripped off, so "ATE0OK"
         // for command "ATE0" becomes "OK".
         if (finalResponse.StartsWith(command))
