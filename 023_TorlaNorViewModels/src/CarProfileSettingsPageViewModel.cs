@@ -107,6 +107,10 @@ namespace TorlaNor.ViewModels
                     if (UserSession.SelectedCarProfileId.HasValue)
                     {
                         var carProfile = await _carProfilesRepository.GetCarProfileByIdAsync(UserSession.SelectedCarProfileId.Value);
+                        if (carProfile is null)
+                        {
+                            return;
+                        }
                         // An empty or null name is stored as the translated "YourCar" default.
                         carProfile.ProfileName = !string.IsNullOrEmpty(CarProfileName) ? CarProfileName : TranslateManager.TranslateKey("YourCar");
                         await _carProfilesRepository.UpdateCarProfileAsync(carProfile);

@@ -855,6 +855,10 @@ namespace TorlaNor.ViewModels
                 if (ExistingCarProfileSelection.HasValue)
                 {
                     var editedCarProfile = await _carProfilesRepository.GetCarProfileByIdAsync(ExistingCarProfileSelection.Value);
+                    if (editedCarProfile is null)
+                    {
+                        return;
+                    }
                     // An empty name is replaced by the default localized name, so a profile is
                     // never saved with an empty name.
                     editedCarProfile.ProfileName = !string.IsNullOrEmpty(CarProfileName) ? CarProfileName : AppResources.YourCar;
