@@ -291,8 +291,9 @@ namespace TorlaNor.ViewModels.Controls
                 
                 var temperatureUnit = await _torlaNorSettingsFacade.GetTemperatureUnitSettingAsync();
                 TemperatureUnit = temperatureUnit;
-                // Same ordering rule as in the constructor. In Fahrenheit the bounds become 194,
-                // 158 and 140, converted from 90, 70 and 60 °C.
+                // Same ordering rule as in the constructor, with min first put back to 0. In
+                // Fahrenheit the bounds become 194, 158 and 140, converted from 90, 70 and 60 °C.
+                _warmupTimerTemperatureMin = 0;
                 WarmupTimerTemperatureMax = TemperatureUnit == TemperatureUnit.Celsius ? 90 : (int)TemperatureHelpers.CelsiusToFahrenheit(90);
                 WarmupTimerTemperatureThreshold = TemperatureUnit == TemperatureUnit.Celsius ? 70 : (int)TemperatureHelpers.CelsiusToFahrenheit(70);
                 WarmupTimerTemperatureMin = TemperatureUnit == TemperatureUnit.Celsius ? 60 : (int)TemperatureHelpers.CelsiusToFahrenheit(60);

@@ -11,6 +11,7 @@ using TorlaNor.Abstractions.Gui;
 using TorlaNor.Abstractions.File;
 using TorlaNor.Abstractions.Localization;
 using TorlaNor.Abstractions.Location;
+using TorlaNor.Abstractions.ModuleManagement;
 using TorlaNor.Abstractions.Network;
 using TorlaNor.Abstractions.Obd;
 using TorlaNor.Abstractions.Security;
@@ -112,6 +113,7 @@ sealed class AppServices : IDisposable
         services.AddTransient<IObjectStorageService, ObjectStorageService>();
         services.AddTransient<IConnectingDevicePersistanceService, ConnectingDevicePersistanceService>();
         services.AddSingleton<IPeripheralsStatusMonitorService, PeripheralsStatusMonitorService>();
+        services.AddTransient<IWarmupTimerService, WarmupTimerService>();
         services.AddSingleton<IGeneralPopupDialogViewModel, GeneralPopupDialogViewModel>();
         services.AddSingleton<IMessagePageViewModel, MessagePageViewModel>();
         services.AddSingleton<IGeneralPopupDialogView, GeneralPage>();

@@ -1,4 +1,5 @@
 using TorlaNor.Abstractions.Session;
+using TorlaNor.Abstractions.Types;
 using TorlaNor.Data.Abstractions.Data;
 using TorlaNor.Data.Maui.LocalStorage.Models;
 using TorlaNor.Tests.CommonMaui;
@@ -72,5 +73,22 @@ public class ViewModelTests
         await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)demo.Command).ExecuteAsync(null);
         Assert.False(session.IsInDemoMode);
         Assert.Equal("//AddFirstProductPage", app.Location);
+    });
+
+    [Fact]
+    public void WarmupTimer_LoadedInCelsiusAfterFahrenheit_TakesTheCelsiusRange() => MainLoop.Run(async () =>
+    {
+        using var app = new AppServices();
+        var settings = app.Get<ITorlaNorSettingsFacade>();
+        var timer = (TorlaNor.ViewModels.Controls.SmartWarmupTimerViewModel)app.Get<TorlaNor.ViewModels.TuningPro.DriveSettingsPageViewModel>().WarmupTimerViewModel;
+        var oilAt50Aiming70 = Tuple.Create(WarmupTimerType.Oil, 50, 70);
+
+        await settings.SaveTemperatureUnitSettingAsync(TemperatureUnit.Fahrenheit);
+        await timer.LoadAsync(oilAt50Aiming70);
+        Assert.Equal((140, 158, 194), (timer.WarmupTimerTemperatureMin, timer.WarmupTimerTemperatureThreshold, timer.WarmupTimerTemperatureMax));
+
+        await settings.SaveTemperatureUnitSettingAsync(TemperatureUnit.Celsius);
+        await timer.LoadAsync(oilAt50Aiming70);
+        Assert.Equal((60, 70, 90), (timer.WarmupTimerTemperatureMin, timer.WarmupTimerTemperatureThreshold, timer.WarmupTimerTemperatureMax));
     });
 }
