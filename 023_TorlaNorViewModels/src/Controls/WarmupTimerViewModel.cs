@@ -109,7 +109,15 @@ public class WarmupTimerViewModel : ObservableObject, IActivatedAware, IWarmupTi
         }
         catch (Exception)
         {
-            // ignored
+            // ignored; polling still supplies the countdown
+            try
+            {
+                StartPullingWarmupTimerData();
+            }
+            catch (Exception)
+            {
+                // ignored
+            }
         }
     }
 
