@@ -1405,6 +1405,10 @@ public partial class DriveSettingsPageViewModel : BaseViewModel, INavigationAwar
         set
         {
             SetProperty(ref _isDeactivatedMode, value);
+            LimiterSwitchCommand.NotifyCanExecuteChanged();
+            AntiTheftCommand.NotifyCanExecuteChanged();
+            ValetCommand.NotifyCanExecuteChanged();
+            GoToFineTuningCommand.NotifyCanExecuteChanged();
             if (value)
             {
                 WarmupTimerViewModel.IsVisible = false;
