@@ -1145,7 +1145,8 @@ namespace TorlaNor.ViewModels
                 newRegisteredProduct.MotorIdTorlaNor = "";
                 newRegisteredProduct.GpGroupId = "";
                 newRegisteredProduct.SoftwareFileName = carData?.SoftwareFileName ?? "";
-                newRegisteredProduct.ChipId = carData.ChipId;
+                if (carData != null)
+                    newRegisteredProduct.ChipId = carData.ChipId;
 
                 CarProfileV6? selectedCarProfile = null;
                 // Rx devices always get a new profile of their own, even when a profile was
