@@ -63,10 +63,10 @@ public static class ModuleRegistration {
         // response source and displayed text.
         mauiAppBuilder.Services.AddSingleton<GeneralPopupDialogViewModel>();
         mauiAppBuilder.Services.AddSingleton<CustomPopupDialogViewModel>();
-        // Registering both the concrete type and the interface as singletons creates two separate
-        // instances; state set through one is not seen through the other.
-        mauiAppBuilder.Services.AddSingleton<IInstallationReadyPageViewModel, InstallationReadyPageViewModel>();
-        mauiAppBuilder.Services.AddSingleton<IConnectionReadyPageViewModel, ConnectionReadyPageViewModel>();
+        // The interfaces resolve to the same singleton instances as their concrete types, so state
+        // set through one is seen through the other.
+        mauiAppBuilder.Services.AddSingleton<IInstallationReadyPageViewModel>(sp => sp.GetRequiredService<InstallationReadyPageViewModel>());
+        mauiAppBuilder.Services.AddSingleton<IConnectionReadyPageViewModel>(sp => sp.GetRequiredService<ConnectionReadyPageViewModel>());
         mauiAppBuilder.Services.AddSingleton<IProgressDialogViewModel, ProgressDialogViewModel>();
 
         return mauiAppBuilder;

@@ -60,10 +60,10 @@ namespace TorlaNor.ViewModels.TuningPro
             mauiAppBuilder.Services.AddSingleton<GeneralPopupDialogViewModel>();
             mauiAppBuilder.Services.AddSingleton<CustomPopupDialogViewModel>();
 
-            // These interface registrations create instances separate from the concrete singletons
-            // above, so resolving by interface and by class gives two different objects.
-            mauiAppBuilder.Services.AddSingleton<IInstallationReadyPageViewModel, InstallationReadyPageViewModel>();
-            mauiAppBuilder.Services.AddSingleton<IConnectionReadyPageViewModel, ConnectionReadyPageViewModel>();
+            // The interfaces resolve to the same singleton instances as their concrete types, so
+            // state set through one is seen through the other.
+            mauiAppBuilder.Services.AddSingleton<IInstallationReadyPageViewModel>(sp => sp.GetRequiredService<InstallationReadyPageViewModel>());
+            mauiAppBuilder.Services.AddSingleton<IConnectionReadyPageViewModel>(sp => sp.GetRequiredService<ConnectionReadyPageViewModel>());
             mauiAppBuilder.Services.AddSingleton<IProgressDialogViewModel, ProgressDialogViewModel>();
 
             return mauiAppBuilder;
