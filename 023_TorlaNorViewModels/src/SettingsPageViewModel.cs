@@ -77,7 +77,6 @@ namespace TorlaNor.ViewModels
                         if (!UseSystemTheming)
                         {
                             ApplySelectedTheme();
-                            await StoreSettingSettingAsync(() => _torlaNorSettingsFacade.SaveSmartWarmupTimerEnabledSettingAsync(SmartWarmupTimerEnabled));
                             await StoreAppThemeSettingAsync(AppTheme);
                         }
                         break;
@@ -328,15 +327,15 @@ namespace TorlaNor.ViewModels
         }
 
         /// <summary>
-        /// executingFunction runs inside the try, so a synchronous throw shows a save error, but a
-        /// fault in the returned task reaches the awaiting caller.
+        /// executingFunction is awaited inside the try, so a synchronous throw or a fault in the
+        /// returned task shows a save error.
         /// </summary>
-        private Task<bool> StoreSettingSettingAsync(Func<Task<bool>> executingFunction,
+        private async Task<bool> StoreSettingSettingAsync(Func<Task<bool>> executingFunction,
             string warningMessageLocKey = "GeneralSaveError")
         {
             try
             {
-                return executingFunction();
+                return await executingFunction();
             }
             catch
             {
@@ -345,7 +344,7 @@ namespace TorlaNor.ViewModels
                 _ = DialogService.DisplayMessage(TranslateManager.TranslateKey("ErrorTitle"),
                     TranslateManager.TranslateKey(warningMessageLocKey), TranslateManager.TranslateKey("CloseButton"));
 
-                return Task.FromResult(false);
+                return false;
             }
         }
 
