@@ -246,9 +246,9 @@ namespace TorlaNor.ViewModels
 
             await using var stream = await photo.OpenReadAsync();
 
-            // File.OpenWrite does not truncate the file. If the new photo is shorter than the
-            // existing one, bytes from the old file remain after the copied data.
-            await using var newStream = File.OpenWrite(currentCarProfileAvatarPath);
+            // File.Create truncates an existing file, so no bytes from the old avatar remain
+            // after the copied data.
+            await using var newStream = File.Create(currentCarProfileAvatarPath);
             await stream.CopyToAsync(newStream);
 
             CarProfileAvatarImage = currentCarProfileAvatarPath;
