@@ -757,23 +757,22 @@ public partial class SmartSettingsPageViewModel : BaseViewModel, INavigationAwar
     }
 
     /// <summary>
-    /// Only an exception thrown synchronously while starting the save is caught here. A fault
-    /// inside the returned task reaches the awaiting caller instead, and in the property handler
-    /// that caller is outside any try.
+    /// An exception thrown while starting or running the save is caught here, shown to the
+    /// user, and reported as false.
     /// </summary>
-    private Task<bool> StoreSettingSettingAsync(Func<Task<bool>> executingFunction, string warningMessageLocKey = "GeneralSaveError")
+    private async Task<bool> StoreSettingSettingAsync(Func<Task<bool>> executingFunction, string warningMessageLocKey = "GeneralSaveError")
     {
         try
         {
-            return executingFunction();
+            return await executingFunction();
         }
         catch
         {
-            DialogService.DisplayMessage(
+            _ = DialogService.DisplayMessage(
                 AppResources.ErrorTitle,
                 TranslateManager.TranslateKey(warningMessageLocKey),
                 AppResources.CloseButton);
-            return Task.FromResult(false);
+            return false;
         }
     }
 
