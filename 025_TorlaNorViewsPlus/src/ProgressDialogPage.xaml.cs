@@ -46,8 +46,8 @@ namespace TorlaNor.Views.Plus
                 // Reads the first merged dictionary; throws if the application has none merged.
                 var myResourceDictionary = Application.Current.Resources.MergedDictionaries.ToArray()[0];
                 PageBackgroundImage.Source = width > height ?
-                    ((Image)myResourceDictionary["PageBackgroundImage"]).Source :
-                    ((Image)myResourceDictionary["PageBackgroundImageLandscape"]).Source;
+                    ((Image)myResourceDictionary["PageBackgroundImageLandscape"]).Source :
+                    ((Image)myResourceDictionary["PageBackgroundImage"]).Source;
                 var gradientList = (GradientStopCollection)myResourceDictionary["GradientPageOverlay"];
 
                 // Wider than tall runs the gradient left to right, otherwise top to bottom.
