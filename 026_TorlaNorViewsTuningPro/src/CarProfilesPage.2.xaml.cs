@@ -27,7 +27,7 @@ namespace TorlaNor.Views.TuningPro
 
         protected override async Task OnStart()
         {
-            await base.OnStart().ConfigureAwait(false);
+            await base.OnStart();
 
             if (this.BindingContext is CarProfilesPageViewModel viewModel)
             {
