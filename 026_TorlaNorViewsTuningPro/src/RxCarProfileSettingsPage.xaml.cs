@@ -330,7 +330,7 @@ public partial class RxCarProfileSettingsPage : BaseContentPage
             HorizontalOptions = LayoutOptions.Center,
             RowDefinitions = new RowDefinitionCollection(
                 new RowDefinition(GridLength.Star),
-                new RowDefinition(new GridLength(3)),
+                new RowDefinition(new GridLength(3, GridUnitType.Star)),
                 new RowDefinition(GridLength.Star)),
             VerticalOptions = LayoutOptions.FillAndExpand
         };
