@@ -1,11 +1,11 @@
 // Stand-in for the product's backend server, which can't be had. It answers the requests of
-// 015 BackendDataService (V1: GET paths, XML, car payload AES-encrypted) and 016 BackendDataServiceV2
+// TorlaNor.Data.BackendClient BackendDataService (V1: GET paths, XML, car payload AES-encrypted) and TorlaNor.Data.BackendClient.V2 BackendDataServiceV2
 // (V2: JSON POSTs, bearer tokens, next token in the "Api-Token" header) from data.json, keyed by
 // serial number, car id, software file name and language; an unknown key gets an error status
 // (V1, V2) or {"success": false} (V2 car data for a known token, OBD codes), which the clients
 // turn into their null/false results.
 // Start: dotnet Backend.dll --urls http://127.0.0.1:5080   (--data <file> for another data file)
-// The app reaches it through its app.config (002/src/app.config, read by 013 ConfigurationService):
+// The app reaches it through its app.config (TorlaNor.TuningPro/src/app.config, read by TorlaNor.Data ConfigurationService):
 // <torlaNorBackendRootUrl> http://127.0.0.1:5080/v1 and <torlaNorBackendRootV2Url> http://127.0.0.1:5080/v2.
 // UserID and AppKey are not checked.
 // V1 encoding: <EncodedXml> = Base64(IV[16] + AES-CBC/PKCS7(UTF-8 XML)), the AES key being the bytes

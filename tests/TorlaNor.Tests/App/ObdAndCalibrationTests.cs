@@ -16,7 +16,7 @@ namespace TorlaNor.Tests.App;
 /// <summary>
 /// The OBD check, which the start resumes, and the throttle calibration of a smart XLR with a
 /// controller, from the app's start. No OBD dongle or module is on the radio here, and TuningPro's own
-/// registration (024) enters neither flow: the other ways in are the calls that lead there.
+/// registration (TorlaNor.ViewModels.TuningPro) enters neither flow: the other ways in are the calls that lead there.
 /// </summary>
 [Collection("MauiMainLoop")]
 public class ObdAndCalibrationTests
@@ -40,7 +40,7 @@ public class ObdAndCalibrationTests
     {
         using var app = new AppStart();
         await app.At<EnterSerialPageViewModel>("//EnterSerialPage");
-        // The shared serial entry's (023) NavigateToObdAsync, for a tuning module in an OBD car.
+        // The shared serial entry's (TorlaNor.ViewModels) NavigateToObdAsync, for a tuning module in an OBD car.
         var navigation = app.Get<INavigationService>();
         await navigation.NavigateToAsync(NavigationRootRoutes.ObdPresentationRoute, new Dictionary<string, object> { { NavigationParameterKeys.Url, "example.org/manual" } });
         AppStart.Tap((await app.At<PresentationPageViewModel>(Presentation)).NextStepCommand);
