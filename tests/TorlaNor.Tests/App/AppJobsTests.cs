@@ -53,8 +53,8 @@ public class AppJobsTests
     [Fact]
     public void Start_WithAnEmptyDatabase_OpensSerialEntry() => MainLoop.Run(async () =>
     {
-        // PLAN names AddFirstProduct here; LoadingPageViewModel sends a garage without a profile to
-        // serial entry (to the scanner where the camera is allowed).
+        // LoadingPageViewModel sends a garage without a profile to serial entry (to the scanner
+        // where the camera is allowed).
         using var app = new AppStart();
         await Started(app);
         Assert.Equal(AppResources.SerialNumber, app.Page.Title);
