@@ -77,16 +77,16 @@ namespace TorlaNor.Obd2.Common
                 .CheckNoDataException()
                 ;
 
-            System.Collections.Generic.IList<string> toret = Obd2ResponseMessageParser.ParseResponseForTroubleCode(response);
+            System.Collections.Generic.IList<string> errorCodes = Obd2ResponseMessageParser.ParseResponseForTroubleCode(response);
 
             // Interpretation rewrites the list in place, replacing the first hex digit with its
             // mapped letter prefix.
             if (interpretCodes)
             {
-                toret = toret.InerptretErrorCodes();
+                errorCodes = errorCodes.InerptretErrorCodes();
             }
 
-            return toret;
+            return errorCodes;
         }
 
         public static async Task<System.Collections.Generic.IList<string>> ExecuteObd2Command03Async(IUartManager uartManager, bool interpretCodes = false)
@@ -103,14 +103,14 @@ namespace TorlaNor.Obd2.Common
                 .CheckUnableToConnectException()
                 ;
 
-            System.Collections.Generic.IList<string> toret = Obd2ResponseMessageParser.ParseResponseForTroubleCode(response);
+            System.Collections.Generic.IList<string> errorCodes = Obd2ResponseMessageParser.ParseResponseForTroubleCode(response);
 
             if (interpretCodes)
             {
-                toret = toret.InerptretErrorCodes();
+                errorCodes = errorCodes.InerptretErrorCodes();
             }
 
-            return toret;
+            return errorCodes;
         }
 
 

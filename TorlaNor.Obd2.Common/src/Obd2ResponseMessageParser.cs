@@ -242,16 +242,16 @@ namespace TorlaNor.Obd2.Common
         /// </summary>
         private static IList<string> ParseErrorCodes(string response, string[] stringSeparators)
         {
-            var toret = new List<string>();
+            var errorCodes = new List<string>();
             var splittedMessage = response.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
             foreach (var message in splittedMessage)
             {
-                if (message.Length >= 4 && message.Substring(0, 4) != "0000") toret.Add(message.Substring(0, 4));
-                if (message.Length >= 8 && message.Substring(4, 4) != "0000") toret.Add(message.Substring(4, 4));
-                if (message.Length >= 12 && message.Substring(8, 4) != "0000") toret.Add(message.Substring(8, 4));
+                if (message.Length >= 4 && message.Substring(0, 4) != "0000") errorCodes.Add(message.Substring(0, 4));
+                if (message.Length >= 8 && message.Substring(4, 4) != "0000") errorCodes.Add(message.Substring(4, 4));
+                if (message.Length >= 12 && message.Substring(8, 4) != "0000") errorCodes.Add(message.Substring(8, 4));
             }
 
-            return toret;
+            return errorCodes;
         }
         /// <summary>
         /// Codes start 4 characters after the first 43 or 47, passing the service byte and one more
@@ -259,7 +259,7 @@ namespace TorlaNor.Obd2.Common
         /// </summary>
         private static IList<string> ParseErrorCodesForProtocols07_09(string response, string[] stringSeparators)
         {
-            var toret = new List<string>();
+            var errorCodes = new List<string>();
             var splittedMessage = response.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
 
             for (int i = 0; i < splittedMessage.Length; i++)
@@ -289,12 +289,12 @@ namespace TorlaNor.Obd2.Common
 
             foreach (var message in splittedMessage)
             {
-                if (message.Length >= 4 && message.Substring(0, 4) != "0000" && message.Substring(0, 4) != "AAAA") toret.Add(message.Substring(0, 4));
-                if (message.Length >= 8 && message.Substring(4, 4) != "0000" && message.Substring(4, 4) != "AAAA") toret.Add(message.Substring(4, 4));
-                if (message.Length >= 12 && message.Substring(8, 4) != "0000" && message.Substring(8, 4) != "AAAA") toret.Add(message.Substring(8, 4));
+                if (message.Length >= 4 && message.Substring(0, 4) != "0000" && message.Substring(0, 4) != "AAAA") errorCodes.Add(message.Substring(0, 4));
+                if (message.Length >= 8 && message.Substring(4, 4) != "0000" && message.Substring(4, 4) != "AAAA") errorCodes.Add(message.Substring(4, 4));
+                if (message.Length >= 12 && message.Substring(8, 4) != "0000" && message.Substring(8, 4) != "AAAA") errorCodes.Add(message.Substring(8, 4));
             }
 
-            return toret;
+            return errorCodes;
         }
         /// <summary>
         /// The count byte after 43 or 47 sets how many codes are read. Later frames lose a
@@ -302,7 +302,7 @@ namespace TorlaNor.Obd2.Common
         /// </summary>
         private static IList<string> ParseErrorCodesForProtocols06_08(string response, string[] stringSeparators)
         {
-            var toret = new List<string>();
+            var errorCodes = new List<string>();
 
             var quantity = 0;
             var completeResponse = string.Empty;
@@ -336,10 +336,10 @@ namespace TorlaNor.Obd2.Common
             // caller wraps this as FormatException.
             for (int i = 0; i < quantity; i++)
             {
-                toret.Add(completeResponse.Substring(4 * i, 4));
+                errorCodes.Add(completeResponse.Substring(4 * i, 4));
             }
 
-            return toret;
+            return errorCodes;
         }
 
         /// <summary>

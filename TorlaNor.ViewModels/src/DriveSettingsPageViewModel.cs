@@ -1545,13 +1545,13 @@ public partial class DriveSettingsPageViewModel : BaseViewModel, INavigationAwar
             AntiTheftEnabled = LimiterEnabled = ValetEnabled = false;
 
             var carProfile = await CarProfilesRepository.GetActiveCarProfileAsync();
-            var serialNumbers = _serialNumberValidatorService.CheckDeviceGenerationFromSerialNumber(carProfile.HasRx
+            var moduleGeneration = _serialNumberValidatorService.CheckDeviceGenerationFromSerialNumber(carProfile.HasRx
                     ? carProfile.RegisteredRxProduct.SerialNumber
                     : carProfile.HasXlr
                         ? carProfile.RegisteredXlrProduct.SerialNumber
                         : string.Empty);
 
-            if (serialNumbers != ModuleGenerationVersion.Generation3)
+            if (moduleGeneration != ModuleGenerationVersion.Generation3)
             {
                 return;
             }

@@ -198,12 +198,12 @@ public class LoadingPageViewModel : INavigationAware {
     /// </summary>
     private bool ObdFlowPersistenceExist() {
         try {
-            ObdFlowDataCache? _obdFlowDataCache = _objectStorageService!.GetPersistedObject<ObdFlowDataCache>("obd-flow-cache.json");
-            if (_obdFlowDataCache is not null) {
-                _userSession.EnteredSerialNumber = _obdFlowDataCache.SerialNumber;
-                _obdErrorStorage.NoOfErrors = _obdFlowDataCache.ObdErrorStorage.NoOfErrors;
-                _obdErrorStorage.PermanentErrors = _obdFlowDataCache.ObdErrorStorage.PermanentErrors;
-                _obdErrorStorage.PendingErrors = _obdFlowDataCache.ObdErrorStorage.PendingErrors;
+            ObdFlowDataCache? obdFlowDataCache = _objectStorageService!.GetPersistedObject<ObdFlowDataCache>("obd-flow-cache.json");
+            if (obdFlowDataCache is not null) {
+                _userSession.EnteredSerialNumber = obdFlowDataCache.SerialNumber;
+                _obdErrorStorage.NoOfErrors = obdFlowDataCache.ObdErrorStorage.NoOfErrors;
+                _obdErrorStorage.PermanentErrors = obdFlowDataCache.ObdErrorStorage.PermanentErrors;
+                _obdErrorStorage.PendingErrors = obdFlowDataCache.ObdErrorStorage.PendingErrors;
                 return true;
             }
         } catch (Exception ex) {

@@ -459,12 +459,12 @@ namespace TorlaNor.ViewModels
             var manualUrl = _torlaNorManualUrlService.GetManualUrl(carId, newControllerSerialNumber, null);
             await ShowInstallationAndManualMessageAsync(true, manualUrl);
             await DialogService.DisplayCustomConfirmationMessage( "ConnectionReadyPage", "", "", "Ok", false, false);
-            using CancellationTokenSource? wiseRegistrationCancellationToken = new CancellationTokenSource();
+            using CancellationTokenSource? registrationCancellationTokenSource = new CancellationTokenSource();
             // One 10 s budget covers registration, the report and the local update together, not
             // each step separately.
-            wiseRegistrationCancellationToken.CancelAfter(10000);
+            registrationCancellationTokenSource.CancelAfter(10000);
             bool isControllerPeripheralRegisterSuccessful = await PeripheralsRegistrationHelpers.ExecuteControllerRegistrationAsync(_chipModuleManager, _carProfilesRepository,
-                    ExistingCarProfileSelection ?? -1, _logger, wiseRegistrationCancellationToken.Token);
+                    ExistingCarProfileSelection ?? -1, _logger, registrationCancellationTokenSource.Token);
 
             if (!isControllerPeripheralRegisterSuccessful)
             {
@@ -472,7 +472,7 @@ namespace TorlaNor.ViewModels
                 return;
             }
             
-            bool isReportSent = await SendPeripheralReportToBackendAsync(newControllerSerialNumber, PeripheralType.Rx, wiseRegistrationCancellationToken.Token);
+            bool isReportSent = await SendPeripheralReportToBackendAsync(newControllerSerialNumber, PeripheralType.Rx, registrationCancellationTokenSource.Token);
 
             if (!isReportSent)
             {
@@ -481,7 +481,7 @@ namespace TorlaNor.ViewModels
                 return;
             }
 
-            var isControllerUpdated = await UpdateControllerToLocalCarProfileAsync(true, wiseRegistrationCancellationToken.Token);
+            var isControllerUpdated = await UpdateControllerToLocalCarProfileAsync(true, registrationCancellationTokenSource.Token);
 
             if (!isControllerUpdated)
             {
@@ -536,10 +536,10 @@ namespace TorlaNor.ViewModels
                 await DialogService.DisplayMessage(AppResources.ConnectingToObdDongleFailedTitle, AppResources.ConnectingToObdDongleFailedText, AppResources.TryAgainButton, true);
             }
 
-            using CancellationTokenSource? wiseRegistrationCancellationToken = new CancellationTokenSource();
-            wiseRegistrationCancellationToken.CancelAfter(10000);
+            using CancellationTokenSource? registrationCancellationTokenSource = new CancellationTokenSource();
+            registrationCancellationTokenSource.CancelAfter(10000);
             bool isObdDonglePeripheralRegisterSuccessful = await PeripheralsRegistrationHelpers.ExecuteObdDongleRegistrationAsync(_chipModuleManager,
-                    _logger, wiseRegistrationCancellationToken.Token);
+                    _logger, registrationCancellationTokenSource.Token);
 
             if (!isObdDonglePeripheralRegisterSuccessful)
             {
@@ -548,7 +548,7 @@ namespace TorlaNor.ViewModels
                 return;
             }
 
-            var isReportSent = await SendPeripheralReportToBackendAsync(newObdDongleSerialNumber, PeripheralType.Tuning, wiseRegistrationCancellationToken.Token);
+            var isReportSent = await SendPeripheralReportToBackendAsync(newObdDongleSerialNumber, PeripheralType.Tuning, registrationCancellationTokenSource.Token);
 
             if (!isReportSent)
             {
@@ -557,7 +557,7 @@ namespace TorlaNor.ViewModels
                 return;
             }
 
-            var isObdDongleUpdated = await UpdateObdDongleToLocalCarProfileAsync(true, wiseRegistrationCancellationToken.Token);
+            var isObdDongleUpdated = await UpdateObdDongleToLocalCarProfileAsync(true, registrationCancellationTokenSource.Token);
 
             if (!isObdDongleUpdated)
             {
@@ -596,9 +596,9 @@ namespace TorlaNor.ViewModels
         /// </summary>
         private async Task<bool> RemoveControllerAsync()
         {
-            using CancellationTokenSource? wiseRegistrationCancellationToken = new CancellationTokenSource();
-            wiseRegistrationCancellationToken.CancelAfter(10000);
-            bool unRegisterControllerCommandSuccess = await ExecuteUnRegisterControllerCommandsAsync(wiseRegistrationCancellationToken.Token);
+            using CancellationTokenSource? registrationCancellationTokenSource = new CancellationTokenSource();
+            registrationCancellationTokenSource.CancelAfter(10000);
+            bool unRegisterControllerCommandSuccess = await ExecuteUnRegisterControllerCommandsAsync(registrationCancellationTokenSource.Token);
             if (!unRegisterControllerCommandSuccess)
             {
                 // command failed in gateway
@@ -606,7 +606,7 @@ namespace TorlaNor.ViewModels
                 return false;
             }
 
-            bool isReportSent = await SendPeripheralReportToBackendAsync(null, PeripheralType.Rx, wiseRegistrationCancellationToken.Token);
+            bool isReportSent = await SendPeripheralReportToBackendAsync(null, PeripheralType.Rx, registrationCancellationTokenSource.Token);
 
             if (!isReportSent)
             {
@@ -615,7 +615,7 @@ namespace TorlaNor.ViewModels
                 return false;
             }
 
-            var isControllerUpdated = await UpdateControllerToLocalCarProfileAsync(false, wiseRegistrationCancellationToken.Token);
+            var isControllerUpdated = await UpdateControllerToLocalCarProfileAsync(false, registrationCancellationTokenSource.Token);
 
             if (!isControllerUpdated)
             {
@@ -629,9 +629,9 @@ namespace TorlaNor.ViewModels
 
         private async Task<bool> RemoveOdbDongleAsync()
         {
-            using CancellationTokenSource? wiseRegistrationCancellationToken = new CancellationTokenSource();
-            wiseRegistrationCancellationToken.CancelAfter(10000);
-            bool unRegisterObdDongleCommandSuccess = await ExecuteUnRegisterObdDongleCommandsAsync(wiseRegistrationCancellationToken.Token);
+            using CancellationTokenSource? registrationCancellationTokenSource = new CancellationTokenSource();
+            registrationCancellationTokenSource.CancelAfter(10000);
+            bool unRegisterObdDongleCommandSuccess = await ExecuteUnRegisterObdDongleCommandsAsync(registrationCancellationTokenSource.Token);
             if (!unRegisterObdDongleCommandSuccess)
             {
                 // command failed in gateway
@@ -639,7 +639,7 @@ namespace TorlaNor.ViewModels
                 return false;
             }
 
-            bool isReportSent = await SendPeripheralReportToBackendAsync(null, PeripheralType.Tuning, wiseRegistrationCancellationToken.Token);
+            bool isReportSent = await SendPeripheralReportToBackendAsync(null, PeripheralType.Tuning, registrationCancellationTokenSource.Token);
 
             if (!isReportSent)
             {
@@ -648,7 +648,7 @@ namespace TorlaNor.ViewModels
                 return false;
             }
 
-            var isObdDongleUpdated = await UpdateObdDongleToLocalCarProfileAsync(false, wiseRegistrationCancellationToken.Token);
+            var isObdDongleUpdated = await UpdateObdDongleToLocalCarProfileAsync(false, registrationCancellationTokenSource.Token);
 
             if (!isObdDongleUpdated)
             {

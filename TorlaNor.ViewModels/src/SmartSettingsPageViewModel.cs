@@ -426,9 +426,9 @@ public partial class SmartSettingsPageViewModel : BaseViewModel, INavigationAwar
             // null, awaiting the null task throws, which is logged and yields false.
             var command33Result = await _chipModuleManager.XlrBluetoothDevice?.ClearPeripheralBluetootListAsync(cancellationToken);
             await Task.Delay(300);
-            var command31Result = await _chipModuleManager.XlrBluetoothDevice?.ForceCommunicationToPeripheralAsync(cancellationToken);
+            var forceCommunicationResult = await _chipModuleManager.XlrBluetoothDevice?.ForceCommunicationToPeripheralAsync(cancellationToken);
 
-            return command33Result && command31Result;
+            return command33Result && forceCommunicationResult;
         }
         catch (Exception ex)
         {
@@ -444,10 +444,10 @@ public partial class SmartSettingsPageViewModel : BaseViewModel, INavigationAwar
         {
             var command33Result = await _chipModuleManager.TuningBluetoothDevice?.ClearPeripheralBluetootListAsync(cancellationToken);
             await Task.Delay(300);
-            var command31Result = await _chipModuleManager.TuningBluetoothDevice?.ForceCommunicationToPeripheralAsync(cancellationToken);
+            var forceCommunicationResult = await _chipModuleManager.TuningBluetoothDevice?.ForceCommunicationToPeripheralAsync(cancellationToken);
 
             // The non-short-circuit & matches && here, since both results are already awaited.
-            return command33Result & command31Result;
+            return command33Result & forceCommunicationResult;
         }
         catch (Exception ex)
         {

@@ -529,9 +529,9 @@ namespace TorlaNor.Bluetooth.Managers
             {
                 // The tuning scan is bounded to 20 seconds by its own token source.
                 cts.CancelAfter(_timeOutMilliSeconds);
-                var combinedToken = cts.Token;
+                var scanToken = cts.Token;
 
-                await _bluetoothAdapter.StartScanningForDevicesAsync(null, filter, false, combinedToken);
+                await _bluetoothAdapter.StartScanningForDevicesAsync(null, filter, false, scanToken);
             }
 
             foreach (var device in _bluetoothAdapter.DiscoveredDevices)
@@ -722,10 +722,10 @@ namespace TorlaNor.Bluetooth.Managers
         /// </summary>
         public bool IsDevicePaired(string address)
         {
-            var systemConnectedDevices =
+            var telitPairedDevices =
                 _bluetoothAdapter.GetSystemConnectedOrPairedDevices(new[] { TelitGattIdentifiers.TerminalIoServiceId });
 
-            foreach (var device in systemConnectedDevices)
+            foreach (var device in telitPairedDevices)
             {
                 if (string.Equals(_bluetoothAddressResolveService.GetAddress(device), address,
                                                 StringComparison.InvariantCultureIgnoreCase))
@@ -734,10 +734,10 @@ namespace TorlaNor.Bluetooth.Managers
                 }
             }
 
-            var systemConnectedDevices2 =
+            var renesasPairedDevices =
                    _bluetoothAdapter.GetSystemConnectedOrPairedDevices(new[] { RenesasGattIdentifiers.CommunicationServiceId });
 
-            foreach (var device in systemConnectedDevices2)
+            foreach (var device in renesasPairedDevices)
             {
                 if (string.Equals(_bluetoothAddressResolveService.GetAddress(device), address,
                                                 StringComparison.InvariantCultureIgnoreCase))

@@ -135,8 +135,8 @@ public class PeripheralsStatusMonitorService : IPeripheralsStatusMonitorService
         {
             // With no tuning device the status counts as Disconnected and so becomes false rather than
             // throwing.
-            PeripheralCommunicationStatus getOdbDonggleStatusTask = await (_chipModuleManager.TuningBluetoothDevice?.GetObdPeripheralCommunicationStatusAsync(cancellationToken) ?? Task.FromResult(PeripheralCommunicationStatus.Disconnected));
-            this.OdbConnectionStatus = (getOdbDonggleStatusTask == PeripheralCommunicationStatus.Connected);
+            PeripheralCommunicationStatus obdDongleStatus = await (_chipModuleManager.TuningBluetoothDevice?.GetObdPeripheralCommunicationStatusAsync(cancellationToken) ?? Task.FromResult(PeripheralCommunicationStatus.Disconnected));
+            this.OdbConnectionStatus = (obdDongleStatus == PeripheralCommunicationStatus.Connected);
             // Raised on every check, not only when the status changes.
             this.OnObdDongleCommunicationStatusChanged?.Invoke(this, new PeripheralCommunicationStatusChangedEventArgs(this.OdbConnectionStatus));
         }
@@ -164,8 +164,8 @@ public class PeripheralsStatusMonitorService : IPeripheralsStatusMonitorService
 
             // The event fires only on a change in count, so swapping one code for another of equal
             // count raises nothing.
-            bool errorsInvented = calculatedErrors != this.NoOfErrors;
-            if (errorsInvented)
+            bool errorCountChanged = calculatedErrors != this.NoOfErrors;
+            if (errorCountChanged)
             {
                 this.NoOfErrors = calculatedErrors;
                 this.OnNoOfOdbErrorsChanged?.Invoke(this, new NoOfObdErrorsChangedEventArgs(this.NoOfErrors));

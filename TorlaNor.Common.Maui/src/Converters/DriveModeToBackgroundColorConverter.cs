@@ -14,8 +14,8 @@ public class DriveModeToBackgroundColorConverter : IValueConverter
     {
         if (value is DriveMode)
         {
-            DriveMode currentExtractionMode = (DriveMode)value;
-            string? currentColorKey = currentExtractionMode switch
+            DriveMode driveMode = (DriveMode)value;
+            string? currentColorKey = driveMode switch
             {
                 DriveMode.Race => "RaceColorLightTransparent",
                 DriveMode.Sport => "SportColorLightTransparent",

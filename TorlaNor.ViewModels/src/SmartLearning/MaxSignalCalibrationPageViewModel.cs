@@ -133,9 +133,9 @@ public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigat
                         // A short pause between the learning command and the smart-features
                         // command sent to the device.
                         await Task.Delay(300);
-                        bool flag = await ExecuteSetSmartFeaturesAsync(cancellationTokenSource.Token);
-                        _logger?.LogError($"Smart features enabled {flag}");
-                        if (flag)
+                        bool smartFeaturesSet = await ExecuteSetSmartFeaturesAsync(cancellationTokenSource.Token);
+                        _logger?.LogError($"Smart features enabled {smartFeaturesSet}");
+                        if (smartFeaturesSet)
                         {
                             // The result of storing the smart-feature flag is ignored; navigation
                             // proceeds even if the save fails.

@@ -10,18 +10,18 @@ namespace TorlaNor.Bootstrapper.Droid.Common.BroadcastReceivers;
 /// </summary>
 public class PairingReceiver : BroadcastReceiver
 {
-	private IPinContainer pin;
+	private IPinContainer _pinContainer;
 
-	public PairingReceiver(IPinContainer pin)
+	public PairingReceiver(IPinContainer pinContainer)
 	{
-		this.pin = pin;
+		_pinContainer = pinContainer;
 	}
 
 	public override async void OnReceive(Context context, Intent intent)
     {
 		BluetoothDevice device = (BluetoothDevice)intent.GetParcelableExtra(BluetoothDevice.ExtraDevice);
         // With no PIN set the broadcast is left alone so the system pairing dialog can handle it.
-        if (this.pin == null || string.IsNullOrEmpty(this.pin.Pin) || device == null)
+        if (_pinContainer == null || string.IsNullOrEmpty(_pinContainer.Pin) || device == null)
         {
             return;
         }
@@ -29,7 +29,7 @@ public class PairingReceiver : BroadcastReceiver
         // Aborting the ordered broadcast stops the system from showing its own PIN prompt.
         base.InvokeAbortBroadcast();
 
-        bool success = device.SetPin(Encoding.ASCII.GetBytes(this.pin.Pin));
+        bool success = device.SetPin(Encoding.ASCII.GetBytes(_pinContainer.Pin));
         // Gives the PIN a second to take effect before the bond state is checked.
         await Task.Delay(1000);
         if (success && device.BondState != Bond.Bonded)
