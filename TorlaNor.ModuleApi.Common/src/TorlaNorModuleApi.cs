@@ -554,7 +554,7 @@ namespace TorlaNor.ModuleApi.Common
                         return failResponse;
                     }
 
-                    return ResponseHelper.ReturnSuccess((byte)response[3]);
+                    return ResponseHelper.ReturnSuccess(response[3]);
                 }
 
                 return ResponseHelper.ReturnFailedWithErrorType<byte>(response);
@@ -621,7 +621,7 @@ namespace TorlaNor.ModuleApi.Common
                         return failResponse;
                     }
 
-                    return ResponseHelper.ReturnSuccess((byte)response[3]);
+                    return ResponseHelper.ReturnSuccess(response[3]);
                 }
 
                 return ResponseHelper.ReturnFailedWithErrorType<byte>(response);
@@ -3226,7 +3226,7 @@ namespace TorlaNor.ModuleApi.Common
                         return failResponse;
                     }
 
-                    return ResponseHelper.ReturnSuccess((byte)response[3]);
+                    return ResponseHelper.ReturnSuccess(response[3]);
                 }
 
                 return ResponseHelper.ReturnFailedWithErrorType<byte>(response);
@@ -3273,7 +3273,7 @@ namespace TorlaNor.ModuleApi.Common
                         return failResponse;
                     }
 
-                    return ResponseHelper.ReturnSuccess((byte)response[3]);
+                    return ResponseHelper.ReturnSuccess(response[3]);
                 }
 
                 return ResponseHelper.ReturnFailedWithErrorType<byte>(response);
@@ -3417,7 +3417,7 @@ namespace TorlaNor.ModuleApi.Common
                         return failResponse;
                     }
 
-                    return ResponseHelper.ReturnSuccess((byte)response[3]);
+                    return ResponseHelper.ReturnSuccess(response[3]);
                 }
 
                 return ResponseHelper.ReturnFailedWithErrorType<byte>(response);

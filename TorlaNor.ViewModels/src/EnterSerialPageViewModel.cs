@@ -765,7 +765,7 @@ namespace TorlaNor.ViewModels
         /// </summary>
         private async Task UpdateProgressForScanningForDevicesAsync(CancellationToken cancellationToken)
         {
-            var step = (double)0.3 / _scanTimeoutSeconds;//30% for 15 secs exec at average
+            var step = 0.3 / _scanTimeoutSeconds;//30% for 15 secs exec at average
             while (!cancellationToken.IsCancellationRequested)
             {
                 DialogService.Progress += step;
@@ -1133,9 +1133,9 @@ namespace TorlaNor.ViewModels
                 newRegisteredProduct.DistributorInfoData = carData?.DistributorInfo != null
                     ? TorlaNor.Data.BackendClient.Helpers.XmlHelpers.ToXmlString(carData.DistributorInfo, _logger)
                     : string.Empty;
-                newRegisteredProduct.EcoMapping = (int)mappingPresets.Eco;
-                newRegisteredProduct.SportMapping = (int)mappingPresets.Sport;
-                newRegisteredProduct.RaceMapping = (int)mappingPresets.Race;
+                newRegisteredProduct.EcoMapping = mappingPresets.Eco;
+                newRegisteredProduct.SportMapping = mappingPresets.Sport;
+                newRegisteredProduct.RaceMapping = mappingPresets.Race;
                 newRegisteredProduct.Gtin = carData?.Gtin ?? "";
                 newRegisteredProduct.CalibrationExecuted = false;
                 newRegisteredProduct.SmartFeatureEnabled = false;

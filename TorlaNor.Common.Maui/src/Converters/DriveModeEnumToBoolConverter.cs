@@ -19,10 +19,10 @@ public class DriveModeEnumToBoolConverter : IMultiValueConverter
             // also falls through to false.
             if (values[0] is DriveMode driveMode)
             {
-                current = (DriveMode)driveMode;
+                current = driveMode;
                 if (values[1] is DriveMode mode)
                 {
-                    active = (DriveMode)mode;
+                    active = mode;
                     return current.Equals(active);
                 }
             }

@@ -20,10 +20,10 @@ public class DriveModeEnumToBoolInvertedConverter : IMultiValueConverter
             // must be DriveMode to return false.
             if (values[0] is DriveMode driveMode)
             {
-                current = (DriveMode)driveMode;
+                current = driveMode;
                 if (values[1] is DriveMode mode)
                 {
-                    active = (DriveMode)mode;
+                    active = mode;
                     return !current.Equals(active);
                 }
             }

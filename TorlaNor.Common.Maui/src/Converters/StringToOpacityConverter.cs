@@ -30,7 +30,7 @@ public class StringToOpacityConverter : IValueConverter
 
         // Only a boxed double is used as the parameter. A string such as "0.3" from XAML is
         // ignored, and the default 0.1 applies.
-        var opacityDisabled = parameter != null && parameter is double d ? (double)parameter : 0.1;
+        var opacityDisabled = parameter is double d ? d : 0.1;
 
         return string.IsNullOrEmpty(inputValue) ? opacityDisabled : opacityEnabled;
     }

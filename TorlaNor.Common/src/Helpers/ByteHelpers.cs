@@ -56,7 +56,7 @@ namespace TorlaNor.Common.Helpers
 
         public static byte[] HexToBytes(this string hex)
         {
-            var arr = new byte[(int)(hex.Length / 2)];
+            var arr = new byte[hex.Length / 2];
 
             var _lookup = new int[]
             {

@@ -26,7 +26,7 @@ public class ConfigFileCryptoManager : IConfigFileCryptoManager
 
         try
         {
-            tmcData = RawConfigFile.Replace(" ", "").Split(new string[] { Environment.NewLine, "\n", "\r\n", "\r" }, StringSplitOptions.None).ToArray();
+            tmcData = RawConfigFile.Replace(" ", "").Split(new string[] { Environment.NewLine, "\n", "\r\n", "\r" }, StringSplitOptions.None);
         }
         catch
         {
