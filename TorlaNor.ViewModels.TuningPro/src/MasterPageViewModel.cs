@@ -29,8 +29,7 @@ namespace TorlaNor.ViewModels.TuningPro
             var supportMenu = baseMenuItems.FirstOrDefault(x => x.Tag == "supportmenu");
             if (supportMenu != null)
             {
-                var result = await CarProfilesRepository.HasCarProfileAsync();
-                supportMenu.IsMenuItemEnabled = result;
+                supportMenu.IsMenuItemEnabled = await CarProfilesRepository.HasCarProfileAsync();
             }
 
             var errorMenu = baseMenuItems.FirstOrDefault(x => x.Tag == "obdErrors");

@@ -228,8 +228,7 @@ namespace TorlaNor.ViewModels
                         IsFlyoutOpen = false;
                         // The demo title and the enabled states depend on the new mode, so the
                         // menu is rebuilt after the switch.
-                        var list = await ConstructMainMenuAsync();
-                        MenuItems = list;
+                        MenuItems = await ConstructMainMenuAsync();
                     })
                 }
             };

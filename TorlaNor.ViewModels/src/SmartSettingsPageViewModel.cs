@@ -780,9 +780,8 @@ public partial class SmartSettingsPageViewModel : BaseViewModel, INavigationAwar
     {
         try
         {
-            var cp = await CarProfilesRepository.GetActiveCarProfileAsync(true);
-            var x = cp.RegisteredTuningProduct.IsObd;
-            return x;
+            var activeCarProfile = await CarProfilesRepository.GetActiveCarProfileAsync(true);
+            return activeCarProfile.RegisteredTuningProduct.IsObd;
         }
         catch { }
         return false;

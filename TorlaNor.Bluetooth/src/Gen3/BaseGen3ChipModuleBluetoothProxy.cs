@@ -282,8 +282,7 @@ namespace TorlaNor.Bluetooth.Gen3
                 var bytes = await SendStringWithResponseAsync(command, cancellationToken);
                 var response = PrepareReturnMessage<string>(bytes);
 
-                var returnvalue = responseParsingFunction(response);
-                return returnvalue;
+                return responseParsingFunction(response);
             }
             catch(Exception e)
             {

@@ -20,7 +20,6 @@ public static class CarProfileAvatarManager
     {
         // Id 7 gives "car_profile_avatar_7.image" in the cache directory.
         var fileName = $"car_profile_avatar_{carProfileId}.image";
-        var fullPath = Path.Combine(FileSystem.CacheDirectory, fileName);
-        return fullPath;
+        return Path.Combine(FileSystem.CacheDirectory, fileName);
     }
 }
