@@ -1,4 +1,5 @@
 using TorlaNor.ModuleApi.Common.Models;
+using TorlaNor.ModuleApi.Common.Constants;
 
 namespace TorlaNor.ModuleApi.Common;
 
@@ -19,7 +20,7 @@ public static class CommandDataFactory
         var len = data.Length;
 
         // INIT HEAD
-        frame[0] = 0xAA;
+        frame[0] = AadaModuleConstants.DataStartTag;
         // The length byte counts the header and the CRC. Padding below raises it further, and
         // CreateCommandPackages reads it back.
         frame[1] = (byte)(len + 5); // [len] [cmd] [data] [crc4]
@@ -68,7 +69,7 @@ public static class CommandDataFactory
         }
         var commandPackages = new List<IEnumerable<byte>>();
         // Example: frame[1]=10 gives (10-5+7+15)/16 = 1 package.
-        int packageCount = (commandBuffer.ElementAt(1) - 5 + 7 + 15) / 16;
+        int packageCount = (commandBuffer.ElementAt(1) - 5 + 7 + 15) / (int)PackageSize;
 
         var package = new byte[(int)PackageSize];
         for (int i = 0; i < packageCount; i++)

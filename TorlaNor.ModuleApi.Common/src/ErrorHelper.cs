@@ -9,12 +9,12 @@ public static class ErrorHelper
     /// </summary>
     public static string GetErrorString(byte[] data, int len)
     {
-        if (len < 16)
+        if (len < AadaModuleConstants.SeAndSwhResponseLength)
         {
             return ErrorMessages.CommunicationError;
         }
 
-        if (data[0] == 0xAA && data[1] == 0x06 && data[2] == 0xFF)
+        if (data[0] == AadaModuleConstants.DataStartTag && data[1] == AadaModuleConstants.CommandLenghtTag && data[2] == AadaModuleConstants.SuccessTag)
         {
             // With length 6 the CRC sits at byte 4 and covers only the first word.
             if (!Crc.VerifyCrc(data, data[1] - 2))

@@ -12,6 +12,7 @@ using Plugin.BLE.Abstractions.EventArgs;
 using TorlaNor.Common.Helpers;
 using TorlaNor.Abstractions.Types;
 using TorlaNor.Models;
+using TorlaNor.ModuleApi.Common.Constants;
 
 namespace TorlaNor.Bluetooth.Gen3
 {
@@ -42,7 +43,7 @@ namespace TorlaNor.Bluetooth.Gen3
                     // third byte, are treated as a mapping notification. Every other frame is
                     // logged and ignored. The length check must come first so that data[2] and
                     // data[3] are never read past the end.
-                    if (data.Length >= 4 && data[0] == 0xAA && data[2] == 0x13)
+                    if (data.Length >= 4 && data[0] == AadaModuleConstants.DataStartTag && data[2] == (byte)CommandCodes.GetMapping)
                     {
                         var gen3mapping = Gen3MappingHelpers.GetGen3MappingFromDevice(data[3], ModuleTypes.Tuning, false);
 

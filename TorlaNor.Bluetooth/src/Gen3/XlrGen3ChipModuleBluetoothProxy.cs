@@ -5,6 +5,7 @@ using TorlaNor.Abstractions;
 using TorlaNor.Models;
 using TorlaNor.ModuleApi.Common.Models;
 using TorlaNor.Common.Helpers;
+using TorlaNor.ModuleApi.Common.Constants;
 
 namespace TorlaNor.Bluetooth.Gen3
 {
@@ -36,26 +37,26 @@ namespace TorlaNor.Bluetooth.Gen3
                     var data = args.Characteristic.Value;
                     // Kind 0x13 carries a mapping index in byte 3, decoded as XLR with isRx false
                     // regardless of what the caller last used.
-                    if (data.Length >= 4 && data[0] == 0xAA && data[2] == 0x13)
+                    if (data.Length >= 4 && data[0] == AadaModuleConstants.DataStartTag && data[2] == (byte)CommandCodes.GetMapping)
                     {
                         // Repeats the outer test, so it is always true here.
-                        if (data.Length >= 4 && data[0] == 0xAA && data[2] == 0x13)
+                        if (data.Length >= 4 && data[0] == AadaModuleConstants.DataStartTag && data[2] == (byte)CommandCodes.GetMapping)
                         {
                             var mapping = Gen3MappingHelpers.GetGen3MappingFromDevice(data[3], ModuleTypes.XLR, false);
                             OnMappingChanged(new MappingEventArgs(mapping));
                         }
                     }
-                    else if (data.Length >= 4 && data[0] == 0xAA && data[2] == 0x66)
+                    else if (data.Length >= 4 && data[0] == AadaModuleConstants.DataStartTag && data[2] == (byte)CommandCodes.XlrGetAntiTheftMode)
                     {
                         // Any nonzero byte 3 counts as enabled, for example 0x01 or 0xFF both
                         // raise true.
                         AntiTheftStatusChanged?.Invoke(this, new OnOffEventArgs(data[3] != 0));
                     }
-                    else if (data.Length >= 4 && data[0] == 0xAA && data[2] == 0x68)
+                    else if (data.Length >= 4 && data[0] == AadaModuleConstants.DataStartTag && data[2] == (byte)CommandCodes.XlrGetLimiterMode)
                     {
                         LimiterStatusChanged?.Invoke(this, new OnOffEventArgs(data[3] != 0));
                     }
-                    else if (data.Length >= 4 && data[0] == 0xAA && data[2] == 0x6A)
+                    else if (data.Length >= 4 && data[0] == AadaModuleConstants.DataStartTag && data[2] == (byte)CommandCodes.XlrGetValetMode)
                     {
                         ValetStatusChanged?.Invoke(this, new OnOffEventArgs(data[3] != 0));
                     }
