@@ -8,6 +8,7 @@ using TorlaNor.Data.Maui.LocalStorage.Models;
 using SQLite;
 using SQLiteNetExtensions.Extensions;
 using SQLiteNetExtensionsAsync.Extensions;
+using TorlaNor.Common.Constants;
 
 namespace TorlaNor.Data.Maui.LocalStorage;
 
@@ -489,9 +490,9 @@ public class CarProfilesStorage : ICarProfilesRepository
                 IsGtin = false,
                 Gtin = "",
                 IsObd = false,
-                EcoMapping = 0,
-                SportMapping = 1,
-                RaceMapping = 3,
+                EcoMapping = TuningConstants.RxEcoMode,
+                SportMapping = TuningConstants.RxSportMode,
+                RaceMapping = TuningConstants.RxRaceMode,
                 CalibrationExecuted = false,
                 SmartFeatureEnabled = false,
                 MacAddress = "",

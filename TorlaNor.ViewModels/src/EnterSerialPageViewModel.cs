@@ -482,7 +482,7 @@ namespace TorlaNor.ViewModels
                     }
                     
                     // Clears the cached OBD flow state once the device is connected.
-                    _objectStorageService.DeletePersistStorage("obd-flow-cache.json");
+                    _objectStorageService.DeletePersistStorage(CacheFileNames.Obd2FlowCacheFile);
                     DialogService.LoaderMessage = AppResources.StoringCarData;
                     DialogService.Progress += 0.05;
                     await Task.Delay(500);

@@ -198,7 +198,7 @@ public class LoadingPageViewModel : INavigationAware {
     /// </summary>
     private bool ObdFlowPersistenceExist() {
         try {
-            ObdFlowDataCache? obdFlowDataCache = _objectStorageService!.GetPersistedObject<ObdFlowDataCache>("obd-flow-cache.json");
+            ObdFlowDataCache? obdFlowDataCache = _objectStorageService!.GetPersistedObject<ObdFlowDataCache>(CacheFileNames.Obd2FlowCacheFile);
             if (obdFlowDataCache is not null) {
                 _userSession.EnteredSerialNumber = obdFlowDataCache.SerialNumber;
                 _obdErrorStorage.NoOfErrors = obdFlowDataCache.ObdErrorStorage.NoOfErrors;

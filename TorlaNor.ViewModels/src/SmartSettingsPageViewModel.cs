@@ -425,7 +425,7 @@ public partial class SmartSettingsPageViewModel : BaseViewModel, INavigationAwar
             // between the two commands spaces them apart on the device. If XlrBluetoothDevice is
             // null, awaiting the null task throws, which is logged and yields false.
             var command33Result = await _chipModuleManager.XlrBluetoothDevice?.ClearPeripheralBluetootListAsync(cancellationToken);
-            await Task.Delay(300);
+            await Task.Delay(TimeoutConstants.BetweenBleCommandsAwaitTimeout);
             var forceCommunicationResult = await _chipModuleManager.XlrBluetoothDevice?.ForceCommunicationToPeripheralAsync(cancellationToken);
 
             return command33Result && forceCommunicationResult;
@@ -443,7 +443,7 @@ public partial class SmartSettingsPageViewModel : BaseViewModel, INavigationAwar
         try
         {
             var command33Result = await _chipModuleManager.TuningBluetoothDevice?.ClearPeripheralBluetootListAsync(cancellationToken);
-            await Task.Delay(300);
+            await Task.Delay(TimeoutConstants.BetweenBleCommandsAwaitTimeout);
             var forceCommunicationResult = await _chipModuleManager.TuningBluetoothDevice?.ForceCommunicationToPeripheralAsync(cancellationToken);
 
             // The non-short-circuit & matches && here, since both results are already awaited.

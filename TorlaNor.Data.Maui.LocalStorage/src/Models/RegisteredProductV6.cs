@@ -3,6 +3,7 @@ using SQLiteNetExtensions;
 using SQLiteNetExtensions.Attributes;
 using TorlaNor.Common.Helpers;
 using TorlaNor.Data.Abstractions.Data;
+using TorlaNor.Common.Constants;
 
 namespace TorlaNor.Data.Maui.LocalStorage.Models;
 
@@ -50,9 +51,9 @@ public class RegisteredProductV6 : IRegisteredProduct
   /// New products get the mapping values 1, 3 and 5 for eco, sport and race unless these are set
   /// otherwise.
   /// </summary>
-  public int EcoMapping { get; set; } = 1;
-  public int SportMapping { get; set; } = 3;
-  public int RaceMapping { get; set; } = 5;
+  public int EcoMapping { get; set; } = TuningConstants.InitialEcoMode;
+  public int SportMapping { get; set; } = TuningConstants.InitialSportMode;
+  public int RaceMapping { get; set; } = TuningConstants.InitialRaceMode;
   public bool SmartFeatureEnabled { get; set; }
   public int ChipId { get; set; }
 }

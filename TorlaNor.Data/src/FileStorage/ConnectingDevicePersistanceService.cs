@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using TorlaNor.Common.Constants;
 
 namespace TorlaNor.Data.FileStorage;
 
@@ -19,7 +20,7 @@ public class ConnectingDevicePersistanceService : IConnectingDevicePersistanceSe
 
     public ConnectingDevicePersistanceService(IObjectStorageService objectStorageService,
                                              ILogger<ConnectingDevicePersistanceService> logger,
-                                             string persistFileName = "connecting-ble-device-info-cache.json")
+                                             string persistFileName = CacheFileNames.ConnectingBluetoothDeviceInfoCacheFile)
     {
         _objectStorageService = objectStorageService;
         _logger = logger;

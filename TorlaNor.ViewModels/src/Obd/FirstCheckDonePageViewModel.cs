@@ -48,7 +48,7 @@ public partial class FirstCheckDonePageViewModel : BaseViewModel, INavigationAwa
 			ObdErrorStorage = (ObdErrorStorage)_obdErrorStorage
 		};
 
-		_objectStorageService.PersistObject(firstCheckObject, "obd-flow-cache.json");
+		_objectStorageService.PersistObject(firstCheckObject, CacheFileNames.Obd2FlowCacheFile);
 	}
 
 	[RelayCommand]

@@ -132,7 +132,7 @@ public partial class MaxSignalCalibrationPageViewModel : BaseViewModel, INavigat
                         _logger?.LogError("Car profile has controller");
                         // A short pause between the learning command and the smart-features
                         // command sent to the device.
-                        await Task.Delay(300);
+                        await Task.Delay(TimeoutConstants.BetweenBleCommandsAwaitTimeout);
                         bool smartFeaturesSet = await ExecuteSetSmartFeaturesAsync(cancellationTokenSource.Token);
                         _logger?.LogError($"Smart features enabled {smartFeaturesSet}");
                         if (smartFeaturesSet)
