@@ -2927,7 +2927,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                return await SetModulePropertyStringAsync(version, 0x04, cancellationToken);
+                return await SetModulePropertyStringAsync(version, (byte)ModuleProperty.SoftwareVersion, cancellationToken);
             }
             catch (Exception ex)
             {
@@ -2940,7 +2940,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                return await GetModulePropertyStringAsync(0x04, cancellationToken);
+                return await GetModulePropertyStringAsync((byte)ModuleProperty.SoftwareVersion, cancellationToken);
             }
             catch (Exception ex)
             {
@@ -2956,7 +2956,7 @@ namespace TorlaNor.ModuleApi.Common
                 // 0x02 is the date slot offset; the year goes little-endian in the last two bytes.
                 byte[] args =
                 [
-                    0x02,
+                    (byte)ModuleProperty.Date,
                     day,
                     month,
                     BitConverter.GetBytes(year)[0],
@@ -2976,7 +2976,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                var response = await GetModulePropertyAsync(0x02, cancellationToken);
+                var response = await GetModulePropertyAsync((byte)ModuleProperty.Date, cancellationToken);
 
                 if (response.Message == ErrorMessages.Success)
                 {
@@ -3006,7 +3006,7 @@ namespace TorlaNor.ModuleApi.Common
             {
                 // This reads the same 0x04 slot as GetSoftwareVersionAsync. The try only covers
                 // the synchronous start; a failure inside the returned task is not wrapped here.
-                return GetModulePropertyStringAsync(0x04, cancellationToken);
+                return GetModulePropertyStringAsync((byte)ModuleProperty.SoftwareVersion, cancellationToken);
             }
             catch (Exception ex)
             {
@@ -3019,7 +3019,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                return await SetModulePropertyStringAsync(creator, 0x03, cancellationToken);
+                return await SetModulePropertyStringAsync(creator, (byte)ModuleProperty.Creator, cancellationToken);
             }
             catch (Exception ex)
             {
@@ -3032,7 +3032,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                return await GetModulePropertyStringAsync(0x03, cancellationToken);
+                return await GetModulePropertyStringAsync((byte)ModuleProperty.Creator, cancellationToken);
             }
             catch (Exception ex)
             {
@@ -3085,7 +3085,7 @@ namespace TorlaNor.ModuleApi.Common
 
                     // Every slot is written, including empty ones, so shorter comments overwrite
                     // older text. This call passes no cancellation token.
-                    var res = await SetModulePropertyStringAsync(response, (byte)(48 + i));
+                    var res = await SetModulePropertyStringAsync(response, (byte)(ModuleProperty.GlobalComment + i));
 
                     if (res.Message != ErrorMessages.Success)
                     {
@@ -3114,7 +3114,7 @@ namespace TorlaNor.ModuleApi.Common
                 // parts already read.
                 for (var i = 0; i < 6; i++)
                 {
-                    var index = (byte)(48 + i);
+                    var index = (byte)(ModuleProperty.GlobalComment + i);
 
                     var response = await GetModulePropertyStringAsync(index, cancellationToken);
 
@@ -3142,7 +3142,7 @@ namespace TorlaNor.ModuleApi.Common
             try
             {
                 // The slot number is 16 + channelIndex, wrapping at 256 because of the byte cast.
-                return await SetModulePropertyStringAsync(connection, (byte)(16 + channelIndex), cancellationToken);
+                return await SetModulePropertyStringAsync(connection, (byte)(ModuleProperty.ChannelConnection + channelIndex), cancellationToken);
             }
             catch (Exception ex)
             {
@@ -3155,7 +3155,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                return await GetModulePropertyStringAsync((byte)(16 + channelIndex), cancellationToken);
+                return await GetModulePropertyStringAsync((byte)(ModuleProperty.ChannelConnection + channelIndex), cancellationToken);
             }
             catch (Exception ex)
             {
@@ -3169,7 +3169,7 @@ namespace TorlaNor.ModuleApi.Common
             try
             {
                 // Channel comments use slot 32 + channelIndex.
-                return await SetModulePropertyStringAsync(comment, (byte)(32 + channelIndex), cancellationToken);
+                return await SetModulePropertyStringAsync(comment, (byte)(ModuleProperty.ChannelComment + channelIndex), cancellationToken);
             }
             catch (Exception ex)
             {
@@ -3182,7 +3182,7 @@ namespace TorlaNor.ModuleApi.Common
         {
             try
             {
-                return await GetModulePropertyStringAsync((byte)(32 + channelIndex), cancellationToken);
+                return await GetModulePropertyStringAsync((byte)(ModuleProperty.ChannelComment + channelIndex), cancellationToken);
             }
             catch (Exception ex)
             {
