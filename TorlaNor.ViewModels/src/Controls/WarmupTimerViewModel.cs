@@ -104,20 +104,19 @@ public class WarmupTimerViewModel : ObservableObject, IActivatedAware, IWarmupTi
             {
                 WarmUpTimerCountdown = warmupTimer;
             }
-
-            StartPullingWarmupTimerData();
         }
         catch (Exception)
         {
             // ignored; polling still supplies the countdown
-            try
-            {
-                StartPullingWarmupTimerData();
-            }
-            catch (Exception)
-            {
-                // ignored
-            }
+        }
+
+        try
+        {
+            StartPullingWarmupTimerData();
+        }
+        catch (Exception)
+        {
+            // ignored
         }
     }
 
