@@ -60,15 +60,14 @@ public class TorlaNorSettingsFacade : ITorlaNorSettingsFacade
     return SaveGenericSettingAsync(StorageKeys.UseAppThemeSetting, isDark, cancellationToken);
   }
   /// <summary>
-  /// A missing row turns into an empty string before deserializing, so callers must be ready for no
-  /// list rather than an empty list.
+  /// A missing row reads as an empty list.
   /// </summary>
   public async Task<IList<string>> GetIgnoreObdCodeSettingAsync(CancellationToken cancellationToken = default)
   {
     var codes = await GetGenericSettingAsync<string>(StorageKeys.IgnoreObdCodesSetting, cancellationToken)
                 ?? string.Empty;
 
-    return Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(codes)!;
+    return Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(codes) ?? new List<string>();
   }
 
   public Task<bool> SaveIgnoreObdCodeSettingAsync(IList<string> ignoredCodes, CancellationToken cancellationToken = default)

@@ -31,7 +31,7 @@ public class SettingsAndLocalizationTests
         Assert.True(await settings.GetSmartWarmupTimerEnabledSettingAsync());
         Assert.False(await settings.GetEnableLimiterDuringSmartWarmupTimerSettingAsync());
 
-        Assert.Null(await settings.GetIgnoreObdCodeSettingAsync());
+        Assert.Empty(await settings.GetIgnoreObdCodeSettingAsync());
         await settings.SaveIgnoreObdCodeSettingAsync(new List<string> { "P0420", "P0171" });
         Assert.Equal(new[] { "P0420", "P0171" }, await settings.GetIgnoreObdCodeSettingAsync());
     }
