@@ -1808,9 +1808,9 @@ namespace TorlaNor.ModuleApi.Common
 
                     var engineAlgorithm = new EngineAlgorithm()
                     {
-                        Type = response[3],
+                        Channel = response[3],
                         LowerTrigger = BitConverter.ToUInt16(response, 4),
-                        Channel = response[6]
+                        Type = response[6]
                     };
 
                     return ResponseHelper.ReturnSuccess(engineAlgorithm);

@@ -1,6 +1,7 @@
 using TorlaNor.ModuleApi.Common;
 using TorlaNor.ModuleApi.Common.Abstraction;
 using TorlaNor.ModuleApi.Common.Constants;
+using TorlaNor.ModuleApi.Common.Models;
 
 namespace TorlaNor.Tests.ModuleApi;
 
@@ -85,5 +86,22 @@ public class ModuleApiTests
         var set = await api.SetValetModeXlrAsync(true);
 
         Assert.Equal(ErrorMessages.ParameterError, set.Message);
+    }
+
+    [Fact]
+    public async Task EngineAlgorithm_ReadsBackInTheLayoutItIsSetWith()
+    {
+        var (api, module) = Connect();
+        byte[] stored = null;
+        module.Answer = (cmd, data) =>
+        {
+            if (cmd == 0x46) { stored = data[..4]; return [0xFF, 0xFF]; }
+            return [0x47, .. stored];
+        };
+
+        await api.SetEngineAlgorithmAsync(new EngineAlgorithm { Channel = 2, LowerTrigger = 800, Type = 5 });
+        var get = await api.GetEngineAlgorithmAsync();
+
+        Assert.Equal((2, 800, 5), (get.Data.Channel, get.Data.LowerTrigger, get.Data.Type));
     }
 }
