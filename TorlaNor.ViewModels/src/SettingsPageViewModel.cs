@@ -394,6 +394,10 @@ namespace TorlaNor.ViewModels
                 UseSystemTheming = systemThemingEnabled != null && systemThemingEnabled.Value;
                 bool? appThemeEnabled = await _torlaNorSettingsFacade.GetAppThemeSettingAsync();
                 AppTheme = appThemeEnabled != null && appThemeEnabled.Value;
+                bool? smartWarmupTimerEnabled = await _torlaNorSettingsFacade.GetSmartWarmupTimerEnabledSettingAsync();
+                SmartWarmupTimerEnabled = smartWarmupTimerEnabled != null && smartWarmupTimerEnabled.Value;
+                bool? limiterActivated = await _torlaNorSettingsFacade.GetLimiterActivatedSettingAsync();
+                LimiterDuringWarmupTimerEnabled = limiterActivated != null && limiterActivated.Value;
             }
             catch
             {

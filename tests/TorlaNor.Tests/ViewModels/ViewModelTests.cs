@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using TorlaNor.Abstractions.Session;
 using TorlaNor.Abstractions.Types;
 using TorlaNor.Data.Abstractions.Data;
@@ -90,5 +91,19 @@ public class ViewModelTests
         await settings.SaveTemperatureUnitSettingAsync(TemperatureUnit.Celsius);
         await timer.LoadAsync(oilAt50Aiming70);
         Assert.Equal((60, 70, 90), (timer.WarmupTimerTemperatureMin, timer.WarmupTimerTemperatureThreshold, timer.WarmupTimerTemperatureMax));
+    });
+
+    [Fact]
+    public void SettingsPage_ShowsTheStoredWarmupTimerToggles() => MainLoop.Run(async () =>
+    {
+        using var app = new AppServices();
+        var settings = app.Get<ITorlaNorSettingsFacade>();
+        await settings.SaveSmartWarmupTimerEnabledSettingAsync(true);
+        await settings.SaveLimiterActivatedSettingAsync(true);
+        var page = ActivatorUtilities.CreateInstance<TorlaNor.ViewModels.TuningPro.SettingsPageViewModel>(app.Services);
+
+        page.OnNavigatedTo(null);
+
+        Assert.True(await AppServices.Until(() => page.SmartWarmupTimerEnabled && page.LimiterDuringWarmupTimerEnabled));
     });
 }
