@@ -162,8 +162,8 @@ public abstract class BaseContentPage : ContentPage
     }
 
     /// <summary>
-    /// Only a width change triggers a layout swap; a height-only change updates the cache but skips
-    /// base.OnSizeAllocated.
+    /// Only a width change triggers a layout swap; a height-only change updates the cache and still
+    /// reaches base.OnSizeAllocated.
     /// </summary>
     protected override void OnSizeAllocated(double width, double height)
     {          
@@ -182,8 +182,8 @@ public abstract class BaseContentPage : ContentPage
         {
             // Equal width and height count as landscape.
             DeviceRotated(width < height ? PageOrientation.Portrait : PageOrientation.Landscape);
-            base.OnSizeAllocated(width, height);
         }
+        base.OnSizeAllocated(width, height);
     }
 
     /// <summary>

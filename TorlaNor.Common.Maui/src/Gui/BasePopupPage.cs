@@ -42,7 +42,7 @@ public abstract class BasePopupPage : SimpleBasePopupPage
 
     /// <summary>
     /// Same size logic as the content page: only a width change swaps the template, and height-only
-    /// changes skip the base call.
+    /// changes still reach the base call.
     /// </summary>
     protected override void OnSizeAllocated(double width, double height)
     {
@@ -59,8 +59,8 @@ public abstract class BasePopupPage : SimpleBasePopupPage
         if (!Equals(width, oldWidth))
         {
             DeviceRotated(width < height ? PageOrientation.Portrait : PageOrientation.Landscape);
-            base.OnSizeAllocated(width, height);
         }
+        base.OnSizeAllocated(width, height);
     }
 
     private void Init()

@@ -54,7 +54,7 @@ public class CustomPopupPage : SimpleBasePopupPage, ICustomPopupDialogView
     {
         var oldWidth = _width;
 
-        // Unlike the other pages, base layout always runs before the size check.
+        // Base layout runs before the size check, even when the size is unchanged.
         base.OnSizeAllocated(width, height);
 
         if (Equals(_width, width) && Equals(_height, height))

@@ -78,14 +78,14 @@ namespace TorlaNor.Common.XForms.Gui
             _width = width;
             _height = height;
             // Rotation handling fires only when the width changes. A height-only change, such as a
-            // keyboard, stores the size and does nothing more.
+            // keyboard, stores the size and only lays the page out again.
             if (!Equals(width, oldWidth))
             {
                 // Width below height counts as portrait. A square size counts as landscape:
                 // 400x800 is portrait and 800x800 is landscape.
                 DeviceRotated(width < height ? PageOrientation.Portrait : PageOrientation.Landscape);
-                base.OnSizeAllocated(width, height);
             }
+            base.OnSizeAllocated(width, height);
         }
 
         private void SafeAreaRefresh()

@@ -34,8 +34,8 @@ namespace TorlaNor.Common.XForms.Gui
             if (!Equals(width, oldWidth))
             {
                 DeviceRotated(width < height ? PageOrientation.Portrait : PageOrientation.Landscape);
-                base.OnSizeAllocated(width, height);
             }
+            base.OnSizeAllocated(width, height);
         }
 
         private double _width;

@@ -55,8 +55,7 @@ namespace TorlaNor.Common.XForms.Gui
         protected override void OnSizeAllocated(double width, double height)
         {
             var oldWidth = _width;
-            // Unlike the base pages, the base allocation always runs, even when the size is
-            // unchanged.
+            // The base allocation runs first, even when the size is unchanged.
             base.OnSizeAllocated(width, height);
 
             if (Equals(_width, width) && Equals(_height, height))
