@@ -127,12 +127,12 @@ public class RenesasBluetoothDevice : BaseBluetoothDevice, IRenesasBluetoothDevi
                     _logger?.LogInformation($"{nameof(SendBytesWithResponseInternalAsync)} => _uartDataTxCharacteristic write result {sendBytesResult}");
                 }
 
-                // The wait has no timeout, so without cancellation it waits until a notification
-                // arrives. Cancellation makes the await throw, which is caught, and the method
-                // returns returnObject, which is null if nothing arrived.
+                // Without a caller token the wait is cut off after 1000 ms. Cancellation or that
+                // timeout makes the await throw, which is caught, and the method returns
+                // returnObject, which is null if nothing arrived.
                 using (cancellationToken.Register(() => { tcs.TrySetCanceled(cancellationToken); }))
                 {
-                    return await tcs.Task;
+                    return await (cancellationToken.CanBeCanceled ? tcs.Task : tcs.Task.WaitAsync(TimeSpan.FromMilliseconds(1000)));
                 }
             }
             catch (Exception exception)

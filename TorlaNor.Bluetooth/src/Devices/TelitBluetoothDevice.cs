@@ -150,10 +150,11 @@ public abstract class TelitBluetoothDevice(
                     .WriteAsync(bytes);
 
                 // Cancellation is registered only after both writes, so cancelling during a write
-                // does not end the wait early.
+                // does not end the wait early. Without a caller token the wait is cut off after
+                // 1000 ms.
                 using var _ = cancellationToken.Register(() => tcs.TrySetCanceled(cancellationToken));
 
-                return await tcs.Task;
+                return await (cancellationToken.CanBeCanceled ? tcs.Task : tcs.Task.WaitAsync(TimeSpan.FromMilliseconds(1000)));
             }
             catch (Plugin.BLE.Abstractions.Exceptions.CharacteristicReadException e)
             {

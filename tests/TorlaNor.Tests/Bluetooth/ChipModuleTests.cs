@@ -1,13 +1,18 @@
 using Android.OS;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Maui.Dispatching;
+using Plugin.BLE.Abstractions;
+using Plugin.BLE.Abstractions.Contracts;
+using Plugin.BLE.Abstractions.EventArgs;
 using TorlaNor.Abstractions;
 using TorlaNor.Bluetooth;
 using TorlaNor.Bluetooth.Abstractions;
 using TorlaNor.Bluetooth.Abstractions.Managers;
 using TorlaNor.Bluetooth.Managers;
+using TorlaNor.Bluetooth.Devices;
 using TorlaNor.Bootstrapper.Services;
 using TorlaNor.Common.Security;
+using TorlaNor.Tests.CommonMaui;
 using TorlaNor.Tests.Storage;
 
 namespace TorlaNor.Tests.Bluetooth;
@@ -73,4 +78,37 @@ public class ChipModuleTests
         Assert.Empty(found);
         Assert.False(await chip.ConnectToTuningDeviceAsync());
     }
+}
+
+/// <summary>A connected module that offers every GATT service and characteristic asked for, and never answers a write.</summary>
+internal class SilentModule : IDevice, IService, ICharacteristic
+{
+    public event EventHandler<CharacteristicUpdatedEventArgs> ValueUpdated { add { } remove { } }
+    public Guid Id => Guid.Empty;
+    public string Name => "silent";
+    public object NativeDevice => null;
+    public DeviceState State => DeviceState.Connected;
+    public IReadOnlyList<AdvertisementRecord> AdvertisementRecords => [];
+    public byte[] Value => null;
+    public Task<IReadOnlyList<IService>> GetServicesAsync(CancellationToken cancellationToken = default) => Task.FromResult<IReadOnlyList<IService>>([this]);
+    public Task<IService> GetServiceAsync(Guid id, CancellationToken cancellationToken = default) => Task.FromResult<IService>(this);
+    public Task<ICharacteristic> GetCharacteristicAsync(Guid id) => Task.FromResult<ICharacteristic>(this);
+    public Task<int> WriteAsync(byte[] data, CancellationToken cancellationToken = default) => Task.FromResult(0);
+    public Task StartUpdatesAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
+    public Task StopUpdatesAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
+    public Task<IReadOnlyList<IDescriptor>> GetDescriptorsAsync(CancellationToken cancellationToken = default) => Task.FromResult<IReadOnlyList<IDescriptor>>([]);
+    public void Dispose() { }
+}
+
+[Collection("MauiMainLoop")]
+public class ModuleLinkTests
+{
+    [Fact]
+    public void CommandSentWithoutATokenToASilentModule_EndsInNullAfterItsRetries() => MainLoop.Run(async () =>
+    {
+        var device = new RenesasBluetoothDevice(new SilentModule(), NullLogger.Instance);
+        Assert.True(await device.InitializeGattStructureAsync());
+
+        Assert.Null(await device.SendStringWithResponseAsync("getmap"));
+    });
 }
