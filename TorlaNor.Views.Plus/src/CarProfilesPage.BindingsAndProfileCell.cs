@@ -27,9 +27,6 @@ using TorlaNor.Abstractions.TuningModules;
 
 namespace TorlaNor.Views.Plus
 {
-    // Learn more about making custom code visible in the Xamarin.Forms previewer
-    // by visiting https://aka.ms/xamarinforms-previewer
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarProfilesPage : BaseContentPage
     {
         private CarProfilesPageViewModel carProfilesPageViewModel;

@@ -18,7 +18,6 @@ using TorlaNor.Data.Abstractions.Data;
 
 namespace TorlaNor.Views.Plus
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarProfilesPage : BaseContentPage
     {
         public CarProfilesPage()

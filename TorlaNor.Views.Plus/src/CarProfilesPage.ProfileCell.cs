@@ -7,7 +7,6 @@ using Microsoft.Maui.Controls.Xaml;
 namespace TorlaNor.Views.Plus
 {
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarProfilesPage : BaseContentPage
     {
         private ViewCell CreateCarProfileCell()

@@ -12,11 +12,6 @@ namespace TorlaNor.Views.Plus
 {
     public partial class CarProfilesSelectionPage : BaseContentPage
     {
-        public CarProfilesSelectionPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Resources must be assigned and the converter added before the templates are built, since
         /// both templates look the converter up by key in this dictionary.

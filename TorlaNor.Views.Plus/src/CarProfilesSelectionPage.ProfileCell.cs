@@ -7,7 +7,6 @@ using TorlaNor.Data.Abstractions.Data;
 
 namespace TorlaNor.Views.Plus
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarProfilesSelectionPage : BaseContentPage
     {
         #region Inits

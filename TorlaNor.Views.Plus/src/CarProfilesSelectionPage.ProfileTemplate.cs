@@ -8,7 +8,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus
 {
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class CarProfilesSelectionPage : BaseContentPage
 	{
 		private DataTemplate CreateCarProfileTemplate ()

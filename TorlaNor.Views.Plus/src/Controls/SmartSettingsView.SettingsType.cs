@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.Plus.Controls
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SmartSettingsView : BaseOverlayView
 	{
 		/// <summary>
