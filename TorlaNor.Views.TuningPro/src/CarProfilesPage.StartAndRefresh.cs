@@ -11,7 +11,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace TorlaNor.Views.TuningPro
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     // ReSharper disable once RedundantExtendsListEntry
     public partial class CarProfilesPage : BaseContentPage
     {
